@@ -332,7 +332,7 @@ public class ItemData {
 		return( modifymax );
 	}
 
-	public void setRandomModify( int modifyminlv, int modifylevel,int modifyno ) {
+	public void setRandomModify( int modifyminlv, int modifylevel,int modifyno=-1 ) {
 		for (int i = 0; i < quality; i++) {
 			if (modifyno == -1 || i == modifyno) {
 				List<ModifyData> _db = dataManager.getModifyDB(getCatgory1());

@@ -1,0 +1,8 @@
+/*
+ * 装備欄（CharData.equipmentの番号）
+ */
+public enum ITEMSLOT {
+	HELMET = 2,
+	ARMOR = 3,
+	GLOVE = 4,
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// starts scenes the way the host does, with PlayerPrefs in a file of the test's own
+public abstract class Play : IDisposable
+{
+    readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+
+    protected Play()
+    {
+        Engine.prefsPath = prefs;
+        Engine.Seed(1);
+    }
+
+    protected List<string> Start(string scene = "Title")
+    {
+        var log = new List<string>();
+        Host.Start(scene, log.Add);
+        Engine.prefsPath = prefs;
+        return log;
+    }
+
+    protected static List<string> Run(params string[] commands)
+    {
+        return commands.SelectMany(Host.Run).ToList();
+    }
+
+    protected static T Live<T>() where T : Component
+    {
+        return (T)Host.find(typeof(T).Name);
+    }
+
+    public void Dispose()
+    {
+        File.Delete(prefs);
+    }
+}
