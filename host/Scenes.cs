@@ -15,11 +15,37 @@ public static class Scenes
         ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
+        ["dungeonManager.UIPlayer"] = () => prefab<UIPlayer>("UIPlayer"),
+        ["dungeonManager.UIAbility"] = () => prefab<UIAbility>("UIAbility"),
+        ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
+        ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
+        ["dungeonManager.UILevelup"] = () => prefab<UILevelup>("UILevelup"),
+        ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
+        ["dungeonManager.UITalk"] = () => prefab<UITalk>("UITalk"),
+        ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem"),
+        ["dungeonManager.UIModify"] = () => prefab<UIModify>("UIModify"),
+        ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill"),
+        ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
+        ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
+        ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon"),
+        ["dungeonManager.UIClear"] = () => prefab<UIClear>("UIClear"),
+        ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding"),
+        ["dungeonManager.UIDungeonName"] = () => prefab<UIDungeonName>("UIDungeonName"),
+        ["dungeonManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
+        ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp"),
+        ["dungeonManager.UIReview"] = () => prefab<UIReview>("UIReview"),
+        ["dungeonManager.effectdamage"] = () => prefab<effect>("effectdamage"),
+        ["dungeonManager.effectskill1"] = () => prefab<effect>("effectskill1"),
+        ["dungeonManager.effectskill2"] = () => prefab<effect>("effectskill2"),
         ["titleManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
     };
 
     // how many placeholders an array or list field holds
-    public static readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+    public static readonly Dictionary<string, int> counts = new Dictionary<string, int>
+    {
+        ["ObjControler.equip"] = 8,
+        ["statusManager.status"] = 5,
+    };
 
     // plain values the scene sets; null leaves a field empty
     public static readonly Dictionary<string, object> values = new Dictionary<string, object>
@@ -45,17 +71,57 @@ public static class Scenes
                     "hero:CanvasGroup", "zendama:CanvasGroup", "hiyorimi:CanvasGroup", "akudama:CanvasGroup");
                 prefab<UIStory>("UIStory", "-buttonstart");
                 break;
+            case "Dungeon":
+                dungeon();
+                break;
             default:
                 Debug.LogError("no scene " + scene);
                 break;
         }
     }
 
-    static void camera()
+    // the dungeon: the main object with the managers, the hero, the status bar, the map and the camera points
+    static void dungeon()
+    {
+        GameObject cam = camera();
+        cam.name = "MainCamera";
+        foreach (string point in new[] { "Camera1I", "Camera1O", "Camera2I", "Camera2O", "Camera3" }) new GameObject(point);
+        GameObject main = prefab<dungeonManager>("DungeonManager", "-herocomment");
+        foreach (System.Type t in new[] { typeof(battleManager), typeof(eventManager), typeof(trapManager), typeof(thinkingManager), typeof(admobInterstitialManager) })
+        {
+            main.AddComponent(t);
+        }
+        dungeonManager dm = main.GetComponent<dungeonManager>();
+        GameObject comment = (GameObject)field(dm, "herocomment");
+        child(comment, "text").AddComponent<UnityEngine.UI.Text>();
+        child(comment, "back").AddComponent<UnityEngine.UI.Image>();
+        dm.playerobj = prefab<ObjControler>("Hero");
+        dm.herostatus = prefab<statusManager>("herostatus");
+        field(dm.herostatus.GetComponent<statusManager>(), "dm", dm);
+        dm.UIMap = prefab<UIMap>("UIMap");
+    }
+
+    static GameObject child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go;
+    }
+
+    // reads or sets a serialized field, private ones too
+    static object field(object c, string name, object value = null)
+    {
+        FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (value != null) f.SetValue(c, value);
+        return f.GetValue(c);
+    }
+
+    static GameObject camera()
     {
         GameObject cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
+        return cam;
     }
 
     // an object carrying T, its GameObject fields given children as the scene file would:
@@ -69,11 +135,10 @@ public static class Scenes
         foreach (string spec in children)
         {
             string[] parts = spec.TrimStart('-').Split(':');
-            GameObject child = new GameObject(parts[0]);
-            child.transform.SetParent(go.transform);
+            GameObject child = Scenes.child(go, parts[0]);
             child.SetActive(!spec.StartsWith("-"));
             if (parts.Length > 1) child.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == parts[1]));
-            typeof(T).GetField(parts[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, child);
+            field(c, parts[0], child);
         }
         go.SetActive(true);
         return go;
