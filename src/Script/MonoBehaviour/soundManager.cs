@@ -100,9 +100,6 @@ public class soundManager : MonoBehaviour {
 
 	//設定の音量（0～1）
 	private static float getVolume(bool forbgm) {
-		if (gameManager.systemData == null) {
-			return( 1f );
-		}
 		if (forbgm) {
 			return( gameManager.systemData.bgm / 100f );
 		}
