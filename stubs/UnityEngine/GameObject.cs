@@ -157,6 +157,12 @@ namespace UnityEngine
         // by name among the active scene objects, or by a path "a/b/c" ("/a/b" starts at a root)
         public static GameObject Find(string name)
         {
+            // the scripts name objects such as "Event/Chest0(CHEST-RANDOM0)": a whole name is found before a path
+            foreach (GameObject root in World.roots.ToArray())
+            {
+                GameObject found = FindIn(root, new[] { name }, false);
+                if ((object)found != null) return found;
+            }
             bool fromRoot = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
             foreach (GameObject root in World.roots.ToArray())
