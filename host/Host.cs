@@ -105,6 +105,7 @@ public static class Host
     {
         if (type == typeof(GameObject)) return all().LastOrDefault(o => o.name == arg) ?? throw new Exception("no live object " + arg);
         if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)convert(arg, typeof(GameObject))).GetComponent(type.Name);
+        if (type.IsClass && type != typeof(string)) return Newtonsoft.Json.JsonConvert.DeserializeObject(arg, type);
         return Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
     }
 

@@ -11,19 +11,24 @@ public static class Scenes
     public static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
     {
         ["Prefab/System/UIDialog"] = () => prefab<UIDialog>("UIDialog", "-Dialog", "-Getitem"),
-        ["Prefab/System/Curtain"] = () => prefab<curtainManager>("Curtain", "-loadingtext:Text"),
+        ["Prefab/System/Curtain"] = () => tagged(prefab<curtainManager>("Curtain", "-loadingtext:Text"), "Curtain"),
         ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
         ["dungeonManager.UIPlayer"] = () => prefab<UIPlayer>("UIPlayer"),
-        ["dungeonManager.UIAbility"] = () => prefab<UIAbility>("UIAbility"),
+        ["dungeonManager.UIAbility"] = () => named(prefab<UIAbility>("UIAbility", new[] { "baseslot/iconequip/icon:Image", "baseslot/Name:Text", "baseslot/icon:Image",
+            "baseslot/Nameskill:Text", "baseslot/Text:Text", "baseslot/Gold:Text", "baseslot/back:Image", "-buttonup" }
+            .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "baseslot/Star/Star" + i + ":Text", "-baseslot/Star/fireflower" + i })).ToArray()), "baseslot", "Slot0"),
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
         ["dungeonManager.UILevelup"] = () => prefab<UILevelup>("UILevelup"),
         ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
         ["dungeonManager.UITalk"] = () => prefab<UITalk>("UITalk"),
-        ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem"),
-        ["dungeonManager.UIModify"] = () => prefab<UIModify>("UIModify"),
+        ["UITalk.effectinn"] = () => prefab<effectinn>("effectinn", "-obj0", "-obj1", "-obj2"),
+        ["UITalk.effectretire"] = () => prefab<effectretire>("effectretire", "-burstobj"),
+        ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem", itemscreen()),
+        ["dungeonManager.UIModify"] = () => prefab<UIModify>("UIModify", new[] { "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/Gem:Text", "baseslot/back:Image",
+            "-Effectobj", "-Fireobj", "-Successobj", "-Failobj", "-buttonmodify2" }.Concat(Enumerable.Range(0, 10).Select(i => "baseslot/Star" + i + ":Text")).Concat(iteminfo("Name")).ToArray()),
         ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill"),
         ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
@@ -32,7 +37,7 @@ public static class Scenes
         ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding"),
         ["dungeonManager.UIDungeonName"] = () => prefab<UIDungeonName>("UIDungeonName"),
         ["dungeonManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
-        ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp"),
+        ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp", "baseslot/Text:Text"),
         ["dungeonManager.UIReview"] = () => prefab<UIReview>("UIReview"),
         ["dungeonManager.effectdamage"] = () => prefab<effect>("effectdamage"),
         ["dungeonManager.effectskill1"] = () => prefab<effect>("effectskill1"),
@@ -101,6 +106,19 @@ public static class Scenes
         dm.UIMap = prefab<UIMap>("UIMap");
     }
 
+    static GameObject tagged(GameObject go, string tag)
+    {
+        go.tag = tag;
+        return go;
+    }
+
+    // renames a child (a slot the script uses as its first one)
+    static GameObject named(GameObject go, string child, string name)
+    {
+        go.transform.Find(child).name = name;
+        return go;
+    }
+
     static GameObject child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
@@ -126,6 +144,7 @@ public static class Scenes
 
     // an object carrying T, its GameObject fields given children as the scene file would:
     // "field" a bare child, "-field" one that starts hidden, "field:Toggle" one carrying that component
+    // (or several: "field:Text:Outline"), "field/a/b:Text" a child below it, "field0", "field1", ... the items of an array field
     // (built inactive, so that the component comes alive with its fields already set)
     static GameObject prefab<T>(string name, params string[] children) where T : Component
     {
@@ -135,12 +154,45 @@ public static class Scenes
         foreach (string spec in children)
         {
             string[] parts = spec.TrimStart('-').Split(':');
-            GameObject child = Scenes.child(go, parts[0]);
+            string[] path = parts[0].Split('/');
+            GameObject child = go.transform.Find(path[0])?.gameObject;
+            if (child == null) bind(c, path[0], child = Scenes.child(go, path[0]));
+            foreach (string part in path.Skip(1)) child = child.transform.Find(part)?.gameObject ?? Scenes.child(child, part);
             child.SetActive(!spec.StartsWith("-"));
-            if (parts.Length > 1) child.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == parts[1]));
-            field(c, parts[0], child);
+            foreach (string type in parts.Skip(1)) child.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == type));
         }
         go.SetActive(true);
         return go;
+    }
+
+    // a child into its field, or "field0", "field1", ... in order into an array field
+    static void bind(Component c, string name, GameObject child)
+    {
+        FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        if (f != null) { f.SetValue(c, child); return; }
+        string array = name.TrimEnd("0123456789".ToCharArray());
+        field(c, array, ((GameObject[])field(c, array) ?? new GameObject[0]).Append(child).ToArray());
+    }
+
+    // the children of an item's information panel (UIItem and UIModify; the name under "Caption/" in UIItem)
+    static string[] iteminfo(string name)
+    {
+        return new[] { "-infoobj", "infoobj/Icon:Image", "infoobj/Icon/ItemIcon:Image", "infoobj/Icon/Equip", "infoobj/" + name + ":Text:Outline:Outline",
+            "infoobj/Text:Text", "infoobj/ATCapa/Capa1/Capa:Text", "infoobj/ATCapa/Capa1/Updown:Text" }
+            .Concat(Enumerable.Range(0, 3).Select(i => "infoobj/ATCapa/Capa2/CapaCap" + i + "/Capa:Text"))
+            .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "infoobj/DFCapa/CapaCap" + i + ":Text", "infoobj/DFCapa/CapaCap" + i + "/Capa:Text", "infoobj/DFCapa/CapaCap" + i + "/Updown:Text" }))
+            .ToArray();
+    }
+
+    // the UIItem screen: the item slot, the information panel, the buttons of each mode and the modifier lines
+    static string[] itemscreen()
+    {
+        return new[] { "baseslot/Icon:Image", "baseslot/Icon/ItemIcon:Image", "baseslot/Icon/Equip", "baseslot/Name:Text:Outline:Outline",
+            "baseslot/Gold/Gold:Text", "baseslot/Wgt/Wgt:Text", "baseslot/back:Image", "-baseslot/Check", "-numinfo", "numinfo/Text:Text",
+            "-buttonbuy", "-buttonsell", "-buttonuse", "-buttonmodify", "-buttondump", "-buttonarm", "-buttondeposit", "-buttondraw", "-buttonget", "-buttonsort" }
+            .Concat(Enumerable.Range(0, 3).Select(i => "baseslot/ATCapa/CapaCap" + i + "/Capa:Text"))
+            .Concat(Enumerable.Range(0, 4).SelectMany(i => new[] { "baseslot/DFCapa/CapaCap" + i + ":Text", "baseslot/DFCapa/CapaCap" + i + "/Capa:Text" }))
+            .Concat(Enumerable.Range(0, 7).Select(i => "-modifyinfo" + i)).Concat(Enumerable.Range(0, 7).Select(i => "modifyinfo" + i + "/Text:Text"))
+            .Concat(iteminfo("Caption/Name")).ToArray();
     }
 }
