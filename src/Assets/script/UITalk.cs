@@ -30,6 +30,7 @@ public class UITalk : MonoBehaviour {
     [SerializeField] private GameObject effectretire;
 
     private string category;
+    private GameObject innobj;
     private GameObject retireobj;
     private GameObject callobj;
     private string sendmethod;
@@ -63,8 +64,8 @@ public class UITalk : MonoBehaviour {
     }
 
     void Update() {
-        //ダイアログが開いているときは反応しない
-        if (Input.GetKeyDown(KeyCode.Escape) && gameManager.dialog == null) {
+        //ダイアログ・ヘルプが開いているときは反応しない
+        if (Input.GetKeyDown(KeyCode.Escape) && gameManager.dialog == null && GameObject.Find("UIHelp(Clone)") == null) {
             close();
         }
     }
@@ -75,6 +76,7 @@ public class UITalk : MonoBehaviour {
         gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UIPlayer, null);
         gameManager.mainManager.GetComponent<dungeonManager>().isturn = false;
         gameManager.mainManager.GetComponent<dungeonManager>().flagevent = 0;
+        gameManager.deleteUI(innobj);
         gameManager.deleteUI(gameObject);
     }
 
@@ -140,9 +142,9 @@ public class UITalk : MonoBehaviour {
     }
 
     private IEnumerator showInn() {
-        GameObject obj = Instantiate(effectinn);
+        innobj = Instantiate(effectinn);
         yield return new WaitForSeconds(gameManager.getWaitTime(2f));
-        Destroy(obj);
+        gameManager.deleteUI(innobj);
     }
 
     //アビリティを覚える
