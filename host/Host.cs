@@ -94,9 +94,9 @@ public static class Host
         string[] parts = target.Split('.');
         Component c = find(parts[0]) ?? throw new Exception("no live " + parts[0]);
         MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .FirstOrDefault(x => x.Name == parts[1] && x.GetParameters().Length == (arg == null ? 0 : 1))
+            .FirstOrDefault(x => x.Name == parts[1] && x.GetParameters().Count(p => !p.IsOptional) <= (arg == null ? 0 : 1) && x.GetParameters().Length >= (arg == null ? 0 : 1))
             ?? throw new Exception("no method " + target);
-        object[] args = arg == null ? new object[0] : new[] { convert(arg, m.GetParameters()[0].ParameterType) };
+        object[] args = m.GetParameters().Select((p, i) => i == 0 && arg != null ? convert(arg, p.ParameterType) : p.DefaultValue).ToArray();
         object result = m.Invoke(c, args);
         if (result is System.Collections.IEnumerator routine) ((MonoBehaviour)c).StartCoroutine(routine);
     }

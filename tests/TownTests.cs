@@ -66,7 +66,7 @@ public class TownTests : Play
         Run("click UITalk.buy", "click UIItem.touchSlot Slot8", "click UIItem.buy");
         Assert.Equal(480, gameManager.playData.gold);
         Assert.True(Has("ITEM-BLEAD0"));
-        Run("click UIItem.back true", "click UITalk.sell", "click UIItem.touchSlot Slot0", "click UIItem.sell");
+        Run("click UIItem.back", "click UITalk.sell", "click UIItem.touchSlot Slot0", "click UIItem.sell");
         Assert.Equal(484, gameManager.playData.gold);
         Assert.Empty(gameManager.playData.bagitemdata);
         Assert.NotNull(Live<UITalk>());
@@ -81,7 +81,7 @@ public class TownTests : Play
         gameManager.playData.gold = 5000;
         Run("click UITalk.buy", "click UIItem.touchSlot Slot0", "click UIItem.buy", "key Escape");
         Assert.Equal(5000 - ware.getPrice(), gameManager.playData.gold);
-        Run("click UIItem.back true", "click UITalk.sell", "click UIItem.touchSlot Slot0", "click UIItem.sell");
+        Run("click UIItem.back", "click UITalk.sell", "click UIItem.touchSlot Slot0", "click UIItem.sell");
         Assert.Equal(5000 - ware.getPrice() + ware.getSell(gameManager.playData.getHeroData()), gameManager.playData.gold);
         Assert.Empty(gameManager.playData.bagitemdata);
     }
@@ -150,7 +150,7 @@ public class TownTests : Play
         Assert.Equal(1, hero.getAbilityLevel("ABILITY-SLASH"));
         Run("click UIAbility.back", "click UITalk.help", "click UIHelp.touchSlot Slot0");
         Assert.Contains("\"Raise abilities to learn skills.\"", Host.show());
-        Run("click UITalk.retire", "click UIDialog.yes", "wait 8");
+        Run("click UITalk.retire", "wait 8");
         Assert.Equal(0, gameManager.playData.getHeroData().getAbilityNum());
         Assert.True(AtControls());
     }
@@ -171,7 +171,7 @@ public class TownTests : Play
         ItemData knife = Give("KNIFE0");
         gameManager.playData.getHeroData().equipment[0] = knife.getBagID();
         Give("EVENT-KEY0");
-        Run("key Escape", "click UIItem.back true", "click UITalk.sell", "click UIItem.touchSlot Slot0");
+        Run("key Escape", "click UIItem.back", "click UITalk.sell", "click UIItem.touchSlot Slot0");
         Assert.Equal("You cannot sell equipped items.", Dialog());
         Run("key Escape", "click UIItem.touchSlot Slot1");
         Assert.Equal("You cannot sell key items.", Dialog());

@@ -155,15 +155,9 @@ public class UITalk : MonoBehaviour {
         gameManager.deleteUI(gameObject);
     }
 
-    //引退の確認
+    //引退する
     public void retire() {
         soundManager.playSE("click");
-        GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-        dialog.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkretire"), gameObject, "actionRetire", string.Empty, null, true);
-    }
-
-    //引退の演出（終わるとactionResetが呼ばれる）
-    private void actionRetire() {
         retireobj = Instantiate(effectretire);
         retireobj.GetComponent<effectretire>().init(gameObject);
     }
