@@ -11,7 +11,9 @@ public static class Scenes
     public static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
     {
         ["Prefab/System/UIDialog"] = () => prefab<UIDialog>("UIDialog", "-Dialog", "-Getitem"),
-        ["Prefab/System/Curtain"] = () => prefab<curtainManager>("Curtain", "-loadingtext:Text"),
+        ["Prefab/System/Curtain"] = () => tagged(prefab<curtainManager>("Curtain", "-loadingtext:Text"), "Curtain"),
+        ["Prefab/System/Curtain2"] = () => tagged(prefab<curtainManager>("Curtain2", "-loadingtext:Text"), "Curtain"),
+        ["Prefab/MobObj"] = () => mob(),
         ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
@@ -19,22 +21,24 @@ public static class Scenes
         ["dungeonManager.UIAbility"] = () => prefab<UIAbility>("UIAbility"),
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
-        ["dungeonManager.UILevelup"] = () => prefab<UILevelup>("UILevelup"),
+        ["dungeonManager.UILevelup"] = () => each(prefab<UILevelup>("UILevelup", "-buttonokobj"), "levelupbutton", 3, ":Image"),
         ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
         ["dungeonManager.UITalk"] = () => prefab<UITalk>("UITalk"),
         ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem"),
         ["dungeonManager.UIModify"] = () => prefab<UIModify>("UIModify"),
-        ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill"),
+        ["dungeonManager.UISkill"] = () => each(prefab<UISkill>("UISkill", "-buttonuse", "-buttonset", "-Squareobj",
+            "baseslot/Icon:Image", "baseslot/Icon/ctimage", "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/SP/SP:Text", "baseslot/CT/CT:Text",
+            "baseslot/iconequip/icon:Image", "baseslot/back:Image"), "buttonsetskill", 5, "Image:Image"),
         ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
         ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon"),
         ["dungeonManager.UIClear"] = () => prefab<UIClear>("UIClear"),
-        ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding"),
+        ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding", "Cong", "-Roll", "-button"),
         ["dungeonManager.UIDungeonName"] = () => prefab<UIDungeonName>("UIDungeonName"),
         ["dungeonManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
         ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp"),
         ["dungeonManager.UIReview"] = () => prefab<UIReview>("UIReview"),
-        ["dungeonManager.effectdamage"] = () => prefab<effect>("effectdamage"),
+        ["dungeonManager.effectdamage"] = () => damage(),
         ["dungeonManager.effectskill1"] = () => prefab<effect>("effectskill1"),
         ["dungeonManager.effectskill2"] = () => prefab<effect>("effectskill2"),
         ["titleManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
@@ -54,6 +58,9 @@ public static class Scenes
         ["UICloud.ACCESSPASS"] = "accesspass",
         ["UICloud.GAMEID"] = "dungeonrpg",
         ["UICloud.PLAYDATAID"] = "playdata",
+        ["ObjControler.isscreen"] = true,
+        ["endingManager.role"] = new[] { "Game design", "Program", "Art and sound", "Special thanks" },
+        ["endingManager.staff"] = new[] { "The development team", "The development team", "The development team", "You, for playing" },
     };
 
     public static void Build(string scene)
@@ -73,6 +80,10 @@ public static class Scenes
                 break;
             case "Dungeon":
                 dungeon();
+                break;
+            case "Ending":
+                camera();
+                prefab<endingManager>("EndingManager", "fallobj", "congobj:CanvasGroup", "roleobj:CanvasGroup", "nameobj:CanvasGroup");
                 break;
             default:
                 Debug.LogError("no scene " + scene);
@@ -101,6 +112,63 @@ public static class Scenes
         dm.UIMap = prefab<UIMap>("UIMap");
     }
 
+    // a character of the dungeon: ObjControler, the body its model goes into (Action/Float/Body), tagged "Char"
+    static GameObject mob()
+    {
+        GameObject go = tagged(prefab<ObjControler>("MobObj"), "Char");
+        path(go, "Action/Float/Body");
+        return go;
+    }
+
+    // the damage number: effect and the Canvas (Image, Image2, Image3, Text) that showDamage2 finds
+    static GameObject damage()
+    {
+        GameObject go = new GameObject("effectdamage");
+        go.SetActive(false);
+        effect e = go.AddComponent<effect>();
+        path(go, "Canvas:Canvas");
+        field(e, "imageeffect", path(go, "Canvas/Image:Image").GetComponent<UnityEngine.UI.Image>());
+        field(e, "imageeffect2", path(go, "Canvas/Image2:Image").GetComponent<UnityEngine.UI.Image>());
+        field(e, "imageeffect3", path(go, "Canvas/Image3:Image").GetComponent<UnityEngine.UI.Image>());
+        GameObject text = path(go, "Canvas/Text:Text");
+        field(e, "textdamage", text.GetComponent<UnityEngine.UI.Text>());
+        text.SetActive(false);
+        go.SetActive(true);
+        return go;
+    }
+
+    static GameObject tagged(GameObject go, string tag)
+    {
+        go.tag = tag;
+        return go;
+    }
+
+    // the child at that path, made where missing ("" is the object itself), carrying the component after ':'
+    static GameObject path(GameObject go, string spec)
+    {
+        string[] parts = spec.Split(':');
+        foreach (string name in parts[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
+        {
+            Transform t = go.transform.Find(name);
+            go = t != null ? t.gameObject : child(go, name);
+        }
+        if (parts.Length > 1) go.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == parts[1]));
+        return go;
+    }
+
+    // an array field of count children, each with the parts at those paths (a button's Image, ...)
+    static GameObject each(GameObject go, string array, int count, params string[] specs)
+    {
+        GameObject[] items = new GameObject[count];
+        for (int i = 0; i < count; i++)
+        {
+            items[i] = child(go, array + i);
+            foreach (string spec in specs) path(items[i], spec);
+        }
+        field(go.GetComponents<Component>().Last(), array, items);
+        return go;
+    }
+
     static GameObject child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
@@ -125,7 +193,8 @@ public static class Scenes
     }
 
     // an object carrying T, its GameObject fields given children as the scene file would:
-    // "field" a bare child, "-field" one that starts hidden, "field:Toggle" one carrying that component
+    // "field" a bare child, "-field" one that starts hidden, "field:Toggle" one carrying that component,
+    // "field/Name:Text" a part inside it
     // (built inactive, so that the component comes alive with its fields already set)
     static GameObject prefab<T>(string name, params string[] children) where T : Component
     {
@@ -134,11 +203,10 @@ public static class Scenes
         T c = go.AddComponent<T>();
         foreach (string spec in children)
         {
-            string[] parts = spec.TrimStart('-').Split(':');
-            GameObject child = Scenes.child(go, parts[0]);
+            GameObject child = path(go, spec.TrimStart('-'));
             child.SetActive(!spec.StartsWith("-"));
-            if (parts.Length > 1) child.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == parts[1]));
-            field(c, parts[0], child);
+            string top = spec.TrimStart('-').Split(':', '/')[0];
+            field(c, top, go.transform.Find(top).gameObject);
         }
         go.SetActive(true);
         return go;

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class CombatTests : Play
+{
+    static CharData hero => gameManager.playData.getHeroData();
+
+    // a new game whose hero stands on that floor (as a save there would have him), strength str
+    void Enter(string dungeon, int x, int y, int str = 10)
+    {
+        Start();
+        Run("click UITitle.newgame");
+        gameManager.playData.dungeonID = dungeon;
+        hero.setLocationX(x);
+        hero.setLocationY(y);
+        hero.capa1[0] = str;
+        hero.setHp(hero.getMaxHp());
+        Run("click UIStory.skip", "wait 2");
+    }
+
+    // UIPlayer's buttons through the game calls they make (after its merge: Run("click UIPlayer." + button));
+    // "melee", "ranged", "stay", or "step" one tile towards direct; a direct turns the hero first
+    static List<string> Player(string button, int direct = -1)
+    {
+        dungeonManager dm = Live<dungeonManager>();
+        if (direct != -1) hero.setDirect(direct);
+        if (button == "melee") hero.setMeleeAction(1);
+        if (button == "ranged") hero.setIndirectAction(1);
+        if (button == "step")
+        {
+            Vector2 way = gameManager.getDirectway(hero.getDirect());
+            dm.matrixCharObj[hero.getLocationX(), hero.getLocationY()] = null;
+            hero.setLocationX(hero.getLocationX() + (int)way.x);
+            hero.setLocationY(hero.getLocationY() + (int)way.y);
+            dm.matrixCharObj[hero.getLocationX(), hero.getLocationY()] = hero;
+            hero.setAdvance(1);
+        }
+        dm.isturn = true;
+        dm.startTurn();
+        return Run("wait 0.5");
+    }
+
+    // a whole turn of that button
+    static List<string> Turn(string button, int direct = -1)
+    {
+        return Player(button, direct).Concat(Run("wait 3")).ToList();
+    }
+
+    static CharData Foe(string id = null)
+    {
+        return gameManager.playData.activechardata.Skip(1).FirstOrDefault(c => id == null || c.getID() == id);
+    }
+
+    // the direction from the hero to a character next to him, else -1
+    static int Towards(CharData c)
+    {
+        int dx = c.getLocationX() - hero.getLocationX(), dy = c.getLocationY() - hero.getLocationY();
+        if (Math.Max(Math.Abs(dx), Math.Abs(dy)) != 1) return -1;
+        return Enumerable.Range(0, 8).First(d => gameManager.getDirectway(d) == new Vector2(dx, dy));
+    }
+
+    static int Distance(CharData c)
+    {
+        return Math.Max(Math.Abs(c.getLocationX() - hero.getLocationX()), Math.Abs(c.getLocationY() - hero.getLocationY()));
+    }
+
+    // walks towards the nearest enemy until it is that near (where the way is blocked, waits a turn)
+    static CharData Approach(int near)
+    {
+        dungeonManager dm = Live<dungeonManager>();
+        for (int i = 0; i < 40; i++)
+        {
+            CharData foe = gameManager.playData.activechardata.Skip(1).OrderBy(Distance).First();
+            if (Distance(foe) <= near) return foe;
+            Vector2 way = new Vector2(Math.Sign(foe.getLocationX() - hero.getLocationX()), Math.Sign(foe.getLocationY() - hero.getLocationY()));
+            int direct = Enumerable.Range(0, 8).First(d => gameManager.getDirectway(d) == way);
+            bool free = dm.getIsOneStepOkNg(hero, direct, false) == 1 && dm.getMapChar(hero.getLocationX() + (int)way.x, hero.getLocationY() + (int)way.y) == null;
+            Turn(free ? "step" : "stay", direct);
+        }
+        return null;
+    }
+
+    static string Shown(string name)
+    {
+        return Host.all().Where(o => o.name == name).Select(o => o.GetComponent<Text>()?.text).LastOrDefault();
+    }
+
+    [Fact]
+    public void EnemiesOfTheFirstDungeonComeAndAttack()
+    {
+        Enter("Dungeon1-1", -1, -1);
+        Assert.Contains(gameManager.playData.activechardata, c => c.getID() == "Slime0" || c.getID() == "Spider0");
+        Assert.Contains(Host.all(), o => o.name == "Slime" || o.name == "Poison spider");
+        CharData foe = Approach(4);
+        int before = Distance(foe);
+        for (int i = 0; i < 10 && hero.getHp() == hero.getMaxHp(); i++) Turn("stay");
+        Assert.True(Distance(foe) < before);
+        Assert.True(hero.getHp() < hero.getMaxHp());
+        Assert.Contains(gameManager.playData.activechardata.Skip(1), c => Distance(c) <= 2);
+        Assert.Equal(hero.getHp().ToString(), Shown("HP"));
+    }
+
+    [Fact]
+    public void MeleeAndRangedHitWithTheWeaponsAttack()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        CharData boss = Foe("Boss1");
+        Player("melee", 0);
+        Run("wait 0.5");
+        int aftermelee = boss.getHp();
+        Assert.True(aftermelee < boss.getMaxHp());
+        Assert.Equal((boss.getMaxHp() - aftermelee).ToString(), Shown("Text"));
+        Run("wait 3");
+        Turn("ranged");
+        Assert.True(boss.getHp() < aftermelee);
+    }
+
+    [Fact]
+    public void AKillGivesExpGoldADropAndALevel()
+    {
+        gameManager.normaldrop = true;
+        try
+        {
+            Enter("Dungeon1-1", -1, -1);
+            hero.setExp(45);
+            CharData foe = Approach(1);
+            int x = foe.getLocationX(), y = foe.getLocationY();
+            for (int i = 0; i < 10 && foe.getHp() > 0 && Towards(foe) != -1; i++) Turn("melee", Towards(foe));
+            Assert.Equal(0, foe.getHp());
+            Assert.Equal(foe.getGold(), gameManager.playData.gold);
+            Assert.NotNull(gameManager.playData.matrixItemObj[x][y]);
+            Assert.Contains(Host.all(), o => o.name == "DROPITEM(" + x + y + ")");
+            Assert.NotNull(Live<UILevelup>());
+            Run("wait 3", "click UILevelup.buttonok");
+            Assert.Equal(dataManager.findLocalText("selectstatus"), Shown("info"));
+            Run("click UIDialog.yes", "click UILevelup.buttonInt", "click UILevelup.buttonok");
+            Assert.Null(Live<UILevelup>());
+            Assert.Equal(2, hero.getLevel());
+            Assert.Equal(11, hero.getInt());
+            Turn("step", Towards(foe));
+            Assert.Null(gameManager.playData.matrixItemObj[x][y]);
+            Assert.DoesNotContain(Host.all(), o => o.name == "DROPITEM(" + x + y + ")");
+        }
+        finally
+        {
+            gameManager.normaldrop = false;
+        }
+    }
+}
