@@ -14,6 +14,7 @@ public static class Scenes
         ["Prefab/System/Curtain"] = () => tagged(prefab<curtainManager>("Curtain", "-loadingtext:Text"), "Curtain"),
         ["Prefab/System/Curtain2"] = () => tagged(prefab<curtainManager>("Curtain2", "-loadingtext:Text"), "Curtain"),
         ["Prefab/MobObj"] = () => mob(),
+        ["Prefab/Status/POISON"] = () => tagged(new GameObject("POISON"), "StatusEffect"),
         ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),

@@ -150,4 +150,97 @@ public class CombatTests : Play
             gameManager.normaldrop = false;
         }
     }
+
+    [Fact]
+    public void ALearnedSkillIsUsedAndSet()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        hero.abilitydata["ABILITY-HEALING"] = 1;
+        hero.abilitydata["ABILITY-SLASH"] = 1;
+        CharData boss = Foe("Boss1");
+        gameManager.setUI(Live<dungeonManager>().UIStatus);
+        Run("click UIEquipment.skill", "click UISkill.touchSlot Slot1");
+        Assert.Equal("Power slash", Shown("Name"));
+        Run("click UISkill.use", "wait 3");
+        Assert.True(boss.getHp() < boss.getMaxHp());
+        Assert.Equal(90, hero.getSp());
+        Assert.Equal(30, hero.getSkillCT("ASKILL-POWERSLASH"));
+        hero.setSp(5);
+        gameManager.setUI(Live<dungeonManager>().UIStatus);
+        Run("click UIEquipment.skill", "click UISkill.use");
+        Assert.Equal(dataManager.findLocalText("CANTSKILL-SHORTSP"), Shown("text"));
+        gameManager.setUI(Live<dungeonManager>().UISkill).GetComponent<UISkill>().init("SET");
+        Run("click UISkill.touchSlot Slot1", "click UISkill.setskill 2");
+        Assert.Equal("ASKILL-POWERSLASH", hero.skill[2]);
+    }
+
+    static string Icon(int no)
+    {
+        return Host.all().First(o => o.name == "status" + no).GetComponent<Image>().sprite.name;
+    }
+
+    [Fact]
+    public void APoisonBitePoisonsTheHero()
+    {
+        Enter("Dungeon12-1", 15, 19, 40);
+        for (int i = 0; i < 10 && hero.getStatusLevel("POISON") == 0; i++) Turn("stay");
+        Assert.Equal(1, hero.getStatusLevel("POISON"));
+        Assert.Equal("status_poison", Icon(0));
+    }
+
+    // stays until the hero falls and the game over screen has its buttons
+    static void Fall()
+    {
+        hero.setHp(1);
+        for (int i = 0; i < 10 && Live<UIGameover>() == null; i++) Turn("stay");
+        Run("wait 3");
+    }
+
+    [Fact]
+    public void TheFallenHeroAsksForAnAdThatIsNotThereAndGoesHome()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        Fall();
+        Assert.Equal(dataManager.findLocalText("gameover0") + dataManager.findLocalText("gameover1"), Shown("text"));
+        var log = Run("click UIGameover.setmovie", "click UIDialog.yes");
+        Assert.Contains("広告なし: GAMEOVER", log);
+        Assert.Equal(dataManager.findLocalText("errormovie2"), Shown("info"));
+        Run("wait 2");
+        Assert.Null(Live<UIGameover>());
+        Assert.Equal("Town1", gameManager.playData.dungeonID);
+        Assert.Equal("Starting Town", Shown("dname"));
+        Assert.DoesNotContain(Host.all(), o => o.name.StartsWith("Curtain"));
+    }
+
+    [Fact]
+    public void TheBossFallsAndTheFloorIsCleared()
+    {
+        Enter("Dungeon1-3", 15, 19, 30);
+        for (int i = 0; i < 10 && Live<UIClear>() == null; i++) Turn("melee", 0);
+        Assert.Equal(1, gameManager.playData.getEventFlag(null, "BOSS-DUNGEON1"));
+        Assert.Contains(gameManager.playData.bagitemdata, item => item.getItemID() == "EVENT-KEY0");
+        Assert.Contains(gameManager.playData.chestevent, e => e.eventid == "CHEST-BOSS" && e.x == 16 && e.y == 20);
+        Run("wait 3");
+        Assert.Equal("Cave of Beginnings", Shown("text0"));
+        Assert.Equal("Old key", Shown("text2"));
+        Run("click UIClear.button", "wait 3");
+        Assert.Null(Live<UIClear>());
+        Assert.False(Live<dungeonManager>().isturn);
+    }
+
+    [Fact]
+    public void TheLastBossEndsTheGameAndTheCreditsRoll()
+    {
+        Enter("Dungeon12-1", 15, 19, 40);
+        for (int i = 0; i < 10 && Live<UIEnding>() == null; i++) Turn("melee", 0);
+        Assert.NotNull(Live<UIEnding>());
+        Run("wait 40", "click UIEnding.buttonfinish");
+        Assert.NotNull(Live<titleManager>());
+        Assert.Equal(1, gameManager.playData.getEventFlag(null, "BOSS-DUNGEON12"));
+        Start("Ending");
+        Run("wait 15");
+        Assert.Equal("Program", Shown("roletext"));
+        Run("wait 25", "tap");
+        Assert.NotNull(Live<titleManager>());
+    }
 }
