@@ -243,4 +243,98 @@ public class CombatTests : Play
         Run("wait 25", "tap");
         Assert.NotNull(Live<titleManager>());
     }
+
+    static string Bag(string itemid)
+    {
+        ItemData item = dataManager.findItemDB(itemid);
+        item.init(1, 1);
+        return gameManager.playData.addBagItemData(item, true);
+    }
+
+    [Fact]
+    public void BlowsMissLandCriticallyOrAreGuarded()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        hero.capa2[6] = 100;
+        CharData boss = Foe("Boss1");
+        try
+        {
+            gameManager.true_miss = true;
+            Player("melee", 0);
+            Run("wait 0.5");
+            Assert.Equal("miss", Shown("Text"));
+            Assert.Equal(boss.getMaxHp(), boss.getHp());
+            Run("wait 3");
+            gameManager.true_miss = false;
+            Turn("melee");
+            int normal = boss.getMaxHp() - boss.getHp();
+            Assert.Equal(hero.getMaxHp(), hero.getHp());
+            gameManager.true_critical = true;
+            Turn("melee");
+            Assert.True(boss.getMaxHp() - normal - boss.getHp() > normal);
+        }
+        finally
+        {
+            gameManager.true_miss = false;
+            gameManager.true_critical = false;
+        }
+    }
+
+    [Fact]
+    public void ALevelNeedsItsSquareTimesFiftyExp()
+    {
+        Start();
+        gameManager.playData = new PlayData();
+        CharData h = dataManager.findCharDB("Hero");
+        gameManager.playData.activechardata.Add(h);
+        Assert.Equal(50, h.getNextExp());
+        h.capa1[0] = 12;
+        Assert.Equal(450, h.getNextExp());
+        gameManager.playData.maxlevel = 5;
+        Assert.Equal(90, h.getNextExp());
+        h.capa1[0] = 59;
+        Assert.Equal(-1, h.getNextExp());
+    }
+
+    [Fact]
+    public void PoisonHurtsEachTurnNeverKillsAndWearsOff()
+    {
+        Start();
+        Run("click UITitle.newgame");
+        gameManager.playData.setFixEventFlag("BOSS-DUNGEON1", 1);
+        gameManager.playData.dungeonID = "Dungeon1-3";
+        Run("click UIStory.skip", "wait 2");
+        Assert.Single(gameManager.playData.activechardata);
+        hero.setStatus("POISON", 3, 1);
+        for (int i = 0; i < 2; i++)
+        {
+            int hp = hero.getHp();
+            Turn("stay");
+            Assert.InRange(hp - hero.getHp(), 10, 14);
+            Assert.Equal("status_poison", Icon(0));
+        }
+        Turn("stay");
+        Assert.Equal(0, hero.getStatusLevel("POISON"));
+        Assert.Equal("backclear", Icon(0));
+        hero.setStatus("POISON", 3, 1);
+        hero.setHp(5);
+        Turn("stay");
+        Assert.Equal(1, hero.getHp());
+    }
+
+    [Fact]
+    public void TheFallenHeroKeepsHalfHisGoldAndWhatHeWearsOrMustKeep()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        hero.equipment[0] = Bag("SWORD0");
+        Bag("ITEM-RECOVERY0");
+        Bag("EVENT-LAMP0");
+        gameManager.playData.gold = 101;
+        Fall();
+        Run("click UIGameover.gohome", "click UIDialog.yes", "wait 2");
+        Assert.Equal(50, gameManager.playData.gold);
+        Assert.Equal(new[] { "SWORD0", "EVENT-LAMP0" }, gameManager.playData.bagitemdata.Select(item => item.getItemID()));
+        Assert.Equal("Town1", gameManager.playData.dungeonID);
+        Assert.Equal((15, 12, 1), (hero.getLocationX(), hero.getLocationY(), hero.getHp()));
+    }
 }
