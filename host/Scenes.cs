@@ -18,7 +18,7 @@ public static class Scenes
         ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
-        ["dungeonManager.UIPlayer"] = () => prefab<UIPlayer>("UIPlayer"),
+        ["dungeonManager.UIPlayer"] = () => tagged(prefab<UIPlayer>("UIPlayer"), "UI"),
         ["dungeonManager.UIAbility"] = () => prefab<UIAbility>("UIAbility"),
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),

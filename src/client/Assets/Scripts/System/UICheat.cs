@@ -101,6 +101,7 @@ public class UICheat : MonoBehaviour
     {
         soundManager.playSE("cheat");
         gameManager.playData.dungeonID = dungeonidtext.text;
+        gameManager.playData.mapID = string.Empty;
         CharData herodata = gameManager.playData.getHeroData();
         herodata.setLocationX(int.Parse(xtext.text));
         herodata.setLocationY(int.Parse(ytext.text));
