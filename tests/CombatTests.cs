@@ -22,7 +22,7 @@ public class CombatTests : Play
         Run("click UIStory.skip", "wait 2");
     }
 
-    // UIPlayer's buttons through the game calls they make (after its merge: Run("click UIPlayer." + button));
+    // UIPlayer's buttons through the game calls they make (after its merge: the matching "click UIPlayer.<button>");
     // "melee", "ranged", "stay", or "step" one tile towards direct; a direct turns the hero first
     static List<string> Player(string button, int direct = -1)
     {
@@ -128,9 +128,9 @@ public class CombatTests : Play
             Enter("Dungeon1-1", -1, -1);
             hero.setExp(45);
             CharData foe = Approach(1);
-            int x = foe.getLocationX(), y = foe.getLocationY();
             for (int i = 0; i < 10 && foe.getHp() > 0 && Towards(foe) != -1; i++) Turn("melee", Towards(foe));
             Assert.Equal(0, foe.getHp());
+            int x = foe.getLocationX(), y = foe.getLocationY();
             Assert.Equal(foe.getGold(), gameManager.playData.gold);
             Assert.NotNull(gameManager.playData.matrixItemObj[x][y]);
             Assert.Contains(Host.all(), o => o.name == "DROPITEM(" + x + y + ")");
@@ -268,6 +268,7 @@ public class CombatTests : Play
             gameManager.true_miss = false;
             Turn("melee");
             int normal = boss.getMaxHp() - boss.getHp();
+            Assert.Same(boss, hero.getLastattacker());
             Assert.Equal(hero.getMaxHp(), hero.getHp());
             gameManager.true_critical = true;
             Turn("melee");
