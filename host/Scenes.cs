@@ -12,16 +12,19 @@ public static class Scenes
     {
         ["Prefab/System/UIDialog"] = () => prefab<UIDialog>("UIDialog", "-Dialog", "-Getitem"),
         ["Prefab/System/Curtain"] = () => tagged(prefab<curtainManager>("Curtain", "-loadingtext:Text"), "Curtain"),
+        ["Prefab/System/Curtain2"] = () => tagged(prefab<curtainManager>("Curtain2", "-loadingtext:Text"), "Curtain"),
+        ["Prefab/MobObj"] = () => mob(),
+        ["Prefab/Status/POISON"] = () => tagged(new GameObject("POISON"), "StatusEffect"),
         ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
-        ["dungeonManager.UIPlayer"] = () => prefab<UIPlayer>("UIPlayer"),
+        ["dungeonManager.UIPlayer"] = () => tagged(prefab<UIPlayer>("UIPlayer"), "UI"),
         ["dungeonManager.UIAbility"] = () => named(prefab<UIAbility>("UIAbility", new[] { "baseslot/iconequip/icon:Image", "baseslot/Name:Text", "baseslot/icon:Image",
             "baseslot/Nameskill:Text", "baseslot/Text:Text", "baseslot/Gold:Text", "baseslot/back:Image", "-buttonup" }
             .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "baseslot/Star/Star" + i + ":Text", "-baseslot/Star/fireflower" + i })).ToArray()), "baseslot", "Slot0"),
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
-        ["dungeonManager.UILevelup"] = () => prefab<UILevelup>("UILevelup"),
+        ["dungeonManager.UILevelup"] = () => each(prefab<UILevelup>("UILevelup", "-buttonokobj"), "levelupbutton", 3, ":Image"),
         ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
         ["dungeonManager.UITalk"] = () => prefab<UITalk>("UITalk"),
         ["UITalk.effectinn"] = () => prefab<effectinn>("effectinn", "-obj0", "-obj1", "-obj2"),
@@ -29,17 +32,19 @@ public static class Scenes
         ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem", itemscreen()),
         ["dungeonManager.UIModify"] = () => prefab<UIModify>("UIModify", new[] { "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/Gem:Text", "baseslot/back:Image",
             "-Effectobj", "-Fireobj", "-Successobj", "-Failobj", "-buttonmodify2" }.Concat(Enumerable.Range(0, 10).Select(i => "baseslot/Star" + i + ":Text")).Concat(iteminfo("Name")).ToArray()),
-        ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill"),
+        ["dungeonManager.UISkill"] = () => each(prefab<UISkill>("UISkill", "-buttonuse", "-buttonset", "-Squareobj",
+            "baseslot/Icon:Image", "baseslot/Icon/ctimage", "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/SP/SP:Text", "baseslot/CT/CT:Text",
+            "baseslot/iconequip/icon:Image", "baseslot/back:Image"), "buttonsetskill", 5, "Image:Image"),
         ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
         ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon"),
         ["dungeonManager.UIClear"] = () => prefab<UIClear>("UIClear"),
-        ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding"),
+        ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding", "Cong", "-Roll", "-button"),
         ["dungeonManager.UIDungeonName"] = () => prefab<UIDungeonName>("UIDungeonName"),
         ["dungeonManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
         ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp", "baseslot/Text:Text"),
         ["dungeonManager.UIReview"] = () => prefab<UIReview>("UIReview"),
-        ["dungeonManager.effectdamage"] = () => prefab<effect>("effectdamage"),
+        ["dungeonManager.effectdamage"] = () => damage(),
         ["dungeonManager.effectskill1"] = () => prefab<effect>("effectskill1"),
         ["dungeonManager.effectskill2"] = () => prefab<effect>("effectskill2"),
         ["titleManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
@@ -59,6 +64,9 @@ public static class Scenes
         ["UICloud.ACCESSPASS"] = "accesspass",
         ["UICloud.GAMEID"] = "dungeonrpg",
         ["UICloud.PLAYDATAID"] = "playdata",
+        ["ObjControler.isscreen"] = true,
+        ["endingManager.role"] = new[] { "Game design", "Program", "Art and sound", "Special thanks" },
+        ["endingManager.staff"] = new[] { "The development team", "The development team", "The development team", "You, for playing" },
     };
 
     public static void Build(string scene)
@@ -78,6 +86,10 @@ public static class Scenes
                 break;
             case "Dungeon":
                 dungeon();
+                break;
+            case "Ending":
+                camera();
+                prefab<endingManager>("EndingManager", "fallobj", "congobj:CanvasGroup", "roleobj:CanvasGroup", "nameobj:CanvasGroup");
                 break;
             default:
                 Debug.LogError("no scene " + scene);
@@ -106,6 +118,31 @@ public static class Scenes
         dm.UIMap = prefab<UIMap>("UIMap");
     }
 
+    // a character of the dungeon: ObjControler, the body its model goes into (Action/Float/Body), tagged "Char"
+    static GameObject mob()
+    {
+        GameObject go = tagged(prefab<ObjControler>("MobObj"), "Char");
+        path(go, "Action/Float/Body");
+        return go;
+    }
+
+    // the damage number: effect and the Canvas (Image, Image2, Image3, Text) that showDamage2 finds
+    static GameObject damage()
+    {
+        GameObject go = new GameObject("effectdamage");
+        go.SetActive(false);
+        effect e = go.AddComponent<effect>();
+        path(go, "Canvas:Canvas");
+        field(e, "imageeffect", path(go, "Canvas/Image:Image").GetComponent<UnityEngine.UI.Image>());
+        field(e, "imageeffect2", path(go, "Canvas/Image2:Image").GetComponent<UnityEngine.UI.Image>());
+        field(e, "imageeffect3", path(go, "Canvas/Image3:Image").GetComponent<UnityEngine.UI.Image>());
+        GameObject text = path(go, "Canvas/Text:Text");
+        field(e, "textdamage", text.GetComponent<UnityEngine.UI.Text>());
+        text.SetActive(false);
+        go.SetActive(true);
+        return go;
+    }
+
     static GameObject tagged(GameObject go, string tag)
     {
         go.tag = tag;
@@ -116,6 +153,32 @@ public static class Scenes
     static GameObject named(GameObject go, string child, string name)
     {
         go.transform.Find(child).name = name;
+        return go;
+    }
+
+    // the child at that path, made where missing ("" is the object itself), carrying the component after ':'
+    static GameObject path(GameObject go, string spec)
+    {
+        string[] parts = spec.Split(':');
+        foreach (string name in parts[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
+        {
+            Transform t = go.transform.Find(name);
+            go = t != null ? t.gameObject : child(go, name);
+        }
+        if (parts.Length > 1) go.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == parts[1]));
+        return go;
+    }
+
+    // an array field of count children, each with the parts at those paths (a button's Image, ...)
+    static GameObject each(GameObject go, string array, int count, params string[] specs)
+    {
+        GameObject[] items = new GameObject[count];
+        for (int i = 0; i < count; i++)
+        {
+            items[i] = child(go, array + i);
+            foreach (string spec in specs) path(items[i], spec);
+        }
+        field(go.GetComponents<Component>().Last(), array, items);
         return go;
     }
 
