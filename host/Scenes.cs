@@ -11,11 +11,12 @@ public static class Scenes
     public static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
     {
         ["Prefab/System/UIDialog"] = () => prefab<UIDialog>("UIDialog", "-Dialog", "-Getitem"),
-        ["Prefab/System/Curtain"] = () => prefab<curtainManager>("Curtain", "-loadingtext:Text"),
+        ["Prefab/System/Curtain"] = () => tagged("Curtain", prefab<curtainManager>("Curtain", "-loadingtext:Text")),
         ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
-        ["dungeonManager.UIPlayer"] = () => prefab<UIPlayer>("UIPlayer"),
+        ["dungeonManager.UIPlayer"] = () => tagged("UI", prefab<UIPlayer>("UIPlayer")),
+        ["Prefab/MobObj"] = () => { GameObject mob = tagged("Char", prefab<ObjControler>("MobObj")); child(child(child(mob, "Action"), "Float"), "Body"); return mob; },
         ["dungeonManager.UIAbility"] = () => prefab<UIAbility>("UIAbility"),
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
@@ -27,13 +28,14 @@ public static class Scenes
         ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill"),
         ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
-        ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon"),
+        ["dungeonManager.UIDungeon"] = () => parts(prefab<UIDungeon>("UIDungeon", "-baseslot"), "baseslot", "Icon:Image", "Name:Text", "Text:Text", "Star:Text", "back:Image"),
         ["dungeonManager.UIClear"] = () => prefab<UIClear>("UIClear"),
         ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding"),
         ["dungeonManager.UIDungeonName"] = () => prefab<UIDungeonName>("UIDungeonName"),
         ["dungeonManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
         ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp"),
         ["dungeonManager.UIReview"] = () => prefab<UIReview>("UIReview"),
+        ["UIReview.UIReview2obj"] = () => prefab<UIReview2>("UIReview2"),
         ["dungeonManager.effectdamage"] = () => prefab<effect>("effectdamage"),
         ["dungeonManager.effectskill1"] = () => prefab<effect>("effectskill1"),
         ["dungeonManager.effectskill2"] = () => prefab<effect>("effectskill2"),
@@ -99,6 +101,23 @@ public static class Scenes
         dm.herostatus = prefab<statusManager>("herostatus");
         field(dm.herostatus.GetComponent<statusManager>(), "dm", dm);
         dm.UIMap = prefab<UIMap>("UIMap");
+    }
+
+    static GameObject tagged(string tag, GameObject go)
+    {
+        go.tag = tag;
+        return go;
+    }
+
+    // the parts of a prefab's child, each "name:Component", as the prefab file would hold them
+    static GameObject parts(GameObject go, string path, params string[] specs)
+    {
+        foreach (string spec in specs)
+        {
+            string[] p = spec.Split(':');
+            child(go.transform.Find(path).gameObject, p[0]).AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == p[1]));
+        }
+        return go;
     }
 
     static GameObject child(GameObject parent, string name)

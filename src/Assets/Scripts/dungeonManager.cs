@@ -99,6 +99,11 @@ public class dungeonManager : MonoBehaviour {
 		//show map
 		Debug.Log("マッピング表示処理1");
 		this.UIMap.GetComponent<UIMap> ().init (dungeondata);
+
+		//レビュー依頼（起動回数を数え終わっていて、まだ答えていないとき）
+		if (gameManager.systemData.bootnum == 0 && gameManager.systemData.reviewresult == 0) {
+			Instantiate (UIReview);
+		}
 	}
 	
 	// Update is called once per frame
@@ -999,6 +1004,7 @@ public class dungeonManager : MonoBehaviour {
 			//下り階段の生成
 			if (dungeondata.goal == 1) {
 				Vector2 goalpos = setGoalPosition ();
+				Debug.Log ("下り階段:" + goalpos.x + "," + goalpos.y + " 主人公:" + gameManager.playData.getHeroData ().getLocationX () + "," + gameManager.playData.getHeroData ().getLocationY ());
 				EventData tmp = dataManager.findEventDB ("NEXT-FLOOR");
 				tmp.dungeonid = gameManager.playData.dungeonID;
 				tmp.x = (int)goalpos.x;

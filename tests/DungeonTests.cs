@@ -1,0 +1,223 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class DungeonTests : Play
+{
+    static CharData Hero => gameManager.playData.getHeroData();
+    static dungeonManager Dm => gameManager.mainManager.GetComponent<dungeonManager>();
+
+    static string[] Moves(int direct, int times) => Enumerable.Repeat("click UIPlayer.move " + direct, times).ToArray();
+
+    // a new game, the story skipped: the dungeon name in Town1
+    void NewGame()
+    {
+        Start();
+        Run("click UITitle.newgame", "click UIStory.skip", "wait 1");
+    }
+
+    // from the Town1 start (15,12 facing north) to the travel gate at (24,15), through it into the first dungeon
+    void IntoDungeon()
+    {
+        NewGame();
+        Run("tap");
+        Run(Moves(2, 9));
+        Run(Moves(0, 4));
+        Run("click UIPlayer.move 2", "click UIPlayer.action", "click UIDungeon.move", "wait 2", "tap");
+    }
+
+    // puts the floor's stairs one free step from the hero and steps onto them
+    static void StepOntoStairs()
+    {
+        EventData stairs = gameManager.playData.nextevent[0];
+        int d = Enumerable.Range(0, 8).First(i => Dm.getIsOneStepOkNg(Hero, i, true) == 1
+            && Dm.getMapChar(Hero.getLocationX() + (int)gameManager.getDirectway(i).x, Hero.getLocationY() + (int)gameManager.getDirectway(i).y) == null);
+        stairs.x = Hero.getLocationX() + (int)gameManager.getDirectway(d).x;
+        stairs.y = Hero.getLocationY() + (int)gameManager.getDirectway(d).y;
+        Run(Moves(d, Hero.getDirect() == d ? 1 : 2));
+        Run("wait 3");
+    }
+
+    static void Give(string itemid)
+    {
+        ItemData item = dataManager.findItemDB(itemid);
+        item.init(1, 1);
+        gameManager.playData.addBagItemData(item, true);
+    }
+
+    [Fact]
+    public void EnterTownNewAndContinued()
+    {
+        NewGame();
+        Assert.Contains("dname \"Starting Town\"", Host.show());
+        Run("tap");
+        Assert.NotNull(Live<UIPlayer>());
+        Assert.Null(Live<UIDungeonName>());
+        string shown = Host.show();
+        Assert.Contains("HP \"64\"", shown);
+        Assert.Contains("HGR \"100\"", shown);
+        Assert.Contains("Gold \"0\"", shown);
+        Assert.True(gameManager.playData.getMapping("Town1"));
+        Run("click UIPlayer.map");
+        Assert.Contains("dungeonname \"Starting Town\"", Host.show());
+        Run("click UIPlayer.move 0");
+
+        Start();
+        Run("click UITitle.continuegame", "wait 2");
+        Assert.Equal("Town1", gameManager.playData.dungeonID);
+        Assert.Equal(13, Hero.getLocationY());
+        Assert.NotNull(Live<UIPlayer>());
+    }
+
+    [Fact]
+    public void WalkTurnsStepsAndCostsFoodInTheDungeon()
+    {
+        NewGame();
+        Run("tap", "click UIPlayer.move 0");
+        Assert.Equal((15, 13), (Hero.getLocationX(), Hero.getLocationY()));
+        Run("click UIPlayer.move 7");
+        Assert.Equal((7, 15, 13), (Hero.getDirect(), Hero.getLocationX(), Hero.getLocationY()));
+        Run("click UIPlayer.move 7");
+        Assert.Equal((14, 14), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal(gameManager.maxfood, gameManager.playData.getFood());
+
+        IntoDungeon();
+        Assert.Equal("Dungeon1-1", gameManager.playData.dungeonID);
+        gameManager.playData.food = 209;
+        int x = Hero.getLocationX(), y = Hero.getLocationY();
+        int d = Enumerable.Range(0, 8).First(i => Dm.getIsOneStepOkNg(Hero, i, true) == 1);
+        Run(Moves(d, Hero.getDirect() == d ? 1 : 2));
+        Assert.NotEqual((x, y), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal(208, gameManager.playData.getFood());
+        Assert.Contains("\"" + dataManager.findLocalText("HUNGRY1") + "\"", Host.show());
+    }
+
+    [Fact]
+    public void GateStairsAndReturnBell()
+    {
+        IntoDungeon();
+        Assert.Equal("Dungeon1-1", gameManager.playData.dungeonID);
+        Assert.NotNull(Live<UIPlayer>());
+        StepOntoStairs();
+        Assert.Equal("Dungeon1-2", gameManager.playData.dungeonID);
+        Assert.Single(Host.all(), o => o.name == "UIPlayer(Clone)");
+
+        Give("ITEM-RETURNBELL");
+        Run("click UIPlayer.item", "click UIItem.use", "wait 3", "tap");
+        Assert.Equal("Town1", gameManager.playData.dungeonID);
+        Assert.Equal((15, 12), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.NotNull(Live<UIPlayer>());
+    }
+
+    [Fact]
+    public void KeyDoorOpensOnlyWithItsKey()
+    {
+        NewGame();
+        Run("tap");
+        Run(Moves(2, 8));
+        Run(Moves(4, 2));
+        Assert.Equal((22, 11), (Hero.getLocationX(), Hero.getLocationY()));
+        Run("click UIPlayer.action");
+        Assert.Contains("\"It is locked.\"", Host.show());
+        Run("click UIDialog.yes", "click UIPlayer.move 4");
+        Assert.Equal(11, Hero.getLocationY());
+
+        Give("EVENT-KEY0");
+        Run("click UIPlayer.action");
+        Assert.Contains("\"You opened the door with the old key.\"", Host.show());
+        Run("click UIDialog.yes", "click UIPlayer.move 4");
+        Assert.Equal(10, Hero.getLocationY());
+    }
+
+    [Fact]
+    public void SettingsSaveExitAndStatusButton()
+    {
+        NewGame();
+        Run("tap", "click UIPlayer.setting", "click UIMenu.save");
+        Assert.Contains("title \"" + dataManager.findLocalText("savetitle") + "\"", Host.show());
+        Run("click UIDialog.yes", "click UIMenu.changeCamera", "click UIMenu.changeButtontype", "click UIMenu.changeBarposition");
+        Assert.Equal((1, 1, 1), (gameManager.systemData.cameramode, gameManager.systemData.buttontype, gameManager.systemData.barposition));
+        Run("click UIMenu.back", "click UIEquipment.back");
+        Assert.Equal(72f, Live<UIPlayer>().transform.Find("buttonmove").GetComponent<RectTransform>().anchoredPosition.x);
+
+        Hero.setStatus("POISON", 3, 1);
+        Dm.showHeroStatus();
+        Run("wait 1", "click statusManager.buttonstatus 0");
+        Assert.Contains("title \"" + dataManager.findStatusDB("POISON").getName() + "\"", Host.show());
+
+        Run("click UIDialog.yes", "click UIPlayer.setting", "click UIMenu.exit", "wait 1");
+        Assert.NotNull(Live<UITitle>());
+        Assert.Equal(1, gameManager.systemData.barposition);
+    }
+
+    [Fact]
+    public void ReviewPromptOnceOnEntry()
+    {
+        var log = Start();
+        Run("click UITitle.newgame", "click UIStory.skip", "wait 1");
+        Assert.NotNull(Live<UIReview>());
+        log = Run("click UIReview.goreview", "click UIReview2.goreview");
+        Assert.Contains(log, l => l.Contains("play.google.com"));
+        Assert.Null(Live<UIReview2>());
+
+        Start();
+        Run("click UITitle.continuegame", "wait 2", "tap");
+        Assert.NotNull(Live<UIPlayer>());
+        Assert.Null(Live<UIReview>());
+    }
+
+    // the rules the walk rests on: walls, the wall event that bounces back, the map's edge, people in the way
+    [Fact]
+    public void BlockedSteps()
+    {
+        NewGame();
+        Run("tap");
+        Run(Moves(6, 10));
+        Assert.Equal(6, Hero.getLocationX());
+        Run(Moves(4, 3));
+        Run("click UIPlayer.move 2", "click UIPlayer.move 2");
+        Assert.Equal((7, 11), (Hero.getLocationX(), Hero.getLocationY()));
+        Run("click UIPlayer.move 4");
+        Assert.Equal((7, 11), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Same(Hero, Dm.matrixCharObj[7, 11]);
+        Assert.Null(Dm.matrixCharObj[7, 10]);
+        Assert.False(Dm.isturn);
+
+        Run(Moves(0, 5));
+        Run("click UIPlayer.move 2", "click UIPlayer.move 2");
+        Assert.Equal((8, 15), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal(-1, Dm.getIsOneStepOkNg(Hero, 2, true));
+        Run("click UIPlayer.action");
+        Assert.NotNull(Live<UITalk>());
+    }
+
+    // food: nothing in town, one a turn in the dungeon, and an empty belly costs HP
+    [Fact]
+    public void FoodRule()
+    {
+        IntoDungeon();
+        gameManager.playData.food = 1;
+        int hp = Hero.getHp();
+        Run("click UIPlayer.attackMelee", "wait 1");
+        Assert.Equal(0, gameManager.playData.getFood());
+        Assert.InRange(hp - Hero.getHp(), Hero.getMaxHp() / 10 * 9 / 10, Hero.getMaxHp() / 10 * 11 / 10 + 1);
+        Assert.Contains("\"" + dataManager.findLocalText("HUNGRY2") + "\"", Host.show());
+    }
+
+    // stairs: a random floor gets stairs on free floor; they lead down to the fixed boss floor
+    [Fact]
+    public void StairsLeadDownToTheBossFloor()
+    {
+        IntoDungeon();
+        EventData stairs = gameManager.playData.nextevent.Single();
+        Assert.Equal(("NEXT", "Dungeon1-2"), (stairs.category, stairs.t_dungeon));
+        Assert.Equal("R", Dm.getMapStatus(stairs.x, stairs.y));
+        StepOntoStairs();
+        Assert.Equal("Dungeon1-3", gameManager.playData.nextevent.Single().t_dungeon);
+        StepOntoStairs();
+        Assert.Equal("Dungeon1-3", gameManager.playData.dungeonID);
+        Assert.Equal((15, 7), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Empty(gameManager.playData.nextevent);
+    }
+}
