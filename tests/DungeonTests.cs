@@ -99,8 +99,11 @@ public class DungeonTests : Play
         IntoDungeon();
         Assert.Equal("Dungeon1-1", gameManager.playData.dungeonID);
         Assert.NotNull(Live<UIPlayer>());
+        Transform mapbase = Dm.UIMap.transform.Find("mapbase");
+        Assert.Equal(1, mapbase.childCount);
         StepOntoStairs();
         Assert.Equal("Dungeon1-2", gameManager.playData.dungeonID);
+        Assert.Equal(2, mapbase.childCount);
         Assert.Single(Host.all(), o => o.name == "UIPlayer(Clone)");
 
         Give("ITEM-RETURNBELL");
