@@ -208,6 +208,22 @@ public class DungeonTests : Play
         Assert.Contains("\"" + dataManager.findLocalText("HUNGRY2") + "\"", Host.show());
     }
 
+    // the attack buttons: the hero's action for the turn, its CT on the button, no second shot before the CT runs out
+    [Fact]
+    public void AttackButtonsStartTheTurn()
+    {
+        IntoDungeon();
+        int food = gameManager.playData.getFood();
+        Run("click UIPlayer.attackIndirect", "wait 1");
+        Assert.Equal(food - 1, gameManager.playData.getFood());
+        Assert.Contains("indirectct \"20\"", Host.show());
+        Run("click UIPlayer.attackIndirect", "wait 1");
+        Assert.Equal(food - 1, gameManager.playData.getFood());
+        Run("click UIPlayer.attackMelee", "wait 1");
+        Assert.Equal(food - 2, gameManager.playData.getFood());
+        Assert.Contains("indirectct \"10\"", Host.show());
+    }
+
     // stairs: a random floor gets stairs on free floor; they lead down to the fixed boss floor
     [Fact]
     public void StairsLeadDownToTheBossFloor()
