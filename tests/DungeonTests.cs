@@ -176,12 +176,13 @@ public class DungeonTests : Play
     {
         NewGame();
         Run("tap");
-        Run(Moves(6, 10));
-        Assert.Equal(6, Hero.getLocationX());
+        Run(Moves(6, 11));
+        Assert.Equal((6, 12), (Hero.getLocationX(), Hero.getLocationY()));
         Run(Moves(4, 3));
-        Run("click UIPlayer.move 2", "click UIPlayer.move 2");
-        Assert.Equal((7, 11), (Hero.getLocationX(), Hero.getLocationY()));
-        Run("click UIPlayer.move 4");
+        Assert.Equal((6, 11), (Hero.getLocationX(), Hero.getLocationY()));
+        Run("click UIPlayer.move 2", "click UIPlayer.move 2", "click UIPlayer.move 4");
+        var log = Run("click UIPlayer.move 4");
+        Assert.Contains("移動:7,10", log);
         Assert.Equal((7, 11), (Hero.getLocationX(), Hero.getLocationY()));
         Assert.Same(Hero, Dm.matrixCharObj[7, 11]);
         Assert.Null(Dm.matrixCharObj[7, 10]);
