@@ -182,7 +182,7 @@ public class DungeonTests : Play
         Assert.Equal((6, 11), (Hero.getLocationX(), Hero.getLocationY()));
         Run("click UIPlayer.move 2", "click UIPlayer.move 2", "click UIPlayer.move 4");
         var log = Run("click UIPlayer.move 4");
-        Assert.Contains("移動:7,10", log);
+        Assert.Equal(new[] { "移動:7,10", "移動:7,11" }, log.Where(l => l.StartsWith("移動")));
         Assert.Equal((7, 11), (Hero.getLocationX(), Hero.getLocationY()));
         Assert.Same(Hero, Dm.matrixCharObj[7, 11]);
         Assert.Null(Dm.matrixCharObj[7, 10]);

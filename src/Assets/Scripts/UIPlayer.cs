@@ -63,7 +63,6 @@ public class UIPlayer : MonoBehaviour {
 		if (dm.getIsOneStepOkNg (hero, direct, true) < 1 || dm.getMapChar (x, y) != null) {
 			return;
 		}
-		Debug.Log ("移動:" + x + "," + y);
 		beforex = hero.getLocationX ();
 		beforey = hero.getLocationY ();
 		setLocation (hero, x, y);
@@ -77,6 +76,7 @@ public class UIPlayer : MonoBehaviour {
 		hero.setLocationX (x);
 		hero.setLocationY (y);
 		dm.matrixCharObj [x, y] = hero;
+		Debug.Log ("移動:" + x + "," + y);
 	}
 
 	private void startTurn() {
