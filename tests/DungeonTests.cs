@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class DungeonTests : Play
@@ -27,12 +26,15 @@ public class DungeonTests : Play
         Run("click UIPlayer.move 2", "click UIPlayer.action", "click UIDungeon.move", "wait 2", "tap");
     }
 
+    // a direction the hero can step to
+    static int FreeDirection() => Enumerable.Range(0, 8).First(i => Dm.getIsOneStepOkNg(Hero, i, true) == 1
+        && Dm.getMapChar(Hero.getLocationX() + (int)gameManager.getDirectway(i).x, Hero.getLocationY() + (int)gameManager.getDirectway(i).y) == null);
+
     // puts the floor's stairs one free step from the hero and steps onto them
     static void StepOntoStairs()
     {
         EventData stairs = gameManager.playData.nextevent[0];
-        int d = Enumerable.Range(0, 8).First(i => Dm.getIsOneStepOkNg(Hero, i, true) == 1
-            && Dm.getMapChar(Hero.getLocationX() + (int)gameManager.getDirectway(i).x, Hero.getLocationY() + (int)gameManager.getDirectway(i).y) == null);
+        int d = FreeDirection();
         stairs.x = Hero.getLocationX() + (int)gameManager.getDirectway(d).x;
         stairs.y = Hero.getLocationY() + (int)gameManager.getDirectway(d).y;
         Run(Moves(d, Hero.getDirect() == d ? 1 : 2));
@@ -50,7 +52,8 @@ public class DungeonTests : Play
     public void EnterTownNewAndContinued()
     {
         NewGame();
-        Assert.Contains("dname \"Starting Town\"", Host.show());
+        string town = dataManager.findDungeonDB("Town1").getName();
+        Assert.Contains("dname \"" + town + "\"", Host.show());
         Run("tap");
         Assert.NotNull(Live<UIPlayer>());
         Assert.Null(Live<UIDungeonName>());
@@ -60,7 +63,7 @@ public class DungeonTests : Play
         Assert.Contains("Gold \"0\"", shown);
         Assert.True(gameManager.playData.getMapping("Town1"));
         Run("click UIPlayer.map");
-        Assert.Contains("dungeonname \"Starting Town\"", Host.show());
+        Assert.Contains("dungeonname \"" + town + "\"", Host.show());
         Run("click UIPlayer.move 0");
 
         Start();
@@ -86,7 +89,7 @@ public class DungeonTests : Play
         Assert.Equal("Dungeon1-1", gameManager.playData.dungeonID);
         gameManager.playData.food = 209;
         int x = Hero.getLocationX(), y = Hero.getLocationY();
-        int d = Enumerable.Range(0, 8).First(i => Dm.getIsOneStepOkNg(Hero, i, true) == 1);
+        int d = FreeDirection();
         Run(Moves(d, Hero.getDirect() == d ? 1 : 2));
         Assert.NotEqual((x, y), (Hero.getLocationX(), Hero.getLocationY()));
         Assert.Equal(208, gameManager.playData.getFood());
@@ -121,14 +124,15 @@ public class DungeonTests : Play
         Run(Moves(2, 8));
         Run(Moves(4, 2));
         Assert.Equal((22, 11), (Hero.getLocationX(), Hero.getLocationY()));
+        EventData door = dataManager.findEventDB("TOWN-DOOR1");
         Run("click UIPlayer.action");
-        Assert.Contains("\"It is locked.\"", Host.show());
+        Assert.Contains("\"" + door.comment1[gameManager.systemData.language] + "\"", Host.show());
         Run("click UIDialog.yes", "click UIPlayer.move 4");
         Assert.Equal(11, Hero.getLocationY());
 
         Give("EVENT-KEY0");
         Run("click UIPlayer.action");
-        Assert.Contains("\"You opened the door with the old key.\"", Host.show());
+        Assert.Contains("\"" + door.comment2[gameManager.systemData.language] + "\"", Host.show());
         Run("click UIDialog.yes", "click UIPlayer.move 4");
         Assert.Equal(10, Hero.getLocationY());
     }
