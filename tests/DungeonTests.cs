@@ -206,10 +206,10 @@ public class DungeonTests : Play
     {
         IntoDungeon();
         gameManager.playData.food = 1;
-        int hp = Hero.getHp();
+        int hp = Hero.getHp();   // a tenth of the max HP for hunger, less the turn's recovery
         Run("click UIPlayer.attackMelee", "wait 1");
         Assert.Equal(0, gameManager.playData.getFood());
-        Assert.InRange(hp - Hero.getHp(), Hero.getMaxHp() / 10 * 9 / 10, Hero.getMaxHp() / 10 * 11 / 10 + 1);
+        Assert.InRange(hp - Hero.getHp(), Hero.getMaxHp() / 10 * 9 / 10 - 1, Hero.getMaxHp() / 10 * 11 / 10);
         Assert.Contains("\"" + dataManager.findLocalText("HUNGRY2") + "\"", Host.show());
     }
 
