@@ -22,6 +22,15 @@ public static class Scenes
         ["dungeonManager.UIAbility"] = () => named(prefab<UIAbility>("UIAbility", new[] { "baseslot/iconequip/icon:Image", "baseslot/Name:Text", "baseslot/icon:Image",
             "baseslot/Nameskill:Text", "baseslot/Text:Text", "baseslot/Gold:Text", "baseslot/back:Image", "-buttonup" }
             .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "baseslot/Star/Star" + i + ":Text", "-baseslot/Star/fireflower" + i })).ToArray()), "baseslot", "Slot0"),
+        ["Prefab/MapObject/TownWall0"] = () => tagged(new GameObject("TownWall0"), "Wall"),
+        ["Prefab/MapObject/TownGround0"] = () => tagged(new GameObject("TownGround0"), "Wall"),
+        ["Prefab/MapObject/DungeonWall0"] = () => tagged(new GameObject("DungeonWall0"), "Wall"),
+        ["Prefab/MapObject/DungeonFloor0"] = () => tagged(new GameObject("DungeonFloor0"), "Wall"),
+        ["Prefab/Event/Gate"] = () => tagged(new GameObject("Gate"), "Wall"),
+        ["Prefab/Event/Fence"] = () => tagged(new GameObject("Fence"), "Wall"),
+        ["Prefab/Door"] = () => tagged(new GameObject("Door"), "Wall"),
+        ["Prefab/Event/Stairs"] = () => tagged(new GameObject("Stairs"), "Wall"),
+        ["Prefab/Event/Exit"] = () => tagged(new GameObject("Exit"), "Wall"),
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
         ["dungeonManager.UILevelup"] = () => each(prefab<UILevelup>("UILevelup", "-buttonokobj"), "levelupbutton", 3, ":Image"),
@@ -37,13 +46,15 @@ public static class Scenes
             "baseslot/iconequip/icon:Image", "baseslot/back:Image"), "buttonsetskill", 5, "Image:Image"),
         ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
-        ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon"),
+        ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon", "-baseslot", "baseslot/Icon:Image", "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/Star:Text", "baseslot/back:Image"),
         ["dungeonManager.UIClear"] = () => prefab<UIClear>("UIClear"),
         ["dungeonManager.UIEnding"] = () => prefab<UIEnding>("UIEnding", "Cong", "-Roll", "-button"),
         ["dungeonManager.UIDungeonName"] = () => prefab<UIDungeonName>("UIDungeonName"),
         ["dungeonManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
         ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp", "baseslot/Text:Text"),
+        ["UIMap.mapimage"] = () => tile("mapimage", "Image:Image", "Image/Up:Image", "Image/Right:Image", "Image/Down:Image", "Image/Left:Image", "Image/Flag:Image", "Image/Boss:Image"),
         ["dungeonManager.UIReview"] = () => prefab<UIReview>("UIReview"),
+        ["UIReview.UIReview2obj"] = () => prefab<UIReview2>("UIReview2"),
         ["dungeonManager.effectdamage"] = () => damage(),
         ["dungeonManager.effectskill1"] = () => prefab<effect>("effectskill1"),
         ["dungeonManager.effectskill2"] = () => prefab<effect>("effectskill2"),
@@ -146,6 +157,14 @@ public static class Scenes
     static GameObject tagged(GameObject go, string tag)
     {
         go.tag = tag;
+        return go;
+    }
+
+    // a plain object with the parts at those paths
+    static GameObject tile(string name, params string[] specs)
+    {
+        GameObject go = new GameObject(name);
+        foreach (string spec in specs) path(go, spec);
         return go;
     }
 
