@@ -17,15 +17,30 @@ public static class Scenes
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
         ["dungeonManager.UIPlayer"] = () => prefab<UIPlayer>("UIPlayer"),
         ["dungeonManager.UIAbility"] = () => prefab<UIAbility>("UIAbility"),
-        ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
+        ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility", new[] { "baseslot/Name:Text", "baseslot/icon:Image", "baseslot/Star:Text" }
+            .Concat(each(5, "baseslot/Cap{0}:Text", "baseslot/Text{0}:Text")).ToArray()),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
         ["dungeonManager.UILevelup"] = () => prefab<UILevelup>("UILevelup"),
         ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
         ["dungeonManager.UITalk"] = () => prefab<UITalk>("UITalk"),
-        ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem"),
+        ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem", new[] { "-buttonbuy", "-buttonsell", "-buttonuse", "-buttonmodify", "-buttondump", "-buttonarm",
+            "-buttondeposit", "-buttondraw", "-buttonget", "-buttonsort", "-numinfo", "numinfo/Text:Text", "infoobj/Icon:Image", "infoobj/Icon/ItemIcon:Image", "infoobj/Icon/Equip",
+            "infoobj/Caption/Name:Text,Outline,Outline", "infoobj/Text:Text", "infoobj/ATCapa/Capa1/Capa:Text", "infoobj/ATCapa/Capa1/Updown:Text" }
+            .Concat(each(3, "infoobj/ATCapa/Capa2/CapaCap{0}/Capa:Text"))
+            .Concat(each(5, "infoobj/DFCapa/CapaCap{0}:Text", "infoobj/DFCapa/CapaCap{0}/Capa:Text", "infoobj/DFCapa/CapaCap{0}/Updown:Text"))
+            .Concat(each(7, "modifyinfo{0}/Text:Text")).ToArray()),
+        ["UIItem.baseslot"] = () => nodes(new GameObject("Slot"), new[] { "back:Image", "Check", "Icon:Image", "Icon/ItemIcon:Image", "Icon/Equip", "Name:Text,Outline,Outline",
+            "Gold/Gold:Text", "Wgt/Wgt:Text" }
+            .Concat(each(3, "ATCapa/CapaCap{0}/Capa:Text"))
+            .Concat(each(4, "DFCapa/CapaCap{0}:Text", "DFCapa/CapaCap{0}/Capa:Text")).ToArray()),
+        ["Prefab/Event/Chest0"] = () => prefab<Animator>("Chest0"),
+        ["Prefab/Event/Chest1"] = () => prefab<Animator>("Chest1"),
+        ["Prefab/Event/Chest3"] = () => prefab<Animator>("Chest3"),
         ["dungeonManager.UIModify"] = () => prefab<UIModify>("UIModify"),
-        ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill"),
-        ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
+        ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill", new[] { "-buttonuse", "-buttonset", "baseslot/back:Image", "baseslot/Icon:Image", "baseslot/Icon/ctimage",
+            "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/SP/SP:Text", "baseslot/CT/CT:Text", "baseslot/iconequip", "baseslot/iconequip/icon:Image" }
+            .Concat(each(5, "buttonsetskill{0}/Image:Image")).ToArray()),
+        ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus", new[] { "-clearnum" }.Concat(each(5, "equipslot{0}/Image:Image")).ToArray()),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
         ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon"),
         ["dungeonManager.UIClear"] = () => prefab<UIClear>("UIClear"),
@@ -34,6 +49,7 @@ public static class Scenes
         ["dungeonManager.UICheat"] = () => prefab<UICheat>("UICheat", "-cheat", "noupdata:Toggle", "teamnoinaction:Toggle"),
         ["dungeonManager.UIHelp"] = () => prefab<UIHelp>("UIHelp"),
         ["dungeonManager.UIReview"] = () => prefab<UIReview>("UIReview"),
+        ["Prefab/MobObj"] = () => prefab<ObjControler>("MobObj", "Action/Float/Body"),
         ["dungeonManager.effectdamage"] = () => prefab<effect>("effectdamage"),
         ["dungeonManager.effectskill1"] = () => prefab<effect>("effectskill1"),
         ["dungeonManager.effectskill2"] = () => prefab<effect>("effectskill2"),
@@ -108,12 +124,12 @@ public static class Scenes
         return go;
     }
 
-    // reads or sets a serialized field, private ones too
+    // reads or sets a serialized field, private ones too (a child that is no field's is only a child)
     static object field(object c, string name, object value = null)
     {
         FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (value != null) f.SetValue(c, value);
-        return f.GetValue(c);
+        if (value != null) f?.SetValue(c, value);
+        return f?.GetValue(c);
     }
 
     static GameObject camera()
@@ -125,22 +141,44 @@ public static class Scenes
     }
 
     // an object carrying T, its GameObject fields given children as the scene file would:
-    // "field" a bare child, "-field" one that starts hidden, "field:Toggle" one carrying that component
+    // "field" a bare child, "-field" one that starts hidden, "field:Toggle" one carrying that component,
+    // "field/child:Text,Outline" a child inside it with those components, "slots3/Image:Image" the element 3 of the array field slots
     // (built inactive, so that the component comes alive with its fields already set)
     static GameObject prefab<T>(string name, params string[] children) where T : Component
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
         T c = go.AddComponent<T>();
-        foreach (string spec in children)
+        foreach (string spec in children) node(go, spec);
+        foreach (var group in go.transform.Cast<Transform>().GroupBy(t => t.name.TrimEnd("0123456789".ToCharArray())))
         {
-            string[] parts = spec.TrimStart('-').Split(':');
-            GameObject child = Scenes.child(go, parts[0]);
-            child.SetActive(!spec.StartsWith("-"));
-            if (parts.Length > 1) child.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == parts[1]));
-            field(c, parts[0], child);
+            FieldInfo array = typeof(T).GetField(group.Key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (array != null && array.FieldType == typeof(GameObject[])) array.SetValue(c, group.Select(t => t.gameObject).ToArray());
+            else foreach (Transform t in group) field(c, t.name, t.gameObject);
         }
         go.SetActive(true);
         return go;
+    }
+
+    // the child at the spec's path, found or made, shown or hidden ("-"), carrying the components after ":"
+    static GameObject node(GameObject go, string spec)
+    {
+        string[] parts = spec.TrimStart('-').Split(':');
+        foreach (string name in parts[0].Split('/')) go = go.transform.Find(name)?.gameObject ?? child(go, name);
+        go.SetActive(!spec.StartsWith("-"));
+        if (parts.Length > 1) foreach (string type in parts[1].Split(',')) go.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == type));
+        return go;
+    }
+
+    static GameObject nodes(GameObject go, params string[] specs)
+    {
+        foreach (string spec in specs) node(go, spec);
+        return go;
+    }
+
+    // the paths for indexes 0 to n-1
+    static IEnumerable<string> each(int n, params string[] patterns)
+    {
+        return Enumerable.Range(0, n).SelectMany(i => patterns.Select(p => string.Format(p, i)));
     }
 }

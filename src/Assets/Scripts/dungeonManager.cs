@@ -1417,7 +1417,6 @@ public class dungeonManager : MonoBehaviour {
 					GameObject eventobj = null;
 					if (data.obj != string.Empty){
 						if (Resources.Load<GameObject> ("Prefab/" + data.obj) != null) {
-							data.setInstObj (eventobj);
 							if (data.category == "CHESTRANDOM" || data.category == "CHESTMOVIE") {
 								eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + data.obj)) as GameObject;
 								eventobj.name = data.obj + "(" + data.eventid + data.chestno + ")";
@@ -1440,6 +1439,7 @@ public class dungeonManager : MonoBehaviour {
 						}
 					}
 					if(eventobj!=null){
+						data.setInstObj (eventobj);
 						if (eventobj.tag == "Wall") {
 							eventobj.transform.parent = DungeonObjBox.transform;
 						}
