@@ -38,6 +38,9 @@ public class ItemTests : Play
 
     static bool Says(string textid) => Live<UIDialog>() != null && Host.show().Contains(dataManager.findLocalText(textid));
 
+    // the live text at the end of that path ("numinfo/Text")
+    static Text Shown(string path) => Host.all().Last(o => ("/" + o.transform.parent?.name + "/" + o.name).EndsWith("/" + path)).GetComponent<Text>();
+
     static bool Has(string itemid) => gameManager.playData.bagitemdata.Any(i => i.getItemID() == itemid);
 
     [Fact]
@@ -88,16 +91,129 @@ public class ItemTests : Play
         EnterDungeon();
         Give("KNIFE0");
         Press("STATUS");
-        string before = Host.show();
+        string before = Shown("meleeat").text;
         Run("click UIEquipment.equip 0");
         Assert.Null(Live<UIEquipment>());
         Run("click UIItem.touchSlot Slot0", "click UIItem.arm");
         Assert.Equal(gameManager.playData.bagitemdata[0].getBagID(), hero.equipment[0]);
         Assert.Contains(Host.all(), o => o.name == "Knife0(Clone)" && o.transform.parent.parent.name == "Hero");
         Run("click UIItem.back true");
-        Assert.NotEqual(before, Host.show());
+        Assert.NotEqual(before, Shown("meleeat").text);
         Run("click UIEquipment.back");
         Assert.Null(Live<UIEquipment>());
         Assert.NotNull(Live<UIPlayer>());
+    }
+
+    [Fact]
+    public void ChestGivesItemsAndAsksWhenLeft()
+    {
+        EnterDungeon();
+        Assert.Equal(12, gameManager.playData.chestdata[0].locklevel);
+        Press("ACTION");
+        Run("wait 4", "click UIItem.get", "click UIItem.touchSlot Slot4", "click UIItem.get");
+        Assert.True(gameManager.playData.gold > 0);
+        Assert.True(Has("ITEM-RETURNBELL"));
+        Run("click UIItem.back true");
+        Assert.True(Says("checkclosechest"));
+        Run("click UIDialog.yes");
+        Assert.Null(Live<UIItem>());
+        Assert.NotNull(Live<UIPlayer>());
+        Assert.Null(gameManager.playData.chestevent[0]);
+    }
+
+    [Fact]
+    public void MovieChestWithoutAdIsLost()
+    {
+        Engine.Seed(7);
+        EnterDungeon();
+        Assert.Equal("CHESTMOVIE", gameManager.playData.chestevent[0].category);
+        Press("ACTION");
+        Assert.True(Says("moviecomment4"));
+        Run("click UIDialog.yes", "wait 3");
+        Assert.True(Says("errormovie1"));
+        Assert.Null(gameManager.playData.chestevent[0]);
+        Assert.Empty(gameManager.playData.bagitemdata);
+    }
+
+    // a chest at the hero's feet, locked beyond the hero's dexterity, with that trap
+    void OpenTrapped(string trap)
+    {
+        Engine.Seed(2);
+        EnterDungeon();
+        ChestData chest = gameManager.playData.chestdata[0];
+        chest.locklevel = 1000;
+        chest.trap = trap;
+        chest.x = hero.getLocationX();
+        chest.y = hero.getLocationY();
+        Press("ACTION");
+        Run("wait 5");
+    }
+
+    [Fact]
+    public void TrapsHitTheHeroBesideTheChest()
+    {
+        OpenTrapped("BOM1");
+        Assert.InRange(hero.getHp(), 32, 34);
+        OpenTrapped("POISON1");
+        Assert.True(hero.getStatusLevel("POISON") > 0);
+        OpenTrapped("MIMIC");
+        Assert.Contains(gameManager.playData.activechardata, c => c.getID() == "Mimic0");
+        int x = hero.getLocationX(), y = hero.getLocationY();
+        OpenTrapped("TELEPORTER");
+        Assert.NotEqual((x, y), (hero.getLocationX(), hero.getLocationY()));
+        Assert.Null(Live<UIItem>());
+        Assert.Empty(gameManager.playData.bagitemdata);
+    }
+
+    [Fact]
+    public void StatusOpensAbilitiesAndSkills()
+    {
+        EnterDungeon();
+        Press("STATUS");
+        Run("click UIEquipment.skill");
+        Assert.True(Says("noskill"));
+        hero.abilitydata["ABILITY-HEALING"] = 1;
+        Run("click UIDialog.yes", "click UIEquipment.ability");
+        Assert.Contains("\"Healing\"", Host.show());
+        Run("click UIGetAbility.back", "click UIEquipment.skill");
+        Assert.Null(Live<UIEquipment>());
+        Assert.Equal(0, gameManager.selectmemberno);
+        Assert.Contains(Host.all(), o => o.name == "Slot0" && o.transform.parent.name == "UISkill(Clone)");
+        Run("click UISkill.back");
+        Assert.NotNull(Live<UIEquipment>());
+    }
+
+    [Fact]
+    public void BagCountsAgainstItsSize()
+    {
+        EnterDungeon();
+        for (int i = 0; i < 30; i++) Give("ITEM-BLEAD0");
+        Press("DUMPMENU");
+        Assert.Equal("30 / 30", Shown("numinfo/Text").text);
+        Assert.Equal(Color.white, Shown("numinfo/Text").color);
+        Give("ITEM-BLEAD0");
+        Run("click UIItem.sortitem1");
+        Assert.Equal("31 / 30", Shown("numinfo/Text").text);
+        Assert.Equal(Color.red, Shown("numinfo/Text").color);
+    }
+
+    [Fact]
+    public void EquipSlotTakesOnlyItsCategory()
+    {
+        EnterDungeon();
+        string knife = Give("KNIFE0").getBagID();
+        Give("SHIELD0");
+        string sword = Give("SWORD0").getBagID();
+        Press("STATUS");
+        Run("click UIEquipment.equip 4");
+        Assert.True(Says("noitem"));
+        Run("click UIDialog.yes", "click UIEquipment.equip 0");
+        Assert.DoesNotContain(Host.all(), o => o.name == "Slot2");
+        Run("click UIItem.touchSlot Slot1", "click UIItem.touchSlot Slot1");
+        Assert.Equal(sword, hero.equipment[0]);
+        Run("click UIItem.touchSlot Slot0", "click UIItem.arm");
+        Assert.Equal(knife, hero.equipment[0]);
+        Run("click UIItem.arm");
+        Assert.Equal("", hero.equipment[0]);
     }
 }
