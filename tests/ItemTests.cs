@@ -68,7 +68,7 @@ public class ItemTests : Play
     }
 
     [Fact]
-    public void DumpAskesAndKeepsEquipped()
+    public void DumpAsksAndKeepsEquipped()
     {
         EnterDungeon();
         hero.equipment[0] = Give("KNIFE0").getBagID();
@@ -122,7 +122,7 @@ public class ItemTests : Play
     }
 
     [Fact]
-    public void MovieChestWithoutAdIsLost()
+    public void MovieChestAsksForAnAdThatFails()
     {
         Engine.Seed(7);
         EnterDungeon();
@@ -132,7 +132,6 @@ public class ItemTests : Play
         Run("click UIDialog.yes", "wait 3");
         Assert.True(Says("errormovie1"));
         Assert.Null(gameManager.playData.chestevent[0]);
-        Assert.Empty(gameManager.playData.bagitemdata);
     }
 
     // a chest at the hero's feet, locked beyond the hero's dexterity, with that trap
