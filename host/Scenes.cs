@@ -31,7 +31,8 @@ public static class Scenes
         ["Prefab/Door"] = () => tagged(new GameObject("Door"), "Wall"),
         ["Prefab/Event/Stairs"] = () => tagged(new GameObject("Stairs"), "Wall"),
         ["Prefab/Event/Exit"] = () => tagged(new GameObject("Exit"), "Wall"),
-        ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility"),
+        ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility", new[] { "baseslot/Name:Text", "baseslot/icon:Image", "baseslot/Star:Text" }
+            .Concat(each(5, "baseslot/Cap{0}:Text", "baseslot/Text{0}:Text")).ToArray()),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
         ["dungeonManager.UILevelup"] = () => each(prefab<UILevelup>("UILevelup", "-buttonokobj"), "levelupbutton", 3, ":Image"),
         ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
@@ -44,7 +45,10 @@ public static class Scenes
         ["dungeonManager.UISkill"] = () => each(prefab<UISkill>("UISkill", "-buttonuse", "-buttonset", "-Squareobj",
             "baseslot/Icon:Image", "baseslot/Icon/ctimage", "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/SP/SP:Text", "baseslot/CT/CT:Text",
             "baseslot/iconequip/icon:Image", "baseslot/back:Image"), "buttonsetskill", 5, "Image:Image"),
-        ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus"),
+        ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus", new[] { "-clearnum" }.Concat(each(5, "equipslot{0}/Image:Image")).ToArray()),
+        ["Prefab/Event/Chest0"] = () => prefab<Animator>("Chest0"),
+        ["Prefab/Event/Chest1"] = () => prefab<Animator>("Chest1"),
+        ["Prefab/Event/Chest3"] = () => prefab<Animator>("Chest3"),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
         ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon", "-baseslot", "baseslot/Icon:Image", "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/Star:Text", "baseslot/back:Image"),
         ["dungeonManager.UIClear"] = () => prefab<UIClear>("UIClear"),
@@ -208,12 +212,12 @@ public static class Scenes
         return go;
     }
 
-    // reads or sets a serialized field, private ones too
+    // reads or sets a serialized field, private ones too (a child that is no field's is only a child)
     static object field(object c, string name, object value = null)
     {
         FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (value != null) f.SetValue(c, value);
-        return f.GetValue(c);
+        if (value != null) f?.SetValue(c, value);
+        return f?.GetValue(c);
     }
 
     static GameObject camera()
@@ -276,5 +280,11 @@ public static class Scenes
             .Concat(Enumerable.Range(0, 4).SelectMany(i => new[] { "baseslot/DFCapa/CapaCap" + i + ":Text", "baseslot/DFCapa/CapaCap" + i + "/Capa:Text" }))
             .Concat(Enumerable.Range(0, 7).Select(i => "-modifyinfo" + i)).Concat(Enumerable.Range(0, 7).Select(i => "modifyinfo" + i + "/Text:Text"))
             .Concat(iteminfo("Caption/Name")).ToArray();
+    }
+
+    // the paths for indexes 0 to n-1
+    static IEnumerable<string> each(int n, params string[] patterns)
+    {
+        return Enumerable.Range(0, n).SelectMany(i => patterns.Select(p => string.Format(p, i)));
     }
 }
