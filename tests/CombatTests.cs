@@ -22,26 +22,20 @@ public class CombatTests : Play
         Run("click UIStory.skip", "wait 2");
     }
 
-    // UIPlayer's buttons through the game calls they make (after its merge: the matching "click UIPlayer.<button>");
-    // "melee", "ranged", "stay", or "step" one tile towards direct; a direct turns the hero first
+    // UIPlayer's buttons: "melee", "ranged", "step" one tile towards direct (a direct turns the hero first);
+    // "stay" lets a turn pass through the game call a turn makes
     static List<string> Player(string button, int direct = -1)
     {
-        dungeonManager dm = Live<dungeonManager>();
-        if (direct != -1) hero.setDirect(direct);
-        if (button == "melee") hero.setMeleeAction(1);
-        if (button == "ranged") hero.setIndirectAction(1);
-        if (button == "step")
+        List<string> log = Live<UIPlayer>() == null ? Run("tap", "wait 1") : new List<string>();
+        if (direct != -1 && direct != hero.getDirect()) log.AddRange(Run("click UIPlayer.move " + direct, "wait 0.5"));
+        if (button == "stay")
         {
-            Vector2 way = gameManager.getDirectway(hero.getDirect());
-            dm.matrixCharObj[hero.getLocationX(), hero.getLocationY()] = null;
-            hero.setLocationX(hero.getLocationX() + (int)way.x);
-            hero.setLocationY(hero.getLocationY() + (int)way.y);
-            dm.matrixCharObj[hero.getLocationX(), hero.getLocationY()] = hero;
-            hero.setAdvance(1);
+            Live<dungeonManager>().isturn = true;
+            Live<dungeonManager>().startTurn();
+            log.AddRange(Run("wait 0.5"));
         }
-        dm.isturn = true;
-        dm.startTurn();
-        return Run("wait 0.5");
+        else log.AddRange(Run(button == "melee" ? "click UIPlayer.attackMelee" : button == "ranged" ? "click UIPlayer.attackIndirect" : "click UIPlayer.move " + hero.getDirect()));
+        return log;
     }
 
     // a whole turn of that button

@@ -19,7 +19,7 @@ public class ItemTests : Play
         Run("wait 3");
     }
 
-    // UIPlayer's buttons until it is merged (then: click UIPlayer.<button>): the bag in a mode, the status screen,
+    // what UIPlayer's buttons open (the bag in a mode, the status screen) and
     // the action button on the chest in front of the hero
     static void Press(string button)
     {
