@@ -100,6 +100,10 @@ public class soundManager : MonoBehaviour {
 
 	//設定の音量（0～1）
 	private static float getVolume(bool forbgm) {
+		//システムデータを読む前（エンディングのシーンから始めた時など）は最大
+		if (gameManager.systemData == null) {
+			return( 1f );
+		}
 		if (forbgm) {
 			return( gameManager.systemData.bgm / 100f );
 		}
