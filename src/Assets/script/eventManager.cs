@@ -412,7 +412,7 @@ public class eventManager : MonoBehaviour {
         if (eventdata.category == "CHESTRANDOM") {
             int num = eventdata.chestno;
             ChestData chestdata = gameManager.playData.chestdata[num];
-            GameObject targetobj = eventdata.getInstObj();
+            GameObject targetobj = GameObject.Find(eventdata.obj + "(" + eventdata.eventid + eventdata.chestno + ")");
             StartCoroutine(gameManager.mainManager.GetComponent<trapManager>().startTrap(chestdata, targetobj, false,string.Empty));
         }
 
@@ -973,7 +973,7 @@ public class eventManager : MonoBehaviour {
     public void adsuccess_chest() {
         int num = drivingevent.chestno;
         ChestData chestdata = gameManager.playData.chestdata[num];
-        GameObject targetobj = drivingevent.getInstObj();
+        GameObject targetobj = GameObject.Find(drivingevent.obj + "(" + drivingevent.eventid + drivingevent.chestno + ")");
         StartCoroutine(gameManager.mainManager.GetComponent<trapManager>().startTrap(chestdata, targetobj, false, string.Empty, true));
     }
 
@@ -1001,7 +1001,7 @@ public class eventManager : MonoBehaviour {
         int num = drivingevent.chestno;
         ChestData chestdata = gameManager.playData.chestdata[num];
         chestdata.trap = "NOMOVIE";//////////////////広告リトライ
-        GameObject targetobj = drivingevent.getInstObj();
+        GameObject targetobj = GameObject.Find(drivingevent.obj + "(" + drivingevent.eventid + drivingevent.chestno + ")");
         StartCoroutine(gameManager.mainManager.GetComponent<trapManager>().startTrap(chestdata, targetobj, false,string.Empty));
     }
 }
