@@ -21,7 +21,7 @@ public static class Scenes
         ["dungeonManager.UIPlayer"] = () => tagged(prefab<UIPlayer>("UIPlayer"), "UI"),
         ["dungeonManager.UIAbility"] = () => named(prefab<UIAbility>("UIAbility", new[] { "baseslot/iconequip/icon:Image", "baseslot/Name:Text", "baseslot/icon:Image",
             "baseslot/Nameskill:Text", "baseslot/Text:Text", "baseslot/Gold:Text", "baseslot/back:Image", "-buttonup" }
-            .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "baseslot/Star/Star" + i + ":Text", "-baseslot/Star/fireflower" + i })).ToArray()), "baseslot", "Slot0"),
+            .Concat(each(5, "baseslot/Star/Star{0}:Text", "-baseslot/Star/fireflower{0}")).ToArray()), "baseslot", "Slot0"),
         ["Prefab/MapObject/TownWall0"] = () => tagged(new GameObject("TownWall0"), "Wall"),
         ["Prefab/MapObject/TownGround0"] = () => tagged(new GameObject("TownGround0"), "Wall"),
         ["Prefab/MapObject/DungeonWall0"] = () => tagged(new GameObject("DungeonWall0"), "Wall"),
@@ -34,17 +34,18 @@ public static class Scenes
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility", new[] { "baseslot/Name:Text", "baseslot/icon:Image", "baseslot/Star:Text" }
             .Concat(each(5, "baseslot/Cap{0}:Text", "baseslot/Text{0}:Text")).ToArray()),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
-        ["dungeonManager.UILevelup"] = () => each(prefab<UILevelup>("UILevelup", "-buttonokobj"), "levelupbutton", 3, ":Image"),
+        ["dungeonManager.UILevelup"] = () => prefab<UILevelup>("UILevelup", new[] { "-buttonokobj" }.Concat(each(3, "levelupbutton{0}:Image")).ToArray()),
         ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
         ["dungeonManager.UITalk"] = () => prefab<UITalk>("UITalk"),
         ["UITalk.effectinn"] = () => prefab<effectinn>("effectinn", "-obj0", "-obj1", "-obj2"),
         ["UITalk.effectretire"] = () => prefab<effectretire>("effectretire", "-burstobj"),
         ["dungeonManager.UIItem"] = () => prefab<UIItem>("UIItem", itemscreen()),
         ["dungeonManager.UIModify"] = () => prefab<UIModify>("UIModify", new[] { "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/Gem:Text", "baseslot/back:Image",
-            "-Effectobj", "-Fireobj", "-Successobj", "-Failobj", "-buttonmodify2" }.Concat(Enumerable.Range(0, 10).Select(i => "baseslot/Star" + i + ":Text")).Concat(iteminfo("Name")).ToArray()),
-        ["dungeonManager.UISkill"] = () => each(prefab<UISkill>("UISkill", "-buttonuse", "-buttonset", "-Squareobj",
+            "-Effectobj", "-Fireobj", "-Successobj", "-Failobj", "-buttonmodify2" }.Concat(each(10, "baseslot/Star{0}:Text")).Concat(iteminfo("Name")).ToArray()),
+        ["dungeonManager.UISkill"] = () => prefab<UISkill>("UISkill", new[] { "-buttonuse", "-buttonset", "-Squareobj",
             "baseslot/Icon:Image", "baseslot/Icon/ctimage", "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/SP/SP:Text", "baseslot/CT/CT:Text",
-            "baseslot/iconequip/icon:Image", "baseslot/back:Image"), "buttonsetskill", 5, "Image:Image"),
+            "baseslot/iconequip/icon:Image", "baseslot/back:Image" }
+            .Concat(each(5, "buttonsetskill{0}/Image:Image")).ToArray()),
         ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus", new[] { "-clearnum" }.Concat(each(5, "equipslot{0}/Image:Image")).ToArray()),
         ["Prefab/Event/Chest0"] = () => prefab<Animator>("Chest0"),
         ["Prefab/Event/Chest1"] = () => prefab<Animator>("Chest1"),
@@ -179,29 +180,16 @@ public static class Scenes
         return go;
     }
 
-    // the child at that path, made where missing ("" is the object itself), carrying the component after ':'
+    // the child at that path, made where missing, carrying the components after ':' ("a/b:Text:Outline")
     static GameObject path(GameObject go, string spec)
     {
         string[] parts = spec.Split(':');
-        foreach (string name in parts[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
+        foreach (string name in parts[0].Split('/'))
         {
             Transform t = go.transform.Find(name);
             go = t != null ? t.gameObject : child(go, name);
         }
-        if (parts.Length > 1) go.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == parts[1]));
-        return go;
-    }
-
-    // an array field of count children, each with the parts at those paths (a button's Image, ...)
-    static GameObject each(GameObject go, string array, int count, params string[] specs)
-    {
-        GameObject[] items = new GameObject[count];
-        for (int i = 0; i < count; i++)
-        {
-            items[i] = child(go, array + i);
-            foreach (string spec in specs) path(items[i], spec);
-        }
-        field(go.GetComponents<Component>().Last(), array, items);
+        foreach (string type in parts.Skip(1)) go.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == type));
         return go;
     }
 
@@ -239,13 +227,9 @@ public static class Scenes
         T c = go.AddComponent<T>();
         foreach (string spec in children)
         {
-            string[] parts = spec.TrimStart('-').Split(':');
-            string[] path = parts[0].Split('/');
-            GameObject child = go.transform.Find(path[0])?.gameObject;
-            if (child == null) bind(c, path[0], child = Scenes.child(go, path[0]));
-            foreach (string part in path.Skip(1)) child = child.transform.Find(part)?.gameObject ?? Scenes.child(child, part);
-            child.SetActive(!spec.StartsWith("-"));
-            foreach (string type in parts.Skip(1)) child.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == type));
+            string top = spec.TrimStart('-').Split('/', ':')[0];
+            if (go.transform.Find(top) == null) bind(c, top, child(go, top));
+            path(go, spec.TrimStart('-')).SetActive(!spec.StartsWith("-"));
         }
         go.SetActive(true);
         return go;
@@ -265,8 +249,8 @@ public static class Scenes
     {
         return new[] { "-infoobj", "infoobj/Icon:Image", "infoobj/Icon/ItemIcon:Image", "infoobj/Icon/Equip", "infoobj/" + name + ":Text:Outline:Outline",
             "infoobj/Text:Text", "infoobj/ATCapa/Capa1/Capa:Text", "infoobj/ATCapa/Capa1/Updown:Text" }
-            .Concat(Enumerable.Range(0, 3).Select(i => "infoobj/ATCapa/Capa2/CapaCap" + i + "/Capa:Text"))
-            .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "infoobj/DFCapa/CapaCap" + i + ":Text", "infoobj/DFCapa/CapaCap" + i + "/Capa:Text", "infoobj/DFCapa/CapaCap" + i + "/Updown:Text" }))
+            .Concat(each(3, "infoobj/ATCapa/Capa2/CapaCap{0}/Capa:Text"))
+            .Concat(each(5, "infoobj/DFCapa/CapaCap{0}:Text", "infoobj/DFCapa/CapaCap{0}/Capa:Text", "infoobj/DFCapa/CapaCap{0}/Updown:Text"))
             .ToArray();
     }
 
@@ -276,9 +260,9 @@ public static class Scenes
         return new[] { "baseslot/Icon:Image", "baseslot/Icon/ItemIcon:Image", "baseslot/Icon/Equip", "baseslot/Name:Text:Outline:Outline",
             "baseslot/Gold/Gold:Text", "baseslot/Wgt/Wgt:Text", "baseslot/back:Image", "-baseslot/Check", "-numinfo", "numinfo/Text:Text",
             "-buttonbuy", "-buttonsell", "-buttonuse", "-buttonmodify", "-buttondump", "-buttonarm", "-buttondeposit", "-buttondraw", "-buttonget", "-buttonsort" }
-            .Concat(Enumerable.Range(0, 3).Select(i => "baseslot/ATCapa/CapaCap" + i + "/Capa:Text"))
-            .Concat(Enumerable.Range(0, 4).SelectMany(i => new[] { "baseslot/DFCapa/CapaCap" + i + ":Text", "baseslot/DFCapa/CapaCap" + i + "/Capa:Text" }))
-            .Concat(Enumerable.Range(0, 7).Select(i => "-modifyinfo" + i)).Concat(Enumerable.Range(0, 7).Select(i => "modifyinfo" + i + "/Text:Text"))
+            .Concat(each(3, "baseslot/ATCapa/CapaCap{0}/Capa:Text"))
+            .Concat(each(4, "baseslot/DFCapa/CapaCap{0}:Text", "baseslot/DFCapa/CapaCap{0}/Capa:Text"))
+            .Concat(each(7, "-modifyinfo{0}", "modifyinfo{0}/Text:Text"))
             .Concat(iteminfo("Caption/Name")).ToArray();
     }
 
