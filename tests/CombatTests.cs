@@ -7,8 +7,6 @@ using Xunit;
 
 public class CombatTests : Play
 {
-    static CharData hero => gameManager.playData.getHeroData();
-
     // a new game whose hero stands on that floor (as a save there would have him), strength str
     void Enter(string dungeon, int x, int y, int str = 10)
     {

@@ -4,7 +4,6 @@ using Xunit;
 
 public class DungeonTests : Play
 {
-    static CharData Hero => gameManager.playData.getHeroData();
     static dungeonManager Dm => gameManager.mainManager.GetComponent<dungeonManager>();
 
     static string[] Moves(int direct, int times) => Enumerable.Repeat("click UIPlayer.move " + direct, times).ToArray();
@@ -27,25 +26,18 @@ public class DungeonTests : Play
     }
 
     // a direction the hero can step to
-    static int FreeDirection() => Enumerable.Range(0, 8).First(i => Dm.getIsOneStepOkNg(Hero, i, true) == 1
-        && Dm.getMapChar(Hero.getLocationX() + (int)gameManager.getDirectway(i).x, Hero.getLocationY() + (int)gameManager.getDirectway(i).y) == null);
+    static int FreeDirection() => Enumerable.Range(0, 8).First(i => Dm.getIsOneStepOkNg(hero, i, true) == 1
+        && Dm.getMapChar(hero.getLocationX() + (int)gameManager.getDirectway(i).x, hero.getLocationY() + (int)gameManager.getDirectway(i).y) == null);
 
     // puts the floor's stairs one free step from the hero and steps onto them
     static void StepOntoStairs()
     {
         EventData stairs = gameManager.playData.nextevent[0];
         int d = FreeDirection();
-        stairs.x = Hero.getLocationX() + (int)gameManager.getDirectway(d).x;
-        stairs.y = Hero.getLocationY() + (int)gameManager.getDirectway(d).y;
-        Run(Moves(d, Hero.getDirect() == d ? 1 : 2));
+        stairs.x = hero.getLocationX() + (int)gameManager.getDirectway(d).x;
+        stairs.y = hero.getLocationY() + (int)gameManager.getDirectway(d).y;
+        Run(Moves(d, hero.getDirect() == d ? 1 : 2));
         Run("wait 3");
-    }
-
-    static void Give(string itemid)
-    {
-        ItemData item = dataManager.findItemDB(itemid);
-        item.init(1, 1);
-        gameManager.playData.addBagItemData(item, true);
     }
 
     [Fact]
@@ -69,7 +61,7 @@ public class DungeonTests : Play
         Start();
         Run("click UITitle.continuegame", "wait 2");
         Assert.Equal("Town1", gameManager.playData.dungeonID);
-        Assert.Equal(13, Hero.getLocationY());
+        Assert.Equal(13, hero.getLocationY());
         Assert.NotNull(Live<UIPlayer>());
     }
 
@@ -78,20 +70,20 @@ public class DungeonTests : Play
     {
         NewGame();
         Run("tap", "click UIPlayer.move 0");
-        Assert.Equal((15, 13), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((15, 13), (hero.getLocationX(), hero.getLocationY()));
         Run("click UIPlayer.move 7");
-        Assert.Equal((7, 15, 13), (Hero.getDirect(), Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((7, 15, 13), (hero.getDirect(), hero.getLocationX(), hero.getLocationY()));
         Run("click UIPlayer.move 7");
-        Assert.Equal((14, 14), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((14, 14), (hero.getLocationX(), hero.getLocationY()));
         Assert.Equal(gameManager.maxfood, gameManager.playData.getFood());
 
         IntoDungeon();
         Assert.Equal("Dungeon1-1", gameManager.playData.dungeonID);
         gameManager.playData.food = 209;
-        int x = Hero.getLocationX(), y = Hero.getLocationY();
+        int x = hero.getLocationX(), y = hero.getLocationY();
         int d = FreeDirection();
-        Run(Moves(d, Hero.getDirect() == d ? 1 : 2));
-        Assert.NotEqual((x, y), (Hero.getLocationX(), Hero.getLocationY()));
+        Run(Moves(d, hero.getDirect() == d ? 1 : 2));
+        Assert.NotEqual((x, y), (hero.getLocationX(), hero.getLocationY()));
         Assert.Equal(208, gameManager.playData.getFood());
         Assert.Contains("\"" + dataManager.findLocalText("HUNGRY1") + "\"", Host.show());
     }
@@ -112,7 +104,7 @@ public class DungeonTests : Play
         Give("ITEM-RETURNBELL");
         Run("click UIPlayer.item", "click UIItem.use", "wait 3", "tap");
         Assert.Equal("Town1", gameManager.playData.dungeonID);
-        Assert.Equal((15, 12), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((15, 12), (hero.getLocationX(), hero.getLocationY()));
         Assert.NotNull(Live<UIPlayer>());
     }
 
@@ -123,18 +115,18 @@ public class DungeonTests : Play
         Run("tap");
         Run(Moves(2, 8));
         Run(Moves(4, 2));
-        Assert.Equal((22, 11), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((22, 11), (hero.getLocationX(), hero.getLocationY()));
         EventData door = dataManager.findEventDB("TOWN-DOOR1");
         Run("click UIPlayer.action");
         Assert.Contains("\"" + door.comment1[gameManager.systemData.language] + "\"", Host.show());
         Run("click UIDialog.yes", "click UIPlayer.move 4");
-        Assert.Equal(11, Hero.getLocationY());
+        Assert.Equal(11, hero.getLocationY());
 
         Give("EVENT-KEY0");
         Run("click UIPlayer.action");
         Assert.Contains("\"" + door.comment2[gameManager.systemData.language] + "\"", Host.show());
         Run("click UIDialog.yes", "click UIPlayer.move 4");
-        Assert.Equal(10, Hero.getLocationY());
+        Assert.Equal(10, hero.getLocationY());
     }
 
     [Fact]
@@ -148,7 +140,7 @@ public class DungeonTests : Play
         Run("click UIMenu.back", "click UIEquipment.back");
         Assert.Equal(72f, Live<UIPlayer>().transform.Find("buttonmove").GetComponent<RectTransform>().anchoredPosition.x);
 
-        Hero.setStatus("POISON", 3, 1);
+        hero.setStatus("POISON", 3, 1);
         Dm.showHeroStatus();
         Run("wait 1", "click statusManager.buttonstatus 0");
         Assert.Contains("title \"" + dataManager.findStatusDB("POISON").getName() + "\"", Host.show());
@@ -181,21 +173,21 @@ public class DungeonTests : Play
         NewGame();
         Run("tap");
         Run(Moves(6, 11));
-        Assert.Equal((6, 12), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((6, 12), (hero.getLocationX(), hero.getLocationY()));
         Run(Moves(4, 3));
-        Assert.Equal((6, 11), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((6, 11), (hero.getLocationX(), hero.getLocationY()));
         Run("click UIPlayer.move 2", "click UIPlayer.move 2", "click UIPlayer.move 4");
         var log = Run("click UIPlayer.move 4");
         Assert.Equal(new[] { "移動:7,10", "移動:7,11" }, log.Where(l => l.StartsWith("移動")));
-        Assert.Equal((7, 11), (Hero.getLocationX(), Hero.getLocationY()));
-        Assert.Same(Hero, Dm.matrixCharObj[7, 11]);
+        Assert.Equal((7, 11), (hero.getLocationX(), hero.getLocationY()));
+        Assert.Same(hero, Dm.matrixCharObj[7, 11]);
         Assert.Null(Dm.matrixCharObj[7, 10]);
         Assert.False(Dm.isturn);
 
         Run(Moves(0, 5));
         Run("click UIPlayer.move 2", "click UIPlayer.move 2");
-        Assert.Equal((8, 15), (Hero.getLocationX(), Hero.getLocationY()));
-        Assert.Equal(-1, Dm.getIsOneStepOkNg(Hero, 2, true));
+        Assert.Equal((8, 15), (hero.getLocationX(), hero.getLocationY()));
+        Assert.Equal(-1, Dm.getIsOneStepOkNg(hero, 2, true));
         Run("click UIPlayer.action");
         Assert.NotNull(Live<UITalk>());
     }
@@ -206,10 +198,10 @@ public class DungeonTests : Play
     {
         IntoDungeon();
         gameManager.playData.food = 1;
-        int hp = Hero.getHp();   // a tenth of the max HP for hunger, less the turn's recovery
+        int hp = hero.getHp();   // a tenth of the max HP for hunger, less the turn's recovery
         Run("click UIPlayer.attackMelee", "wait 1");
         Assert.Equal(0, gameManager.playData.getFood());
-        Assert.InRange(hp - Hero.getHp(), Hero.getMaxHp() / 10 * 9 / 10 - 1, Hero.getMaxHp() / 10 * 11 / 10);
+        Assert.InRange(hp - hero.getHp(), hero.getMaxHp() / 10 * 9 / 10 - 1, hero.getMaxHp() / 10 * 11 / 10);
         Assert.Contains("\"" + dataManager.findLocalText("HUNGRY2") + "\"", Host.show());
     }
 
@@ -241,7 +233,7 @@ public class DungeonTests : Play
         Assert.Equal("Dungeon1-3", gameManager.playData.nextevent.Single().t_dungeon);
         StepOntoStairs();
         Assert.Equal("Dungeon1-3", gameManager.playData.dungeonID);
-        Assert.Equal((15, 7), (Hero.getLocationX(), Hero.getLocationY()));
+        Assert.Equal((15, 7), (hero.getLocationX(), hero.getLocationY()));
         Assert.Empty(gameManager.playData.nextevent);
     }
 }

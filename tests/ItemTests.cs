@@ -6,7 +6,6 @@ using Xunit;
 public class ItemTests : Play
 {
     static dungeonManager dm => gameManager.mainManager.GetComponent<dungeonManager>();
-    static CharData hero => gameManager.playData.getHeroData();
 
     // a new game, the story skipped, then the travel gate's move (as UIDungeon.move does) into the first dungeon
     void EnterDungeon()
@@ -29,19 +28,10 @@ public class ItemTests : Play
         Run("wait 1");
     }
 
-    static ItemData Give(string itemid)
-    {
-        ItemData item = dataManager.findItemDB(itemid);
-        item.init(1, 1);
-        return gameManager.playData.findBagItemData(gameManager.playData.addBagItemData(item, true));
-    }
-
     static bool Says(string textid) => Live<UIDialog>() != null && Host.show().Contains(dataManager.findLocalText(textid));
 
     // the live text at the end of that path ("numinfo/Text")
     static Text Shown(string path) => Host.all().Last(o => ("/" + o.transform.parent?.name + "/" + o.name).EndsWith("/" + path)).GetComponent<Text>();
-
-    static bool Has(string itemid) => gameManager.playData.bagitemdata.Any(i => i.getItemID() == itemid);
 
     [Fact]
     public void UseRecoveryFoodAndBell()

@@ -36,6 +36,18 @@ public abstract class Play : IDisposable
         return (T)Host.find(typeof(T).Name);
     }
 
+    protected static CharData hero => gameManager.playData.getHeroData();
+
+    // an item put into the bag, as it is there
+    protected static ItemData Give(string itemid)
+    {
+        ItemData item = dataManager.findItemDB(itemid);
+        item.init(1, 1);
+        return gameManager.playData.findBagItemData(gameManager.playData.addBagItemData(item, true));
+    }
+
+    protected static bool Has(string itemid) => gameManager.playData.bagitemdata.Any(i => i.getItemID() == itemid);
+
     public void Dispose()
     {
         File.Delete(prefs);

@@ -19,18 +19,8 @@ public class TownTests : Play
         Run("wait 1");
     }
 
-    static ItemData Give(string itemid)
-    {
-        ItemData item = dataManager.findItemDB(itemid);
-        item.init(1, 1);
-        gameManager.playData.addBagItemData(item, true);
-        return gameManager.playData.bagitemdata.Last();
-    }
-
     // the talk closed and the player's controls back
     static bool AtControls() => Live<UITalk>() == null && GameObject.Find("UIPlayer(Clone)") != null;
-
-    static bool Has(string itemid) => gameManager.playData.bagitemdata.Any(i => i.getItemID() == itemid);
 
     // the text of the newest dialog
     static string Dialog() => Host.all().LastOrDefault(o => o.name == "info" && o.transform.parent.name == "UIDialog(Clone)")?.GetComponent<Text>().text;
