@@ -124,9 +124,7 @@ public static class gameManager {
 		noequipitem = new ItemData[4];
 		for (int i = 0; i < noequipitem.Length; i++) {
 			noequipitem[i] = dataManager.findItemDB("NOEQUIP" + i);
-			if (noequipitem[i] != null) {
-				noequipitem[i].init(1, 1);
-			}
+			noequipitem[i].init(1, 1);
 		}
 	}
 
@@ -139,9 +137,7 @@ public static class gameManager {
 
 	//UIを消す
 	public static void deleteUI(GameObject ui) {
-		if (ui != null) {
-			Object.Destroy(ui);
-		}
+		Object.Destroy(ui);
 	}
 
 	//オートセーブ
@@ -149,9 +145,7 @@ public static class gameManager {
 		if (noupdata) {
 			return;
 		}
-		if (playData != null) {
-			dataManager.SavePlaydata();
-		}
+		dataManager.SavePlaydata();
 	}
 
 	//待ち時間（秒）
