@@ -120,7 +120,7 @@ public class PlayData {
 	//持ち物に加える（複製して入れる） flag:新しいバッグIDを振る
 	public string addBagItemData( ItemData item,bool flag ) {
 		ItemData _item = item.clone();
-		if( flag || _item.getBagID() == null || _item.getBagID() == string.Empty ) {
+		if( flag || _item.getBagID() == string.Empty ) {
 			_item.setBagID( getNewBagID() );
 		}
 		bagitemdata.Add( _item );
@@ -128,7 +128,7 @@ public class PlayData {
 	}
 	//持ち物に加える（そのまま末尾に入れる、バッグIDは変えない）
 	public void addBagItemData2( ItemData item ) {
-		if( item.getBagID() == null || item.getBagID() == string.Empty ) {
+		if( item.getBagID() == string.Empty ) {
 			item.setBagID( getNewBagID() );
 		}
 		bagitemdata.Add( item );
@@ -141,20 +141,18 @@ public class PlayData {
 		string _bagid = item.getBagID();
 		if( !bagitemdata.Remove( item ) ) {
 			for (int i = 0; i < bagitemdata.Count; i++) {
-				if( _bagid != null && _bagid != string.Empty && bagitemdata[i].getBagID() == _bagid ) {
+				if( _bagid != string.Empty && bagitemdata[i].getBagID() == _bagid ) {
 					bagitemdata.RemoveAt( i );
 					break;
 				}
 			}
 		}
 		//持ち物から無くなったものは装備から外す
-		if( _bagid != null && _bagid != string.Empty && findBagItemData( _bagid ) == null ) {
+		if( _bagid != string.Empty && findBagItemData( _bagid ) == null ) {
 			CharData _hero = getHeroData();
-			if( _hero != null && _hero.equipment != null ) {
-				for (int i = 0; i < _hero.equipment.Length; i++) {
-					if( _hero.equipment[i] == _bagid ) {
-						_hero.equipment[i] = string.Empty;
-					}
+			for (int i = 0; i < _hero.equipment.Length; i++) {
+				if( _hero.equipment[i] == _bagid ) {
+					_hero.equipment[i] = string.Empty;
 				}
 			}
 		}
@@ -170,13 +168,10 @@ public class PlayData {
 	}
 	//主人公が装備しているか
 	public bool getIsEquiping( string bagid ) {
-		if( bagid == null || bagid == string.Empty ) {
+		if( bagid == string.Empty ) {
 			return( false );
 		}
 		CharData _hero = getHeroData();
-		if( _hero == null || _hero.equipment == null ) {
-			return( false );
-		}
 		for (int i = 0; i < _hero.equipment.Length; i++) {
 			if( _hero.equipment[i] == bagid ) {
 				return( true );
@@ -256,7 +251,7 @@ public class PlayData {
 	//バッグIDのないアイテムに振る（並べ替えで数字として読むため）
 	private void checkBagID( List<ItemData> itemlist ) {
 		for (int i = 0; i < itemlist.Count; i++) {
-			if( itemlist[i].getBagID() == null || itemlist[i].getBagID() == string.Empty ) {
+			if( itemlist[i].getBagID() == string.Empty ) {
 				itemlist[i].setBagID( getNewBagID() );
 			}
 		}
@@ -287,23 +282,18 @@ public class PlayData {
 	// 自分のフラグがflagと同じ（flagが-1ならフラグに関係なく）、linkflagのイベントがすべて済み、
 	// onitemを持っていて、offitemを持っていない
 	public bool checkEvent( EventData eventdata ) {
-		if( eventdata == null ) {
-			return( false );
-		}
 		if( eventdata.flag != -1 && getEventFlag( null, eventdata.eventid ) != eventdata.flag ) {
 			return( false );
 		}
-		if( eventdata.linkflag != null ) {
-			for (int i = 0; i < eventdata.linkflag.Length; i++) {
-				if( eventdata.linkflag[i] != null && eventdata.linkflag[i] != string.Empty && getEventFlag( null, eventdata.linkflag[i] ) < 1 ) {
-					return( false );
-				}
+		for (int i = 0; i < eventdata.linkflag.Length; i++) {
+			if( eventdata.linkflag[i] != string.Empty && getEventFlag( null, eventdata.linkflag[i] ) < 1 ) {
+				return( false );
 			}
 		}
-		if( eventdata.onitem != null && eventdata.onitem != string.Empty && !hasItem( eventdata.onitem ) ) {
+		if( eventdata.onitem != string.Empty && !hasItem( eventdata.onitem ) ) {
 			return( false );
 		}
-		if( eventdata.offitem != null && eventdata.offitem != string.Empty && hasItem( eventdata.offitem ) ) {
+		if( eventdata.offitem != string.Empty && hasItem( eventdata.offitem ) ) {
 			return( false );
 		}
 		return( true );
@@ -312,9 +302,6 @@ public class PlayData {
 	// フラグを1つ上げる、ただしイベントデータのprogressまで（0:何度でも起きるイベント）
 	// イベントデータにないID（フラグだけのもの）は1つ上げる
 	public void progressEvent( string eventid ) {
-		if( eventid == null || eventid == string.Empty ) {
-			return;
-		}
 		int _flag = getEventFlag( null, eventid );
 		List<EventData> _alldata = JsonMapper.ToObject<List<EventData>>( dataManager.getTextResources("EventData") );
 		bool _isdata = false;
@@ -333,11 +320,8 @@ public class PlayData {
 	}
 	//イベントフラグ（ないときは0） dungeonidは使わない
 	public int getEventFlag( string dungeonid,string eventid ) {
-		if( eventid == null || eventFlag == null ) {
-			return( 0 );
-		}
 		EventFlagData _data = null;
-		if( eventFlag.TryGetValue( eventid, out _data ) && _data != null ) {
+		if( eventFlag.TryGetValue( eventid, out _data ) ) {
 			return( _data.flag );
 		}
 		return( 0 );
@@ -350,14 +334,8 @@ public class PlayData {
 	}
 	//イベントフラグをflagにする
 	public void setFixEventFlag( string eventid,int flag ) {
-		if( eventid == null || eventid == string.Empty ) {
-			return;
-		}
-		if( eventFlag == null ) {
-			eventFlag = new Dictionary<string, EventFlagData>();
-		}
 		EventFlagData _data = null;
-		if( eventFlag.TryGetValue( eventid, out _data ) && _data != null ) {
+		if( eventFlag.TryGetValue( eventid, out _data ) ) {
 			_data.flag = flag;
 		}else {
 			_data = new EventFlagData();
@@ -380,19 +358,10 @@ public class PlayData {
 	//=====================================================================
 	//訪れたことがあるか
 	public bool getMapping( string dungeonid ) {
-		if( automap == null || dungeonid == null ) {
-			return( false );
-		}
 		return( automap.ContainsKey( dungeonid ) );
 	}
 	//訪れたことを記録
 	public void setMapping( string dungeonid ) {
-		if( dungeonid == null ) {
-			return;
-		}
-		if( automap == null ) {
-			automap = new Dictionary<string, string>();
-		}
 		automap[dungeonid] = dungeonid;
 	}
 	public string getDungeonID2() {
