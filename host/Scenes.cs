@@ -49,6 +49,7 @@ public static class Scenes
         ["dungeonManager.UIStatus"] = () => prefab<UIEquipment>("UIStatus", new[] { "-clearnum" }.Concat(each(5, "equipslot{0}/Image:Image")).ToArray()),
         ["Prefab/Event/Chest0"] = () => prefab<Animator>("Chest0"),
         ["Prefab/Event/Chest1"] = () => prefab<Animator>("Chest1"),
+        ["Prefab/Event/Chest2"] = () => prefab<Animator>("Chest2"),
         ["Prefab/Event/Chest3"] = () => prefab<Animator>("Chest3"),
         ["dungeonManager.UIDeposit"] = () => prefab<UIDeposit>("UIDeposit"),
         ["dungeonManager.UIDungeon"] = () => prefab<UIDungeon>("UIDungeon", "-baseslot", "baseslot/Icon:Image", "baseslot/Name:Text", "baseslot/Text:Text", "baseslot/Star:Text", "baseslot/back:Image"),

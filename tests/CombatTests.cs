@@ -218,6 +218,11 @@ public class CombatTests : Play
         Run("click UIClear.button", "wait 3");
         Assert.Null(Live<UIClear>());
         Assert.False(Live<dungeonManager>().isturn);
+        // the boss chest, one step east and north of the hero: its gold and gems
+        int gem = gameManager.playData.gem;
+        Run("click UIPlayer.move 2", "click UIPlayer.move 2", "wait 2", "click UIPlayer.move 0", "click UIPlayer.action", "wait 3");
+        Run("click UIItem.get", "click UIItem.get");
+        Assert.True(gameManager.playData.gem > gem);
     }
 
     [Fact]

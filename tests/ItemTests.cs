@@ -122,6 +122,7 @@ public class ItemTests : Play
         Run("click UIDialog.yes", "wait 3");
         Assert.True(Says("errormovie1"));
         Assert.Null(gameManager.playData.chestevent[0]);
+        Assert.Null(Live<UIItem>());
     }
 
     // a chest at the hero's feet, locked beyond the hero's dexterity, with that trap

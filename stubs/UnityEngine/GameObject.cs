@@ -78,6 +78,7 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             foreach (Component c in components)
                 if (c is T found) return found;
             return default(T);
@@ -210,5 +211,11 @@ namespace UnityEngine
             if (go.tag == tag) found.Add(go);
             foreach (Transform child in go.rect.children) Collect(child.gameObject, tag, found);
         }
+    }
+
+    // what Unity throws where a script still uses a destroyed object
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 }
