@@ -15,16 +15,15 @@ public class ItemTests : Play
         gameManager.playData.dungeonID = "Dungeon1-1";
         gameManager.playData.mapID = string.Empty;
         dm.moveDungeon(true);
-        Run("wait 3");
+        Run("wait 3", "tap", "wait 1");
     }
 
-    // what UIPlayer's buttons open (the bag in a mode, the status screen) and
+    // UIPlayer's buttons (item, dump, equip, status) and
     // the action button on the chest in front of the hero
     static void Press(string button)
     {
-        if (button == "STATUS") gameManager.setUI(dm.UIStatus);
-        else if (button == "ACTION") Live<eventManager>().driveEvent(gameManager.playData.chestevent.First(e => e != null));
-        else gameManager.setUI(dm.UIItem).GetComponent<UIItem>().init(button);
+        if (button == "ACTION") Live<eventManager>().driveEvent(gameManager.playData.chestevent.First(e => e != null));
+        else Run("click UIPlayer." + button);
         Run("wait 1");
     }
 
@@ -43,14 +42,14 @@ public class ItemTests : Play
         Give("KNIFE0");
         hero.setHp(10);
         gameManager.playData.food = 100;
-        Press("USEMENU");
+        Press("item");
         Run("click UIItem.info", "click UIItem.touchSlot Slot0", "wait 2");
         Assert.True(hero.getHp() > 10);
         Assert.False(Has("ITEM-RECOVERY0"));
-        Press("USEMENU");
+        Press("item");
         Run("click UIItem.use", "wait 2");
         Assert.True(gameManager.playData.food > 100);
-        Press("USEMENU");
+        Press("item");
         Run("click UIItem.sortitem1", "click UIItem.use");
         Assert.True(Says("cantuseitem"));
         Run("click UIDialog.yes", "click UIItem.touchSlot Slot1", "click UIItem.use", "wait 5");
@@ -58,12 +57,15 @@ public class ItemTests : Play
     }
 
     [Fact]
-    public void DumpAsksAndKeepsEquipped()
+    public void EquipThenDumpAsksAndKeepsEquipped()
     {
         EnterDungeon();
-        hero.equipment[0] = Give("KNIFE0").getBagID();
+        string knife = Give("KNIFE0").getBagID();
         Give("ITEM-RECOVERY0");
-        Press("DUMPMENU");
+        Press("equip");
+        Run("click UIItem.touchSlot Slot0", "click UIItem.arm", "click UIItem.back true");
+        Assert.Equal(knife, hero.equipment[0]);
+        Press("dump");
         Run("click UIItem.dump");
         Assert.True(Says("noselectdumpitem"));
         Run("click UIDialog.yes", "click UIItem.touchSlot Slot0");
@@ -80,7 +82,7 @@ public class ItemTests : Play
     {
         EnterDungeon();
         Give("KNIFE0");
-        Press("STATUS");
+        Press("status");
         string before = Shown("meleeat").text;
         Run("click UIEquipment.equip 0");
         Assert.Null(Live<UIEquipment>());
@@ -159,7 +161,7 @@ public class ItemTests : Play
     public void StatusOpensAbilitiesAndSkills()
     {
         EnterDungeon();
-        Press("STATUS");
+        Press("status");
         Run("click UIEquipment.skill");
         Assert.True(Says("noskill"));
         hero.abilitydata["ABILITY-HEALING"] = 1;
@@ -178,7 +180,7 @@ public class ItemTests : Play
     {
         EnterDungeon();
         for (int i = 0; i < 30; i++) Give("ITEM-BLEAD0");
-        Press("DUMPMENU");
+        Press("dump");
         Assert.Equal("30 / 30", Shown("numinfo/Text").text);
         Assert.Equal(Color.white, Shown("numinfo/Text").color);
         Give("ITEM-BLEAD0");
@@ -194,10 +196,10 @@ public class ItemTests : Play
         string knife = Give("KNIFE0").getBagID();
         Give("SHIELD0");
         string sword = Give("SWORD0").getBagID();
-        Press("STATUS");
+        Press("status");
         Run("click UIEquipment.equip 4");
         Assert.True(Says("noitem"));
-        Run("click UIDialog.yes", "click UIEquipment.equip 0");
+        Run("click UIDialog.yes", "click UIEquipment.equip 0", "click UIItem.sortitem1");
         Assert.DoesNotContain(Host.all(), o => o.name == "Slot2");
         Run("click UIItem.touchSlot Slot1", "click UIItem.touchSlot Slot1");
         Assert.Equal(sword, hero.equipment[0]);

@@ -135,9 +135,11 @@ public class TownTests : Play
     public void GuildRaisesAbilityShowsHelpAndRetires()
     {
         Talk("TOWN-GUILD");
+        gameManager.playData.gold = 1500;
         Run("click UITalk.ability", "click UIAbility.touchSlot Slot1", "click UIAbility.up");
         CharData hero = gameManager.playData.getHeroData();
         Assert.Equal(1, hero.getAbilityLevel("ABILITY-SLASH"));
+        Assert.Equal(500, gameManager.playData.gold);
         Run("click UIAbility.back", "click UITalk.help", "click UIHelp.touchSlot Slot0");
         Assert.Contains("\"Raise abilities to learn skills.\"", Host.show());
         Run("click UITalk.retire", "wait 8");
@@ -192,18 +194,21 @@ public class TownTests : Play
     {
         Talk("TOWN-GUILD");
         CharData hero = gameManager.playData.getHeroData();
-        AbilityData tier1 = new AbilityData { id = "ABILITY-SLASH", lv = 1 };
-        Assert.Equal(1000, tier1.getNeedGold(hero));
-        hero.abilitydata["ABILITY-SLASH"] = 2;
-        Assert.Equal(30000, tier1.getNeedGold(hero));
-        hero.abilitieddata["ABILITY-SLASH"] = 3;
-        Assert.Equal(3000, tier1.getNeedGold(hero));
-        Run("click UITalk.ability", "click UIAbility.touchSlot Slot1", "click UIAbility.up", "click UIAbility.up", "click UIAbility.up", "click UIAbility.up");
+        gameManager.playData.gold = 1000 + 4999;
+        Run("click UITalk.ability", "click UIAbility.touchSlot Slot1", "click UIAbility.up", "click UIAbility.up");
+        Assert.Equal("Not enough gold.", Dialog());
+        Assert.Equal(1, hero.getAbilityLevel("ABILITY-SLASH"));
+        gameManager.playData.gold = 5000 + 30000 + 100000 + 300000;
+        Run("key Escape", "click UIAbility.up", "click UIAbility.up", "click UIAbility.up", "click UIAbility.up", "click UIAbility.up");
         Assert.Equal(5, hero.getAbilityLevel("ABILITY-SLASH"));
+        Assert.Equal(0, gameManager.playData.gold);
         Assert.Equal("This ability is at its maximum.", Dialog());
-        hero.maxability = 5;
-        Run("key Escape", "click UIAbility.touchSlot Slot0", "click UIAbility.up");
+        gameManager.playData.gold = 5 * (1000 + 5000 + 30000 + 100000 + 300000);
+        Run("key Escape");
+        for (int slot = 2; slot < 6; slot++) Run(new[] { "click UIAbility.touchSlot Slot" + slot }.Concat(Enumerable.Repeat("click UIAbility.up", 5)).ToArray());
+        Run("click UIAbility.touchSlot Slot0", "click UIAbility.up");
         Assert.Equal("You have reached the total ability limit.", Dialog());
+        Assert.Equal(25, hero.getAbilityNum());
         Assert.Equal(0, hero.getAbilityLevel("ABILITY-HEALING"));
     }
 }

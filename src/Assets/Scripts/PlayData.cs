@@ -57,7 +57,7 @@ public class PlayData {
 	public Dictionary<string, EventFlagData> eventFlag = new Dictionary<string, EventFlagData>();
 	public int clearnum;
 	public int maxlevel;
-	public int abilitylevel;
+	public int abilitylevel = 1;		//ギルドに並ぶアビリティの段階
 	public bool isstatustutorial;
 	public DateTime lastgameover;
 	public DateTime datedata;

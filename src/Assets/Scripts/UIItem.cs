@@ -61,6 +61,8 @@ public class UIItem : MonoBehaviour
 
 	private string mode;
 
+	private int equipno;
+
 	private CharData herodata;
 
 	private List<ItemData> itemdata;
@@ -94,6 +96,7 @@ public class UIItem : MonoBehaviour
 	public bool init(string mode, string shopmode = "", List<ItemData> chestdata = null, int equipno = -1)
 	{
 		this.mode = mode;
+		this.equipno = equipno;
 		this.herodata = gameManager.playData.getHeroData();
 		if (mode == "BUY")
 		{
@@ -1285,7 +1288,7 @@ public class UIItem : MonoBehaviour
 				return num;
 			});
 		}
-		this.init(this.mode, string.Empty, null, -1);
+		this.init(this.mode, string.Empty, null, this.equipno);
 		this.showList();
 	}
 }

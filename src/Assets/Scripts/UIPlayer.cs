@@ -120,10 +120,19 @@ public class UIPlayer : MonoBehaviour {
 		}
 	}
 
-	//持ち物
+	//持ち物・捨てる・装備（UIItemの戻るでこのUIを出しなおす）
 	public void item() {
+		openItem ("USEMENU");
+	}
+	public void dump() {
+		openItem ("DUMPMENU");
+	}
+	public void equip() {
+		openItem ("EQUIPMENU");
+	}
+	private void openItem(string mode) {
 		GameObject obj = gameManager.setUI (dm.UIItem);
-		if (obj.GetComponent<UIItem> ().init ("USEMENU")) {
+		if (obj.GetComponent<UIItem> ().init (mode)) {
 			soundManager.playSE ("click");
 			gameManager.deleteUI (gameObject);
 		} else {
