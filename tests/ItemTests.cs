@@ -99,18 +99,30 @@ public class ItemTests : Play
     [Fact]
     public void ChestGivesItemsAndAsksWhenLeft()
     {
+        Engine.Seed(9);
         EnterDungeon();
         Assert.Equal(12, gameManager.playData.chestdata[0].locklevel);
         Press("ACTION");
-        Run("wait 4", "click UIItem.get", "click UIItem.touchSlot Slot4", "click UIItem.get");
+        Run("wait 4", "click UIItem.get", "click UIItem.touchSlot Slot5", "click UIItem.get");
         Assert.True(gameManager.playData.gold > 0);
-        Assert.True(Has("ITEM-RETURNBELL"));
+        Assert.True(Has("ITEM-BLEAD0"));
         Run("click UIItem.back true");
         Assert.True(Says("checkclosechest"));
         Run("click UIDialog.yes");
         Assert.Null(Live<UIItem>());
         Assert.NotNull(Live<UIPlayer>());
         Assert.Null(gameManager.playData.chestevent[0]);
+    }
+
+    // rules: every chest of the shipped dungeons, locked or not, holds something
+    [Fact]
+    public void NoChestIsEmpty()
+    {
+        Start();
+        Run("click UITitle.newgame");
+        foreach (DungeonData d in dataManager.getDungeonDB().Where(d => d.chestmax > 0))
+            for (int i = 0; i < 300; i++)
+                Assert.NotEmpty(dataManager.getChestItem(d.chestlv, d.qualitylv, d.getModifyLevel(), i % 3, i % 3 > 0, false));
     }
 
     [Fact]

@@ -74,6 +74,8 @@ public class TownTests : Play
         Run("click UIItem.back", "click UITalk.sell", "click UIItem.touchSlot Slot0", "click UIItem.sell");
         Assert.Equal(5000 - ware.getPrice() + ware.getSell(gameManager.playData.getHeroData()), gameManager.playData.gold);
         Assert.Empty(gameManager.playData.bagitemdata);
+        Run("click UIItem.back", "click UITalk.help", "click UIHelp.touchSlot Slot0");
+        Assert.Contains("\"The peddler in the maze sells his wares and buys yours.\"", Host.show());
     }
 
     [Fact]
@@ -102,15 +104,14 @@ public class TownTests : Play
         ItemData bow = Give("BOW0");
         bow.quality = 1;
         bow.setRandomModify(1, 3);
-        bow.defmodify = "SWIFT";
         int level = bow.modify[0].level;
         gameManager.playData.gem = 400;
-        Run("click UITalk.modify", "click UIItem.touchSlot Slot0", "click UIItem.modify", "click UIModify.touchSlot Slot1", "click UIModify.modify");
-        Assert.Equal("This effect cannot be modified.", Dialog());
-        Run("key Escape", "click UIModify.touchSlot Slot0", "click UIModify.modify");
+        Run("click UITalk.modify", "click UIItem.touchSlot Slot0", "click UIItem.modify", "click UIModify.touchSlot Slot0", "click UIModify.modify");
         Assert.Equal("Not enough gems.", Dialog());
         gameManager.playData.gem = 400 + level * level * 500;
-        Run("key Escape", "click UIModify.modify", "wait 6");
+        Run("key Escape", "click UIModify.touchSlot Slot1", "click UIModify.modify");
+        Assert.Equal("This effect cannot be modified.", Dialog());
+        Run("key Escape", "click UIModify.touchSlot Slot0", "click UIModify.modify", "wait 6");
         Assert.Equal(400, gameManager.playData.gem);
         Assert.Contains("\"Lv " + bow.modify[0].level + "\"", Host.show());
     }
