@@ -15,10 +15,11 @@ public static class Scenes
         ["Prefab/System/Curtain2"] = () => tagged(prefab<curtainManager>("Curtain2", "-loadingtext:Text"), "Curtain"),
         ["Prefab/MobObj"] = () => mob(),
         ["Prefab/Status/POISON"] = () => tagged(new GameObject("POISON"), "StatusEffect"),
-        ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "buttonContinue"),
+        ["titleManager.UITitle"] = () => prefab<UITitle>("UITitle", "newgame:Text:textLoader", "buttonContinue/continuegame:Text:textLoader", "cloud:Text:textLoader", "sound:Text:textLoader"),
         ["UITitle.UICloud"] = () => prefab<UICloud>("UICloud", "-GroupSelect", "-GroupID", "-GroupReport", "-GroupBackup", "-button_download", "-connecting"),
         ["UITitle.UISound"] = () => prefab<UISound>("UISound"),
-        ["dungeonManager.UIPlayer"] = () => tagged(prefab<UIPlayer>("UIPlayer"), "UI"),
+        ["dungeonManager.UIPlayer"] = () => tagged(prefab<UIPlayer>("UIPlayer", "item:Text:textLoader", "dump:Text:textLoader", "equip:Text:textLoader", "status:Text:textLoader",
+            "skill:Text:textLoader", "setting:Text:textLoader", "map:Text:textLoader"), "UI"),
         ["dungeonManager.UIAbility"] = () => named(prefab<UIAbility>("UIAbility", new[] { "baseslot/iconequip/icon:Image", "baseslot/Name:Text", "baseslot/icon:Image",
             "baseslot/Nameskill:Text", "baseslot/Text:Text", "baseslot/Gold:Text", "baseslot/back:Image", "-buttonup" }
             .Concat(each(5, "baseslot/Star/Star{0}:Text", "-baseslot/Star/fireflower{0}")).ToArray()), "baseslot", "Slot0"),
@@ -78,6 +79,19 @@ public static class Scenes
     public static readonly Dictionary<string, object> values = new Dictionary<string, object>
     {
         ["titleManager.UITitleObj"] = null,
+        ["newgame/textLoader.textid"] = "title_newgame",
+        ["continuegame/textLoader.textid"] = "title_continue",
+        ["cloud/textLoader.textid"] = "title_cloud",
+        ["sound/textLoader.textid"] = "title_sound",
+        ["start/textLoader.textid"] = "story_start",
+        ["skip/textLoader.textid"] = "story_skip",
+        ["item/textLoader.textid"] = "player_item",
+        ["dump/textLoader.textid"] = "player_dump",
+        ["equip/textLoader.textid"] = "player_equip",
+        ["status/textLoader.textid"] = "player_status",
+        ["skill/textLoader.textid"] = "player_skill",
+        ["setting/textLoader.textid"] = "player_setting",
+        ["map/textLoader.textid"] = "player_map",
         ["UICloud.ACCESSPASS"] = "accesspass",
         ["UICloud.GAMEID"] = "dungeonrpg",
         ["UICloud.PLAYDATAID"] = "playdata",
@@ -99,7 +113,7 @@ public static class Scenes
                 camera();
                 prefab<stroyManager>("StoryManager", "hostcomment:CanvasGroup", "-hostnext", "storycomment:CanvasGroup", "-storynext",
                     "hero:CanvasGroup", "zendama:CanvasGroup", "hiyorimi:CanvasGroup", "akudama:CanvasGroup");
-                prefab<UIStory>("UIStory", "-buttonstart");
+                prefab<UIStory>("UIStory", "-buttonstart", "buttonstart/start:Text:textLoader", "skip:Text:textLoader");
                 break;
             case "Dungeon":
                 dungeon();
@@ -190,7 +204,7 @@ public static class Scenes
             Transform t = go.transform.Find(name);
             go = t != null ? t.gameObject : child(go, name);
         }
-        foreach (string type in parts.Skip(1)) go.AddComponent(typeof(Camera).Assembly.GetTypes().First(t => t.Name == type));
+        foreach (string type in parts.Skip(1)) go.AddComponent(typeof(Camera).Assembly.GetTypes().Concat(typeof(textLoader).Assembly.GetTypes()).First(t => t.Name == type));
         return go;
     }
 

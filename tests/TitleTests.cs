@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,6 +15,26 @@ public class TitleTests : Play
         Assert.Contains("\"" + gameManager.versioninfo + "\"", Host.show());
         Assert.Contains("システムデータの初期化", log);
         Assert.Contains("システムデータの読み込み", Start());
+    }
+
+    [Fact]
+    public void MenuCaptionsComeInTheLanguageOfAFirstStart()
+    {
+        string lang = Environment.GetEnvironmentVariable("LANG");
+        try
+        {
+            foreach (var (language, captions) in new[] { ("ja_JP.UTF-8", "はじめから クラウド サウンド"), ("en_US.UTF-8", "New game Cloud Sound") })
+            {
+                Environment.SetEnvironmentVariable("LANG", language);
+                PlayerPrefs.DeleteKey("systemdata");
+                Start();
+                Assert.Equal(captions, string.Join(" ", Host.all().Select(o => o.GetComponent<Text>()).Where(t => t != null && t.text != gameManager.versioninfo).Select(t => t.text)));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("LANG", lang);
+        }
     }
 
     [Fact]

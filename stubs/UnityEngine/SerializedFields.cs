@@ -9,7 +9,7 @@ using System.Reflection;
 namespace UnityEngine
 {
     // Each public or [SerializeField] field of a script, when the script comes alive: from Engine.values if it has
-    // the key "Class.field" (null there leaves the field null); else, if the field is a still-null engine object,
+    // the key "object/Class.field" or "Class.field" (null there leaves the field null); else, if the field is a still-null engine object,
     // the prefab Engine.prefabs builds for that key, or a blank placeholder named after the field; an array or
     // list of engine objects gets Engine.counts placeholders (none by default).
     internal static class SerializedFields
@@ -27,6 +27,7 @@ namespace UnityEngine
                     if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                     string key = type.Name + "." + f.Name;
                     if (t != type && !Has(key)) key = t.Name + "." + f.Name;
+                    if (Has(c.gameObject.name + "/" + key)) key = c.gameObject.name + "/" + key;   // a value for this object alone
                     FillField(c, f, key);
                 }
             }
