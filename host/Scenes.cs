@@ -11,6 +11,7 @@ public static class Scenes
     public static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>
     {
         ["Prefab/System/UIDialog"] = () => prefab<UIDialog>("UIDialog", "-Dialog", "-Getitem"),
+        ["Prefab/System/UIDialog2"] = () => prefab<UIDialog>("UIDialog2", "-Dialog", "-Getitem"),
         ["Prefab/System/Curtain"] = () => tagged(prefab<curtainManager>("Curtain", "-loadingtext:Text"), "Curtain"),
         ["Prefab/System/Curtain2"] = () => tagged(prefab<curtainManager>("Curtain2", "-loadingtext:Text"), "Curtain"),
         ["Prefab/MobObj"] = () => mob(),
@@ -31,6 +32,16 @@ public static class Scenes
         ["Prefab/Door"] = () => tagged(new GameObject("Door"), "Wall"),
         ["Prefab/Event/Stairs"] = () => tagged(new GameObject("Stairs"), "Wall"),
         ["Prefab/Event/Exit"] = () => tagged(new GameObject("Exit"), "Wall"),
+        ["Prefab/MapObject/DamageFloor0"] = () => tagged(new GameObject("DamageFloor0"), "Wall"),
+        ["Prefab/MapObject/Water0"] = () => tagged(new GameObject("Water0"), "Wall"),
+        ["Prefab/Event/Pitfall"] = () => tagged(new GameObject("Pitfall"), "Wall"),
+        ["Prefab/Event/FakeWall"] = () => tagged(new GameObject("FakeWall"), "Wall"),
+        ["Prefab/Event/Stonelid"] = () => tagged(new GameObject("Stonelid"), "Wall"),
+        ["Prefab/Event/Stones"] = () => tagged(new GameObject("Stones"), "Wall"),
+        ["Prefab/Event/Stones1"] = () => tagged(new GameObject("Stones1"), "Wall"),
+        ["Prefab/Event/Lever"] = () => tagged(new GameObject("Lever"), "Wall"),
+        ["Prefab/Event/Lever1"] = () => tagged(new GameObject("Lever1"), "Wall"),
+        ["Prefab/Event/IronGate"] = () => tagged(new GameObject("IronGate"), "Wall"),
         ["dungeonManager.UIGetAbility"] = () => prefab<UIGetAbility>("UIGetAbility", new[] { "baseslot/Name:Text", "baseslot/icon:Image", "baseslot/Star:Text" }
             .Concat(each(5, "baseslot/Cap{0}:Text", "baseslot/Text{0}:Text")).ToArray()),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
@@ -129,8 +140,13 @@ public static class Scenes
         child(comment, "text").AddComponent<UnityEngine.UI.Text>();
         child(comment, "back").AddComponent<UnityEngine.UI.Image>();
         dm.playerobj = prefab<ObjControler>("Hero");
-        dm.herostatus = prefab<statusManager>("herostatus");
+        dm.herostatus = prefab<statusManager>("herostatus", "AIRobj");
         field(dm.herostatus.GetComponent<statusManager>(), "dm", dm);
+        // the air gauge inside its frame, hidden with it where the air does not run down
+        statusManager status = dm.herostatus.GetComponent<statusManager>();
+        GameObject air = (GameObject)field(status, "AIRobj");
+        foreach (string part in new[] { "AIRCap", "AIR" }) field(status, part, child(air, part).AddComponent<UnityEngine.UI.Text>());
+        field(status, "AirBar", child(air, "AirBar").GetComponent<RectTransform>());
         dm.UIMap = prefab<UIMap>("UIMap");
     }
 

@@ -871,6 +871,20 @@ public class eventManager : MonoBehaviour {
         gameManager.playData.progressEvent(drivingevent.eventid);
     }
 
+    /// <summary>売却アクション</summary>
+    void actionsell() {
+        ItemData itemdata = gameManager.playData.bagitemdata.Find(a => a.getItemID() == drivingevent.needitem1);
+        if (itemdata == null) {
+            soundManager.playSE("error");
+            StartCoroutine(finishTalk("nosellitem"));
+            return;
+        }
+        soundManager.playSE("cash");
+        gameManager.playData.gold += itemdata.getSell(gameManager.playData.getHeroData());
+        gameManager.playData.deleteItemData(itemdata);
+        gameManager.mainManager.GetComponent<dungeonManager>().showHeroStatus();
+    }
+
     /// <summary> 売却結果 </summary>
     IEnumerator finishTalk(string alert = "") {
         yield return new WaitForSeconds(gameManager.getWaitTime(0.0f));
