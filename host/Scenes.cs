@@ -47,7 +47,7 @@ public static class Scenes
             .Concat(each(5, "baseslot/Cap{0}:Text", "baseslot/Text{0}:Text")).ToArray()),
         ["dungeonManager.UISetting"] = () => prefab<UIMenu>("UISetting"),
         ["dungeonManager.UILevelup"] = () => prefab<UILevelup>("UILevelup", new[] { "-buttonokobj" }.Concat(each(3, "levelupbutton{0}:Image")).ToArray()),
-        ["dungeonManager.UIGameover"] = () => prefab<UIGameover>("UIGameover"),
+        ["dungeonManager.UIGameover"] = () => scaled(prefab<UIGameover>("UIGameover", "backimage", "-logo", "-textobj", "-button1", "-button2"), "backimage", 8f),
         ["dungeonManager.UITalk"] = () => prefab<UITalk>("UITalk"),
         ["UITalk.effectinn"] = () => prefab<effectinn>("effectinn", "-obj0", "-obj1", "-obj2"),
         ["UITalk.effectretire"] = () => prefab<effectretire>("effectretire", "-burstobj"),
@@ -208,6 +208,13 @@ public static class Scenes
     static GameObject named(GameObject go, string child, string name)
     {
         go.transform.Find(child).name = name;
+        return go;
+    }
+
+    // a child at a scale of its own (an image the script shrinks as it comes in)
+    static GameObject scaled(GameObject go, string child, float scale)
+    {
+        go.transform.Find(child).localScale = new Vector3(scale, scale, 1f);
         return go;
     }
 

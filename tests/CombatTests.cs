@@ -194,6 +194,7 @@ public class CombatTests : Play
         Enter("Dungeon1-3", 15, 19);
         Fall();
         Assert.Equal(dataManager.findLocalText("gameover0") + dataManager.findLocalText("gameover1"), Shown("text"));
+        Assert.Equal(new[] { "logo", "textobj", "button2" }, Host.all().Where(o => o.transform.parent?.name == "UIGameover(Clone)").Select(o => o.name).Intersect(new[] { "logo", "textobj", "button1", "button2" }));
         var log = Run("click UIGameover.setmovie", "click UIDialog.yes");
         Assert.Contains("広告なし: GAMEOVER", log);
         Assert.Equal(dataManager.findLocalText("errormovie2"), Shown("info"));
