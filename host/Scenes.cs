@@ -156,9 +156,9 @@ public static class Scenes
         child(comment, "back").AddComponent<UnityEngine.UI.Image>();
         dm.playerobj = prefab<ObjControler>("Hero");
         dm.herostatus = prefab<statusManager>("herostatus", "AIRobj");
-        field(dm.herostatus.GetComponent<statusManager>(), "dm", dm);
-        // the air gauge inside its frame, hidden with it where the air does not run down
         statusManager status = dm.herostatus.GetComponent<statusManager>();
+        field(status, "dm", dm);
+        // the air gauge inside its frame, hidden with it where the air does not run down
         GameObject air = (GameObject)field(status, "AIRobj");
         foreach (string part in new[] { "AIRCap", "AIR" }) field(status, part, child(air, part).AddComponent<UnityEngine.UI.Text>());
         field(status, "AirBar", child(air, "AirBar").GetComponent<RectTransform>());

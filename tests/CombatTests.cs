@@ -76,11 +76,6 @@ public class CombatTests : Play
         return null;
     }
 
-    static string Shown(string name)
-    {
-        return Host.all().Where(o => o.name == name).Select(o => o.GetComponent<Text>()?.text).LastOrDefault();
-    }
-
     [Fact]
     public void EnemiesOfTheFirstDungeonComeAndAttack()
     {

@@ -30,8 +30,6 @@ public class EventTests : Play
 
     static bool Says(string text) => Host.show().Contains("\"" + text + "\"");
 
-    static string Shown(string name) => Host.all().Last(o => o.name == name).GetComponent<Text>().text;
-
     // a new game; the town's stairs at (13,7) taken down to the hall's foot (15,5)
     void Down()
     {

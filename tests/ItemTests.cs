@@ -30,7 +30,7 @@ public class ItemTests : Play
     static bool Says(string textid) => Live<UIDialog>() != null && Host.show().Contains(dataManager.findLocalText(textid));
 
     // the live text at the end of that path ("numinfo/Text")
-    static Text Shown(string path) => Host.all().Last(o => ("/" + o.transform.parent?.name + "/" + o.name).EndsWith("/" + path)).GetComponent<Text>();
+    static new Text Shown(string path) => Host.all().Last(o => ("/" + o.transform.parent?.name + "/" + o.name).EndsWith("/" + path)).GetComponent<Text>();
 
     [Fact]
     public void UseRecoveryFoodAndBell()

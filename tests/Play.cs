@@ -46,6 +46,9 @@ public abstract class Play : IDisposable
         return gameManager.playData.findBagItemData(gameManager.playData.addBagItemData(item, true));
     }
 
+    // the text the newest live object of that name shows
+    protected static string Shown(string name) => Host.all().Where(o => o.name == name).Select(o => o.GetComponent<UnityEngine.UI.Text>()?.text).LastOrDefault();
+
     protected static bool Has(string itemid) => gameManager.playData.bagitemdata.Any(i => i.getItemID() == itemid);
 
     public void Dispose()
