@@ -211,7 +211,9 @@ public class CombatTests : Play
         Run("wait 3");
         Assert.Equal("Cave of Beginnings", Shown("text0"));
         Assert.Equal("Old key", Shown("text2"));
-        Run("click UIClear.button", "wait 3");
+        Run("click UIClear.button");
+        Assert.DoesNotContain(Host.all(), o => o.name == "buttonobj");
+        Run("wait 3");
         Assert.Null(Live<UIClear>());
         Assert.False(Live<dungeonManager>().isturn);
         // the boss chest, one step east and north of the hero: its gold and gems

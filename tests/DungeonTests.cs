@@ -80,6 +80,7 @@ public class DungeonTests : Play
         IntoDungeon();
         Assert.Equal("Dungeon1-1", gameManager.playData.dungeonID);
         gameManager.playData.food = 209;
+        Run("wait 2");   // the floor's comment goes first
         int x = hero.getLocationX(), y = hero.getLocationY();
         int d = FreeDirection();
         Run(Moves(d, hero.getDirect() == d ? 1 : 2));
@@ -94,6 +95,8 @@ public class DungeonTests : Play
         IntoDungeon();
         Assert.Equal("Dungeon1-1", gameManager.playData.dungeonID);
         Assert.NotNull(Live<UIPlayer>());
+        // the floor's comment, though a tap closed its name early
+        Assert.Contains("\"" + dataManager.findLocalText("comment_dungeon1") + "\"", Host.show());
         Transform mapbase = Dm.UIMap.transform.Find("mapbase");
         Assert.Equal(1, mapbase.childCount);
         StepOntoStairs();
@@ -198,6 +201,7 @@ public class DungeonTests : Play
     {
         IntoDungeon();
         gameManager.playData.food = 1;
+        Run("wait 2");
         int hp = hero.getHp();   // a tenth of the max HP for hunger, less the turn's recovery
         Run("click UIPlayer.attackMelee", "wait 1");
         Assert.Equal(0, gameManager.playData.getFood());

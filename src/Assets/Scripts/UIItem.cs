@@ -272,7 +272,6 @@ public class UIItem : MonoBehaviour
 				}
 				GameObject gameObject6 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
 				gameObject6.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkclosechest"), base.gameObject, "backChest", string.Empty, null, true);
-				gameManager.mainManager.GetComponent<dungeonManager>().flagevent = 0;
 			}
 			else
 			{
@@ -286,6 +285,7 @@ public class UIItem : MonoBehaviour
 	private void backChest()
 	{
 		gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UIPlayer, null);
+		gameManager.mainManager.GetComponent<dungeonManager>().flagevent = 0;
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 
@@ -428,7 +428,7 @@ public class UIItem : MonoBehaviour
 			if (nameColor == Color.black)
 			{
 				Outline[] components = gameObject.transform.Find("Name").GetComponents<Outline>();
-				components[1].effectColor = nameColor;
+				components[1].effectColor = new Color(0f, 0f, 0f, 0f);
 			}
 			else
 			{
@@ -486,7 +486,7 @@ public class UIItem : MonoBehaviour
 					array3[num] = gameManager.color_item3;
 					num++;
 				}
-				if (itemData.getCn(this.herodata) != 0)
+				if (itemData.getCn(this.herodata) != 0 && num < 4)
 				{
 					array[num] = dataManager.findLocalText("itemcn");
 					array2[num] = string.Empty + itemData.getCn(this.herodata) + "%";
@@ -990,7 +990,7 @@ public class UIItem : MonoBehaviour
 			return;
 		}
 		ItemData itemData = this.itemdata[this.selectno];
-		if (gameManager.playData.bagitemdata.Count > gameManager.playData.getBagItemMaxNum() && !gameManager.bigbag)
+		if (gameManager.playData.bagitemdata.Count >= gameManager.playData.getBagItemMaxNum() && !gameManager.bigbag)
 		{
 			soundManager.playSE("error");
 			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));

@@ -153,7 +153,7 @@ public class UIDialog : MonoBehaviour
             }
         }
 
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && mode != "ITEM")
         {
             no();
         }

@@ -86,7 +86,7 @@ public class UIModify : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.Escape) && gameManager.dialog == null)
+		if (Input.GetKeyDown(KeyCode.Escape) && gameManager.dialog == null && !Effectobj.activeSelf)
 		{
 			back();
 		}
@@ -518,6 +518,7 @@ public class UIModify : MonoBehaviour
 		updataSlot();
 		showInfo();
 		showItem();
+		showSelect();
 
 		Buttonfinish.SetActive(true);
 		gameManager.saveAuto();

@@ -117,7 +117,7 @@ public class dataManager : MonoBehaviour
     //=====================================================================
     public static void deletePlaydata(int datano)
     {
-        PlayerPrefs.DeleteKey("playdata" + datano);
+        PlayerPrefs.DeleteKey("playdata");
     }
 
     //=====================================================================

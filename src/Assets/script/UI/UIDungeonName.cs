@@ -23,6 +23,10 @@ public class UIDungeonName : MonoBehaviour
         if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Escape))
         {
             Instantiate(gameManager.mainManager.GetComponent<dungeonManager>().UIPlayer);
+            if (dungeondata.comment != string.Empty)
+            {
+                gameManager.mainManager.GetComponent<dungeonManager>().setcomment(dungeondata.comment, 1);
+            }
             Destroy(this.gameObject);
             return;
         }
@@ -44,7 +48,7 @@ public class UIDungeonName : MonoBehaviour
         {
             star.text += "★";
         }
-        if (round == 1) star.color = new Color(1.0f, 1.0f, 0.0f);
+        if (round == 0) star.color = new Color(1.0f, 1.0f, 0.0f);
         if (round == 1) star.color = new Color(1.0f, 0.5f, 0.0f);
         if (round == 2) star.color = new Color(1.0f, 0.0f, 0.0f);
         if (round == 3) star.color = new Color(1.0f, 0.0f, 1.0f);

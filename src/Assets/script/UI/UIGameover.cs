@@ -129,7 +129,6 @@ public class UIGameover : MonoBehaviour
         this.button2.SetActive(false);
         GameObject admobint = gameManager.mainManager;
         admobint.GetComponent<admobInterstitialManager>().interstitialShow("GAMEOVER", this.gameObject);
-        StartCoroutine(showad());
     }
     private IEnumerator showad()
     {

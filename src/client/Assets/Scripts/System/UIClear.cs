@@ -119,6 +119,7 @@ public class UIClear : MonoBehaviour
     /// </summary>
     public void button()
     {
+        buttonobj.SetActive(false);
         StartCoroutine(startDelete());
     }
 
