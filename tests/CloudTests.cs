@@ -2,13 +2,15 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
-// the cloud screen against the cloud stand-in, reached as a user reaches it: through http_proxy
+// the cloud screen against the cloud stand-in, reached as a user reaches it: through https_proxy, over TLS
 public class CloudTests : Play
 {
-    // one free loopback port for the process: .NET reads http_proxy once, at the first request
+    // one free loopback port for the process: .NET reads https_proxy once, at the first request,
+    // and trusts the stand-in's certificate through SSL_CERT_FILE
     static readonly int port;
 
     static CloudTests()
@@ -17,8 +19,13 @@ public class CloudTests : Play
         l.Start();
         port = ((IPEndPoint)l.LocalEndpoint).Port;
         l.Stop();
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+        Environment.SetEnvironmentVariable("https_proxy", "http://127.0.0.1:" + port);
+        setenv("SSL_CERT_FILE", CloudServer.certfile, 1);
     }
+
+    // in the process's own environment, where the TLS library reads it
+    [DllImport("libc")]
+    static extern int setenv(string name, string value, int overwrite);
 
     static readonly string[] register = { "click UITitle.cloud", "click UIDialog.yes", "set UICloud.username hero",
         "set UICloud.address hero@example.com", "set UICloud.pass secret", "click UICloud.resistID" };

@@ -1,13 +1,17 @@
 // Stand-in for the game's cloud backup server (UserID.php, CloudData.php) that UICloud posts to:
-// a small HTTP/1.1 program on 127.0.0.1 keeping its data in memory. The game reaches it through
-// the http_proxy setting, so a request line may carry the original host's absolute URL.
+// a small HTTPS program on 127.0.0.1 keeping its data in memory. The game reaches it through
+// the https_proxy setting: the proxy's CONNECT, then TLS with a certificate for the server's name,
+// made at start and written to cloudserver.pem, which the game trusts through SSL_CERT_FILE.
 //   dotnet run --project stubs/CloudServer -- <port>
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -17,6 +21,11 @@ public class CloudServer : IDisposable
     // the access code that the game's scene gives UICloud
     public const string ACCESSPASS = "accesspass";
 
+    // the server's name in UICloud's address, and its certificate, one for the process
+    const string HOST = "cloud.example";
+    public static readonly string certfile = Path.GetFullPath("cloudserver.pem");
+    static readonly X509Certificate2 certificate = Certificate();
+
     readonly TcpListener listener;
     readonly Dictionary<string, string[]> users = new Dictionary<string, string[]>();                        // address -> name, pass
     readonly Dictionary<string, Dictionary<string, string>> tables = new Dictionary<string, Dictionary<string, string>>(); // GAMETABLE -> address -> data
@@ -25,7 +34,7 @@ public class CloudServer : IDisposable
     {
         int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
         new CloudServer(port);
-        Console.WriteLine("cloud stand-in on 127.0.0.1:" + port);
+        Console.WriteLine("cloud stand-in on 127.0.0.1:" + port + ", its certificate in " + certfile);
         Thread.Sleep(Timeout.Infinite);
     }
 
@@ -34,6 +43,18 @@ public class CloudServer : IDisposable
         listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Task.Run(Accept);
+    }
+
+    static X509Certificate2 Certificate()
+    {
+        using RSA key = RSA.Create(2048);
+        var request = new CertificateRequest("CN=" + HOST, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        var names = new SubjectAlternativeNameBuilder();
+        names.AddDnsName(HOST);
+        request.CertificateExtensions.Add(names.Build());
+        X509Certificate2 cert = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+        File.WriteAllText(certfile, cert.ExportCertificatePem());
+        return cert;
     }
 
     async Task Accept()
@@ -50,13 +71,19 @@ public class CloudServer : IDisposable
         catch (SocketException) { }
     }
 
-    // one request a connection: the request line, the headers, the form body; the answer closes it
+    // one request a tunnel: the proxy's CONNECT, TLS, then the request line, the headers, the form body; the answer closes it
     void Serve(TcpClient client)
     {
         using (client)
-        using (NetworkStream stream = client.GetStream())
+        using (NetworkStream plain = client.GetStream())
         {
-            var reader = new StreamReader(stream, Encoding.UTF8);
+            var reader = new StreamReader(plain, Encoding.ASCII);
+            if (!(reader.ReadLine() ?? "").StartsWith("CONNECT ")) return;
+            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+            plain.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+            using var stream = new SslStream(plain);
+            stream.AuthenticateAsServer(certificate);
+            reader = new StreamReader(stream, Encoding.UTF8);
             string[] request = (reader.ReadLine() ?? "").Split(' ');
             int length = 0;
             for (string line = reader.ReadLine(); !string.IsNullOrEmpty(line); line = reader.ReadLine())

@@ -165,7 +165,7 @@ public class UICloud : MonoBehaviour
 
     private IEnumerator startResistID()
     {
-        string path = "http://cloud.example/datamanager/UserID.php?";
+        string path = "https://cloud.example/datamanager/UserID.php?";
         WWWForm form = new WWWForm();
         form.AddField("ACCESSPASS", ACCESSPASS);
         form.AddField("MODE", "RESIST");
@@ -301,7 +301,7 @@ public class UICloud : MonoBehaviour
     /// </summary>
     private IEnumerator startUpload(string mode, string tablename)
     {
-        string path = "http://cloud.example/datamanager/CloudData.php?";
+        string path = "https://cloud.example/datamanager/CloudData.php?";
         WWWForm form = new WWWForm();
         form.AddField("ACCESSPASS", ACCESSPASS);
         form.AddField("MODE", mode);
@@ -409,7 +409,7 @@ public class UICloud : MonoBehaviour
     /// </summary>
     private IEnumerator startDownload(string mode, string tablename)
     {
-        string path = "http://cloud.example/datamanager/CloudData.php?";
+        string path = "https://cloud.example/datamanager/CloudData.php?";
         WWWForm form = new WWWForm();
         form.AddField("ACCESSPASS", ACCESSPASS);
         form.AddField("MODE", mode);
