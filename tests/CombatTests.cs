@@ -7,11 +7,12 @@ using Xunit;
 
 public class CombatTests : Play
 {
-    // a new game whose hero stands on that floor (as a save there would have him), strength str
-    void Enter(string dungeon, int x, int y, int str = 10)
+    // a new game whose hero stands on that floor (as a save there would have him), strength str, after that many clears
+    void Enter(string dungeon, int x, int y, int str = 10, int clears = 0)
     {
         Start();
         Run("click UITitle.newgame");
+        gameManager.playData.clearnum = clears;
         gameManager.playData.dungeonID = dungeon;
         hero.setLocationX(x);
         hero.setLocationY(y);
@@ -175,6 +176,22 @@ public class CombatTests : Play
         Assert.Equal("status_poison", Icon(0));
     }
 
+    [Fact]
+    public void ABiteThatMissesDoesNotPoison()
+    {
+        Enter("Dungeon12-1", 15, 19, 40);
+        gameManager.true_miss = true;
+        try
+        {
+            for (int i = 0; i < 10; i++) Turn("stay");
+            Assert.Equal(0, hero.getStatusLevel("POISON"));
+        }
+        finally
+        {
+            gameManager.true_miss = false;
+        }
+    }
+
     // stays until the hero falls and the game over screen has its buttons
     static void Fall()
     {
@@ -330,5 +347,74 @@ public class CombatTests : Play
         Assert.Equal(new[] { "SWORD0", "EVENT-LAMP0" }, gameManager.playData.bagitemdata.Select(item => item.getItemID()));
         Assert.Equal("Town1", gameManager.playData.dungeonID);
         Assert.Equal((15, 12, 1), (hero.getLocationX(), hero.getLocationY(), hero.getHp()));
+    }
+
+    // the boss, who always guards, turned to direct: does the hero's blow from direction hit land
+    static bool Lands(int hit, int direct)
+    {
+        CharData boss = Foe("Boss1");
+        boss.capa2[6] = 100;
+        hero.setHp(hero.getMaxHp());
+        if (Live<UIPlayer>() == null) Run("tap", "wait 1");
+        if (hit != hero.getDirect()) Run("click UIPlayer.move " + hit, "wait 0.5");
+        boss.setDirect(direct);
+        int hp = boss.getHp();
+        Run("click UIPlayer.attackMelee", "wait 3");
+        return boss.getHp() < hp;
+    }
+
+    [Fact]
+    public void ABlowFromBehindPassesTheGuard()
+    {
+        Enter("Dungeon1-3", 14, 19);
+        Assert.True(Lands(1, 0));
+        Assert.True(Lands(1, 2));
+        Assert.False(Lands(1, 5));
+        Enter("Dungeon1-3", 14, 21);
+        Assert.True(Lands(3, 2));
+        Assert.False(Lands(3, 7));
+    }
+
+    [Fact]
+    public void TheBossSeesAsFarAsItSearches()
+    {
+        Enter("Dungeon1-3", 23, 20);
+        Turn("stay");
+        Turn("stay");
+        Assert.Equal(hero.getNo(), Foe("Boss1").targetno);
+        Enter("Dungeon1-3", 15, 11);
+        Foe("Boss1").block = 2;
+        Turn("stay");
+        Turn("stay");
+        Assert.Equal(hero.getNo(), Foe("Boss1").targetno);
+    }
+
+    [Fact]
+    public void ACharmedFoeBecomesAPetAtItsOwnLevel()
+    {
+        Enter("Dungeon1-3", 15, 19, 10, 10);
+        hero.abilitydata["ABILITY-TAMING"] = 2;
+        CharData boss = Foe("Boss1");
+        int no = boss.getNo(), level = boss.getLevel();
+        CharData raised = dataManager.findCharDB("Boss1");
+        raised.init(0, 0, 0, level + 5);
+        Assert.Equal(2, boss.attackStatus("CHARM", 1000, 5, 1, hero));
+        Assert.Equal("PET", boss.getType());
+        Assert.Equal((no, level + 5, raised.maxhp, raised.capa1[0]), (boss.getNo(), boss.getLevel(), boss.maxhp, boss.capa1[0]));
+    }
+
+    [Fact]
+    public void AShadowShrinksAfloatAndComesBack()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        GameObject foe = Foe("Boss1").getLink3DObj();
+        Transform shadow = foe.transform.Find("shadowobj");
+        Vector3 size = shadow.localScale;
+        foe.GetComponent<ObjControler>().setFloatmode(true);
+        Vector3 afloat = shadow.localScale;
+        foe.GetComponent<ObjControler>().setFloatmode(true);
+        Assert.Equal(afloat, shadow.localScale);
+        foe.GetComponent<ObjControler>().setFloatmode(false);
+        Assert.Equal(size, shadow.localScale);
     }
 }

@@ -468,6 +468,12 @@ public class battleManager : MonoBehaviour
 			{
 				for (int targetIndex = 0; targetIndex < hitChars.Count; targetIndex++)
 				{
+					result = 0;
+					message = string.Empty;
+					hitsound = string.Empty;
+					counterDamage = 0;
+					drainHp = 0;
+					drainSp = 0;
 					if (targetIndex == 0 && chardata.getID() == "Hero" && this.normalattack)
 					{
 						chardata.targetno = hitChars[targetIndex].getNo();
@@ -1039,7 +1045,7 @@ public class battleManager : MonoBehaviour
 							}
 							else
 							{
-								showResult = true;
+								showResult = false;
 							}
 						}
 						if (useSkill.getSkillType(skillIndex) == "STATUS-UP" && skillIndex == 0)
@@ -1077,7 +1083,7 @@ public class battleManager : MonoBehaviour
 						if (useSkill.getSkillType(skillIndex) == "STATUS-DOWN")
 						{
 							int statusResult = 0;
-							if (skillIndex == 0 || useSkill.getSkillType(0) != "MELEE-AT" || useSkill.getSkillType(0) != "INDIRECT-AT" || useSkill.getSkillType(0) != "CHEMICAL-AT" || damage > 0)
+							if (skillIndex == 0 || (useSkill.getSkillType(0) != "MELEE-AT" && useSkill.getSkillType(0) != "INDIRECT-AT" && useSkill.getSkillType(0) != "CHEMICAL-AT") || damage > 0)
 							{
 								statusResult = hitChars[targetIndex].attackStatus(useSkill.power3[skillIndex], useSkill.power1[skillIndex], useSkill.power2[skillIndex], 1, chardata);
 							}
@@ -1673,7 +1679,7 @@ public class battleManager : MonoBehaviour
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 1 || dfchar.getDirect() == 3 || dfchar.getDirect() == 5)
+			if (dfchar.getDirect() == 1 || dfchar.getDirect() == 0 || dfchar.getDirect() == 2)
 			{
 				return "BACK";
 			}
@@ -1692,7 +1698,7 @@ public class battleManager : MonoBehaviour
 			{
 				return "BACK";
 			}
-			if (dfchar.getDirect() == 6)
+			if (dfchar.getDirect() == 6 || dfchar.getDirect() == 5 || dfchar.getDirect() == 7)
 			{
 				return "FRONT";
 			}
@@ -1707,7 +1713,7 @@ public class battleManager : MonoBehaviour
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 3 || dfchar.getDirect() == 7 || dfchar.getDirect() == 4)
+			if (dfchar.getDirect() == 3 || dfchar.getDirect() == 2 || dfchar.getDirect() == 4)
 			{
 				return "BACK";
 			}

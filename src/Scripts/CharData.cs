@@ -435,7 +435,7 @@ public class CharData
     public void decreseSp(int sp)
     {
         int savingrate = getStatusLevel("SAVING") * 20;
-        if (UnityEngine.Random.Range(0, 100) > savingrate)
+        if (UnityEngine.Random.Range(0, 100) >= savingrate)
         {
             setSp(getSp() - sp);
         }
@@ -1592,7 +1592,16 @@ public class CharData
                 targetno = -1;
                 setType("PET");
                 resetStatus("CURE");
-                init(x, y, direct, level + gameManager.playData.getHeroData().getAbilityPetLevelup());
+                //元の能力値とキャラNoのまま、自分のレベルに育成分を足して初期化
+                CharData basedata = dataManager.findCharDB(getID());
+                capa1 = basedata.capa1;
+                maxhp = basedata.maxhp;
+                maxsp = basedata.maxsp;
+                gold = basedata.gold;
+                exp = basedata.exp;
+                int charno = no;
+                init(x, y, direct, getLevel() + gameManager.playData.getHeroData().getAbilityPetLevelup());
+                no = charno;
                 gameManager.playData.teamchardata.Add(this);
             }
             else

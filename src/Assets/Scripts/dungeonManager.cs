@@ -163,7 +163,7 @@ public class dungeonManager : MonoBehaviour {
 					while (loop==false) {
 						for (int x = basex + step * -1; x < basex + step + 1; x++) {
 							for (int y = basey + step * -1; y < basey + step + 1; y++) {
-								if (x != basex && y != basey && getMapStatus (x, y) == "R" && getMapEvent (x, y, -1, 0, -1) == null && getMapChar (x, y) == null) {
+								if ((x != basex || y != basey) && getMapStatus (x, y) == "R" && getMapEvent (x, y, -1, 0, -1) == null && getMapChar (x, y) == null) {
 									loop = true;
 									gameManager.playData.teamchardata [i].setLocationX (x);
 									gameManager.playData.teamchardata [i].setLocationY (y);
@@ -817,8 +817,8 @@ public class dungeonManager : MonoBehaviour {
 							}
 						}
 					}
-					for (int j = locationx - 1; j < locationx + 1 && !isdropped; j++) {
-						for (int k = locationy - 1; k < locationy + 1; k++) {
+					for (int j = locationx - 1; j < locationx + 2 && !isdropped; j++) {
+						for (int k = locationy - 1; k < locationy + 2; k++) {
 							if (getMapStatus (j, k) == "R") {
 								if (getMapChar (j, k) == chardata || getMapChar (j, k) == null) {
 									if (getMapEvent (j, k, -1, 0, -1) == null && gameManager.playData.matrixItemObj [j] [k] == null) {
@@ -1122,7 +1122,7 @@ public class dungeonManager : MonoBehaviour {
 						break;
 					}
 				} while (stepx < 100);
-				if (stepx >= 100) {
+				if (matrixx == -1) {
 					Debug.Log ("宝箱配置場所がない");
 				} else {
 					//配置データ

@@ -72,7 +72,7 @@ public class eventManager : MonoBehaviour {
                 // 扉を開けたフラグ
                 gameManager.playData.progressEvent(eventdata.eventid);
                 
-                GameObject doorobj = GameObject.Find(eventdata.obj + "(" + eventdata.eventid + ")").gameObject;
+                GameObject doorobj = GameObject.Find(eventdata.obj + "(" + eventdata.eventid + ")");
                 if (doorobj != null) { Destroy(doorobj); }
              
             } else {

@@ -878,7 +878,7 @@ public class thinkingManager : MonoBehaviour{
 		if (checklocationsx < 0) {
 			checklocationsx = 0;
 		}
-		int checklocationsy = chardata.getLocationY () - search;
+		int checklocationsy = chardata.getLocationY () - search - (chardata.block - 1);
 		if (checklocationsy < 0) {
 			checklocationsy = 0;
 		}
@@ -886,7 +886,7 @@ public class thinkingManager : MonoBehaviour{
 		if (checklocationex > gameManager.map_size-1) {
 			checklocationex = gameManager.map_size-1;
 		}
-		int checklocationey = chardata.getLocationY () + search - (chardata.block - 1);
+		int checklocationey = chardata.getLocationY () + search;
 		if (checklocationey > gameManager.map_size-1) {
 			checklocationey = gameManager.map_size-1;
 		}
@@ -898,8 +898,8 @@ public class thinkingManager : MonoBehaviour{
 		int minusdis = -1;
 
 		//キャラ位置から探す距離を繰り返し回す
-		for (int i = checklocationsy; i < checklocationey; i++) {
-			for (int i2 = checklocationsx; i2 < checklocationex; i2++) {
+		for (int i = checklocationsy; i <= checklocationey; i++) {
+			for (int i2 = checklocationsx; i2 <= checklocationex; i2++) {
 
 				targetchardata = matrixchardata [i2, i];
 

@@ -659,7 +659,7 @@ public class ObjControler : MonoBehaviour {
 		shadowobj.SetActive(true);
 		
 		//元のサイズを探す
-		float baseScale = shadowobj.transform.localScale.x;
+		float baseScale = shadowobj.transform.localScale.z;
 		//エアポケットの有無で空気の泡を変更する。
 		if(chardata.getID()=="Hero"){
 			baseScale=5;
