@@ -291,6 +291,62 @@ public class CombatTests : Play
         }
     }
 
+    // the hero's sword reaches two tiles and pierces one foe, as a spear does
+    static ItemData Spear()
+    {
+        hero.equipment[0] = Bag("SWORD0");
+        ItemData sword = gameManager.playData.findBagItemData(hero.equipment[0]);
+        sword.sting = 1;
+        sword.distance = 2;
+        return sword;
+    }
+
+    // the slime, put behind the boss in the hero's line (north of him), and the boss, both at full HP
+    static (CharData boss, CharData slime) Lined()
+    {
+        CharData boss = Foe("Boss1"), slime = Foe("Slime0");
+        dungeonManager dm = Live<dungeonManager>();
+        dm.matrixCharObj[slime.getLocationX(), slime.getLocationY()] = null;
+        slime.setLocationX(15);
+        slime.setLocationY(21);
+        slime.getLink3DObj().GetComponent<ObjControler>().init(slime, dm.matrixCharObj);
+        boss.setHp(boss.getMaxHp());
+        slime.setHp(slime.getMaxHp());
+        return (boss, slime);
+    }
+
+    [Fact]
+    public void APiercingDrainHealsOncePerFoe()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        Spear().drainhp = 5;
+        var (boss, slime) = Lined();
+        boss.setStatus("SLEEP", 9, 1);
+        slime.setStatus("SLEEP", 9, 1);
+        hero.setHp(10);
+        Player("melee", 0);
+        Assert.True(boss.getHp() < boss.getMaxHp() && slime.getHp() < slime.getMaxHp());
+        Assert.Equal(20, hero.getHp());
+    }
+
+    // the slime behind always guards: only its own critical blows (half again the attack) get through
+    [Fact]
+    public void TheFoeBehindKeepsItsOwnGuard()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        Spear();
+        hero.capa2[4] = 500;
+        for (int i = 0; i < 8; i++)
+        {
+            var (boss, slime) = Lined();
+            slime.capa2[6] = 100;
+            hero.setHp(hero.getMaxHp());
+            Turn("melee", 0);
+            int lost = slime.getMaxHp() - slime.getHp();
+            Assert.True(lost == 0 || lost > hero.getAtk1() * 1.25f);
+        }
+    }
+
     [Fact]
     public void ALevelNeedsItsSquareTimesFiftyExp()
     {
