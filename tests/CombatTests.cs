@@ -7,11 +7,12 @@ using Xunit;
 
 public class CombatTests : Play
 {
-    // a new game whose hero stands on that floor (as a save there would have him), strength str
-    void Enter(string dungeon, int x, int y, int str = 10)
+    // a new game whose hero stands on that floor (as a save there would have him), strength str, after that many clears
+    void Enter(string dungeon, int x, int y, int str = 10, int clears = 0)
     {
         Start();
         Run("click UITitle.newgame");
+        gameManager.playData.clearnum = clears;
         gameManager.playData.dungeonID = dungeon;
         hero.setLocationX(x);
         hero.setLocationY(y);
@@ -175,6 +176,22 @@ public class CombatTests : Play
         Assert.Equal("status_poison", Icon(0));
     }
 
+    [Fact]
+    public void ABiteThatMissesDoesNotPoison()
+    {
+        Enter("Dungeon12-1", 15, 19, 40);
+        gameManager.true_miss = true;
+        try
+        {
+            for (int i = 0; i < 10; i++) Turn("stay");
+            Assert.Equal(0, hero.getStatusLevel("POISON"));
+        }
+        finally
+        {
+            gameManager.true_miss = false;
+        }
+    }
+
     // stays until the hero falls and the game over screen has its buttons
     static void Fall()
     {
@@ -276,6 +293,62 @@ public class CombatTests : Play
         }
     }
 
+    // the hero's sword reaches two tiles and pierces one foe, as a spear does
+    static ItemData Spear()
+    {
+        hero.equipment[0] = Bag("SWORD0");
+        ItemData sword = gameManager.playData.findBagItemData(hero.equipment[0]);
+        sword.sting = 1;
+        sword.distance = 2;
+        return sword;
+    }
+
+    // the slime, put behind the boss in the hero's line (north of him), and the boss, both at full HP
+    static (CharData boss, CharData slime) Lined()
+    {
+        CharData boss = Foe("Boss1"), slime = Foe("Slime0");
+        dungeonManager dm = Live<dungeonManager>();
+        dm.matrixCharObj[slime.getLocationX(), slime.getLocationY()] = null;
+        slime.setLocationX(15);
+        slime.setLocationY(21);
+        slime.getLink3DObj().GetComponent<ObjControler>().init(slime, dm.matrixCharObj);
+        boss.setHp(boss.getMaxHp());
+        slime.setHp(slime.getMaxHp());
+        return (boss, slime);
+    }
+
+    [Fact]
+    public void APiercingDrainHealsOncePerFoe()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        Spear().drainhp = 5;
+        var (boss, slime) = Lined();
+        boss.setStatus("SLEEP", 9, 1);
+        slime.setStatus("SLEEP", 9, 1);
+        hero.setHp(10);
+        Player("melee", 0);
+        Assert.True(boss.getHp() < boss.getMaxHp() && slime.getHp() < slime.getMaxHp());
+        Assert.Equal(20, hero.getHp());
+    }
+
+    // the slime behind always guards: only its own critical blows (half again the attack) get through
+    [Fact]
+    public void TheFoeBehindKeepsItsOwnGuard()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        Spear();
+        hero.capa2[4] = 500;
+        for (int i = 0; i < 8; i++)
+        {
+            var (boss, slime) = Lined();
+            slime.capa2[6] = 100;
+            hero.setHp(hero.getMaxHp());
+            Turn("melee", 0);
+            int lost = slime.getMaxHp() - slime.getHp();
+            Assert.True(lost == 0 || lost > hero.getAtk1() * 1.25f);
+        }
+    }
+
     [Fact]
     public void ALevelNeedsItsSquareTimesFiftyExp()
     {
@@ -332,5 +405,74 @@ public class CombatTests : Play
         Assert.Equal(new[] { "SWORD0", "EVENT-LAMP0" }, gameManager.playData.bagitemdata.Select(item => item.getItemID()));
         Assert.Equal("Town1", gameManager.playData.dungeonID);
         Assert.Equal((15, 12, 1), (hero.getLocationX(), hero.getLocationY(), hero.getHp()));
+    }
+
+    // the boss, who always guards, turned to direct: does the hero's blow from direction hit land
+    static bool Lands(int hit, int direct)
+    {
+        CharData boss = Foe("Boss1");
+        boss.capa2[6] = 100;
+        hero.setHp(hero.getMaxHp());
+        if (Live<UIPlayer>() == null) Run("tap", "wait 1");
+        if (hit != hero.getDirect()) Run("click UIPlayer.move " + hit, "wait 0.5");
+        boss.setDirect(direct);
+        int hp = boss.getHp();
+        Run("click UIPlayer.attackMelee", "wait 3");
+        return boss.getHp() < hp;
+    }
+
+    [Fact]
+    public void ABlowFromBehindPassesTheGuard()
+    {
+        Enter("Dungeon1-3", 14, 19);
+        Assert.True(Lands(1, 0));
+        Assert.True(Lands(1, 2));
+        Assert.False(Lands(1, 5));
+        Enter("Dungeon1-3", 14, 21);
+        Assert.True(Lands(3, 2));
+        Assert.False(Lands(3, 7));
+    }
+
+    [Fact]
+    public void TheBossSeesAsFarAsItSearches()
+    {
+        Enter("Dungeon1-3", 23, 20);
+        Turn("stay");
+        Turn("stay");
+        Assert.Equal(hero.getNo(), Foe("Boss1").targetno);
+        Enter("Dungeon1-3", 15, 11);
+        Foe("Boss1").block = 2;
+        Turn("stay");
+        Turn("stay");
+        Assert.Equal(hero.getNo(), Foe("Boss1").targetno);
+    }
+
+    [Fact]
+    public void ACharmedFoeBecomesAPetAtItsOwnLevel()
+    {
+        Enter("Dungeon1-3", 15, 19, 10, 10);
+        hero.abilitydata["ABILITY-TAMING"] = 2;
+        CharData boss = Foe("Boss1");
+        int no = boss.getNo(), level = boss.getLevel();
+        CharData raised = dataManager.findCharDB("Boss1");
+        raised.init(0, 0, 0, level + 5);
+        Assert.Equal(2, boss.attackStatus("CHARM", 1000, 5, 1, hero));
+        Assert.Equal("PET", boss.getType());
+        Assert.Equal((no, level + 5, raised.maxhp, raised.capa1[0]), (boss.getNo(), boss.getLevel(), boss.maxhp, boss.capa1[0]));
+    }
+
+    [Fact]
+    public void AShadowShrinksAfloatAndComesBack()
+    {
+        Enter("Dungeon1-3", 15, 19);
+        GameObject foe = Foe("Boss1").getLink3DObj();
+        Transform shadow = foe.transform.Find("shadowobj");
+        Vector3 size = shadow.localScale;
+        foe.GetComponent<ObjControler>().setFloatmode(true);
+        Vector3 afloat = shadow.localScale;
+        foe.GetComponent<ObjControler>().setFloatmode(true);
+        Assert.Equal(afloat, shadow.localScale);
+        foe.GetComponent<ObjControler>().setFloatmode(false);
+        Assert.Equal(size, shadow.localScale);
     }
 }
