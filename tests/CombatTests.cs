@@ -413,11 +413,9 @@ public class CombatTests : Play
         CharData boss = Foe("Boss1");
         boss.capa2[6] = 100;
         hero.setHp(hero.getMaxHp());
-        if (Live<UIPlayer>() == null) Run("tap", "wait 1");
-        if (hit != hero.getDirect()) Run("click UIPlayer.move " + hit, "wait 0.5");
         boss.setDirect(direct);
         int hp = boss.getHp();
-        Run("click UIPlayer.attackMelee", "wait 3");
+        Turn("melee", hit);
         return boss.getHp() < hp;
     }
 

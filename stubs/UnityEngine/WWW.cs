@@ -21,7 +21,7 @@ namespace UnityEngine
     // the request starts at once; a coroutine that yields it waits for the answer
     public class WWW : IDisposable
     {
-        // the default handler, so the http_proxy setting is honoured
+        // the default handler, so the https_proxy and http_proxy settings are honoured
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
