@@ -41,11 +41,11 @@ namespace UnityEngine
             foreach (Component c in source.components)
             {
                 if (c is Transform) continue;
-                Component c2 = (Component)c.ShallowCopy();
-                c2.awoken = c2.live = c2.started = c2.destroyed = false;
-                if (c2 is MonoBehaviour mb) mb.running = 0;
-                copy.Attach(c2);
-                map[c] = c2;
+                Component clone = (Component)c.ShallowCopy();
+                clone.awoken = clone.live = clone.started = clone.destroyed = false;
+                if (clone is MonoBehaviour mb) mb.running = 0;
+                copy.Attach(clone);
+                map[c] = clone;
             }
             foreach (Transform child in source.transform.children) Copy(child.gameObject, copy, map);
             return copy;
