@@ -93,15 +93,15 @@ namespace UnityEngine
             return at;
         }
 
-        public void SetParent(Transform p)
+        public void SetParent(Transform parent)
         {
-            SetParent(p, true);
+            SetParent(parent, true);
         }
 
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform parent, bool worldPositionStays)
         {
             Vector3 world = position, worldEuler = eulerAngles;
-            World.Reparent(this, p);
+            World.Reparent(this, parent);
             if (worldPositionStays)
             {
                 position = world;
