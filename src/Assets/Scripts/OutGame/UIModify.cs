@@ -135,8 +135,7 @@ public class UIModify : MonoBehaviour
 			modifyslot[i].name = "Slot" + i;
 			modifyslot[i].transform.SetParent(baseparent.transform);
 
-			RectTransform rectcomp2 = modifyslot[i].GetComponent<RectTransform>();
-			rectcomp2.localScale = new Vector3(1, 1, 1);
+			modifyslot[i].GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 		}
 		updataSlot();
 	}
