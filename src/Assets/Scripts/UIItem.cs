@@ -200,20 +200,20 @@ public class UIItem : MonoBehaviour
 		}
 		if (this.mode == "BUY" || this.mode == "SELL")
 		{
-			GameObject gameObject = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
-			gameObject.GetComponent<UITalk>().init("SHOP", string.Empty, string.Empty, null, null, string.Empty);
+			GameObject talkui = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
+			talkui.GetComponent<UITalk>().init("SHOP", string.Empty, string.Empty, null, null, string.Empty);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		if (this.mode == "PEDDLER0" || this.mode == "SELLPEDDLER0")
 		{
-			GameObject gameObject2 = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
-			gameObject2.GetComponent<UITalk>().init("PEDDLER0", string.Empty, string.Empty, null, null, string.Empty);
+			GameObject talkui = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
+			talkui.GetComponent<UITalk>().init("PEDDLER0", string.Empty, string.Empty, null, null, string.Empty);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		if (this.mode == "MODIFY")
 		{
-			GameObject gameObject3 = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
-			gameObject3.GetComponent<UITalk>().init("BLACKSMITH", string.Empty, string.Empty, null, null, string.Empty);
+			GameObject talkui = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
+			talkui.GetComponent<UITalk>().init("BLACKSMITH", string.Empty, string.Empty, null, null, string.Empty);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		if (this.mode == "USEMENU")
@@ -247,31 +247,31 @@ public class UIItem : MonoBehaviour
 		}
 		if (this.mode == "INITEM" || this.mode == "OUTITEM")
 		{
-			GameObject gameObject4 = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
-			gameObject4.GetComponent<UITalk>().init("BANK", string.Empty, string.Empty, null, null, string.Empty);
+			GameObject talkui = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UITalk, null);
+			talkui.GetComponent<UITalk>().init("BANK", string.Empty, string.Empty, null, null, string.Empty);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		if (this.mode == "CHEST")
 		{
 			if (issound)
 			{
-				bool flag = false;
+				bool haseventitem = false;
 				for (int i = 0; i < this.itemdata.Count; i++)
 				{
 					if (this.itemdata[i] != null && this.itemdata[i].getCatgory1() == 99)
 					{
-						flag = true;
+						haseventitem = true;
 					}
 				}
-				if (flag)
+				if (haseventitem)
 				{
 					soundManager.playSE("error");
-					GameObject gameObject5 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-					gameObject5.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdumpeventitem"), null, string.Empty, string.Empty, null, true);
+					GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+					dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdumpeventitem"), null, string.Empty, string.Empty, null, true);
 					return;
 				}
-				GameObject gameObject6 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-				gameObject6.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkclosechest"), base.gameObject, "backChest", string.Empty, null, true);
+				GameObject confirmdialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+				confirmdialog.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkclosechest"), base.gameObject, "backChest", string.Empty, null, true);
 			}
 			else
 			{
@@ -291,18 +291,18 @@ public class UIItem : MonoBehaviour
 
 	public void touchSlot(GameObject obj)
 	{
-		int num = int.Parse(obj.name.Replace("Slot", string.Empty));
+		int no = int.Parse(obj.name.Replace("Slot", string.Empty));
 		if (this.mode == "SELL" || this.mode == "SELLPEDDLER0" || this.mode == "DUMPMENU" || this.mode == "INITEM" || this.mode == "OUTITEM")
 		{
 			soundManager.playSE("click");
-			this.selectno = num;
+			this.selectno = no;
 			this.setLost(this.selectno);
 			this.showSelect();
 		}
-		else if (this.selectno != num)
+		else if (this.selectno != no)
 		{
 			soundManager.playSE("click");
-			this.selectno = num;
+			this.selectno = no;
 			this.showSelect();
 		}
 		else
@@ -336,54 +336,54 @@ public class UIItem : MonoBehaviour
 
 	private void setLost(int no)
 	{
-		bool flag = false;
+		bool isselected = false;
 		int index = -1;
 		for (int i = 0; i < this.selectlost.Count; i++)
 		{
 			if (no == this.selectlost[i])
 			{
-				flag = true;
+				isselected = true;
 				index = i;
 			}
 		}
-		if (!flag && (this.mode == "SELL" || this.mode == "SELLPEDDLER0" || this.mode == "DUMPMENU" || this.mode == "INITEM"))
+		if (!isselected && (this.mode == "SELL" || this.mode == "SELLPEDDLER0" || this.mode == "DUMPMENU" || this.mode == "INITEM"))
 		{
 			ItemData itemData = this.itemdata[no];
 			if (gameManager.playData.getIsEquiping(itemData.getBagID()))
 			{
 				soundManager.playSE("error");
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+				GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
 				if (this.mode == "SELL" || this.mode == "SELLPEDDLER0")
 				{
-					gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantsell_equip"), null, string.Empty, string.Empty, null, true);
+					dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantsell_equip"), null, string.Empty, string.Empty, null, true);
 				}
 				if (this.mode == "INITEM")
 				{
-					gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdeposit_equip"), null, string.Empty, string.Empty, null, true);
+					dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdeposit_equip"), null, string.Empty, string.Empty, null, true);
 				}
 				if (this.mode == "DUMPMENU")
 				{
-					gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdump_equip"), null, string.Empty, string.Empty, null, true);
+					dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdump_equip"), null, string.Empty, string.Empty, null, true);
 				}
 				return;
 			}
 			if ((this.mode == "SELL" || this.mode == "SELLPEDDLER0" || this.mode == "DUMPMENU") && itemData.getCatgory1() == 99)
 			{
 				soundManager.playSE("error");
-				GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+				GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
 				if (this.mode == "SELL" || this.mode == "SELLPEDDLER0")
 				{
-					gameObject2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantsell_event"), null, string.Empty, string.Empty, null, true);
+					dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantsell_event"), null, string.Empty, string.Empty, null, true);
 				}
 				if (this.mode == "DUMPMENU")
 				{
-					gameObject2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdumpeventitem"), null, string.Empty, string.Empty, null, true);
+					dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantdumpeventitem"), null, string.Empty, string.Empty, null, true);
 				}
 				return;
 			}
 		}
 		soundManager.playSE("click");
-		if (flag)
+		if (isselected)
 		{
 			this.selectlost.RemoveAt(index);
 		}
@@ -396,132 +396,131 @@ public class UIItem : MonoBehaviour
 
 	private void showList()
 	{
-		foreach (object obj in this.parentsobj.transform)
+		foreach (Transform child in this.parentsobj.transform)
 		{
-			UnityEngine.Object.Destroy(((Transform)obj).gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
 		this.slotobj = new List<GameObject>();
 		for (int i = 0; i < this.itemdata.Count; i++)
 		{
-			GameObject gameObject = null;
-			gameObject = UnityEngine.Object.Instantiate<GameObject>(this.baseslot);
-			this.slotobj.Add(gameObject);
-			gameObject.name = "Slot" + i;
-			gameObject.transform.SetParent(this.parentsobj.transform);
-			gameObject.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+			GameObject slot = UnityEngine.Object.Instantiate<GameObject>(this.baseslot);
+			this.slotobj.Add(slot);
+			slot.name = "Slot" + i;
+			slot.transform.SetParent(this.parentsobj.transform);
+			slot.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
 			ItemData itemData = this.itemdata[i];
 			Sprite icon = itemData.getIcon();
 			if (icon != null)
 			{
-				gameObject.transform.Find("Icon/ItemIcon").GetComponent<Image>().sprite = icon;
+				slot.transform.Find("Icon/ItemIcon").GetComponent<Image>().sprite = icon;
 			}
 			if (itemData.quality == 0)
 			{
-				gameObject.transform.Find("Icon").GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
+				slot.transform.Find("Icon").GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
 			}
 			else
 			{
-				gameObject.transform.Find("Icon").GetComponent<Image>().color = gameManager.color_qualityback[(int)itemData.quality];
+				slot.transform.Find("Icon").GetComponent<Image>().color = gameManager.color_qualityback[itemData.quality];
 			}
-			gameObject.transform.Find("Name").GetComponent<Text>().text = itemData.getName();
+			slot.transform.Find("Name").GetComponent<Text>().text = itemData.getName();
 			Color nameColor = itemData.getNameColor();
 			if (nameColor == Color.black)
 			{
-				Outline[] components = gameObject.transform.Find("Name").GetComponents<Outline>();
-				components[1].effectColor = new Color(0f, 0f, 0f, 0f);
+				Outline[] outlines = slot.transform.Find("Name").GetComponents<Outline>();
+				outlines[1].effectColor = new Color(0f, 0f, 0f, 0f);
 			}
 			else
 			{
-				Outline[] components2 = gameObject.transform.Find("Name").GetComponents<Outline>();
-				components2[1].effectColor = nameColor;
+				Outline[] outlines = slot.transform.Find("Name").GetComponents<Outline>();
+				outlines[1].effectColor = nameColor;
 			}
-			if (itemData.getCatgory1() == 0 || itemData.getCatgory1() == 1)
+			if (itemData.getCatgory1() == (int)ITEMCATEGRY.WEAPON1 || itemData.getCatgory1() == (int)ITEMCATEGRY.WEAPON2)
 			{
 				for (int j = 0; j < 3; j++)
 				{
-					gameObject.transform.Find("ATCapa/CapaCap" + j + "/Capa").GetComponent<Text>().text = string.Empty;
+					slot.transform.Find("ATCapa/CapaCap" + j + "/Capa").GetComponent<Text>().text = string.Empty;
 				}
-				gameObject.transform.Find("ATCapa/CapaCap0/Capa").GetComponent<Text>().text = string.Empty + itemData.getStrAtk(this.herodata) + "%";
-				gameObject.transform.Find("ATCapa/CapaCap1/Capa").GetComponent<Text>().text = string.Empty + itemData.getIntAtk(this.herodata) + "%";
-				gameObject.transform.Find("ATCapa/CapaCap2/Capa").GetComponent<Text>().text = string.Empty + itemData.getDexAtk(this.herodata) + "%";
-				gameObject.transform.Find("ATCapa").gameObject.SetActive(true);
-				gameObject.transform.Find("DFCapa").gameObject.SetActive(false);
+				slot.transform.Find("ATCapa/CapaCap0/Capa").GetComponent<Text>().text = string.Empty + itemData.getStrAtk(this.herodata) + "%";
+				slot.transform.Find("ATCapa/CapaCap1/Capa").GetComponent<Text>().text = string.Empty + itemData.getIntAtk(this.herodata) + "%";
+				slot.transform.Find("ATCapa/CapaCap2/Capa").GetComponent<Text>().text = string.Empty + itemData.getDexAtk(this.herodata) + "%";
+				slot.transform.Find("ATCapa").gameObject.SetActive(true);
+				slot.transform.Find("DFCapa").gameObject.SetActive(false);
 			}
 			else if (itemData.getCatgory1() == 2 || itemData.getCatgory1() == 3)
 			{
 				for (int j = 0; j < 4; j++)
 				{
-					gameObject.transform.Find("DFCapa/CapaCap" + j).GetComponent<Text>().text = string.Empty;
-					gameObject.transform.Find("DFCapa/CapaCap" + j + "/Capa").GetComponent<Text>().text = string.Empty;
+					slot.transform.Find("DFCapa/CapaCap" + j).GetComponent<Text>().text = string.Empty;
+					slot.transform.Find("DFCapa/CapaCap" + j + "/Capa").GetComponent<Text>().text = string.Empty;
 				}
-				int num = 0;
-				string[] array = new string[4];
-				string[] array2 = new string[4];
-				Color[] array3 = new Color[4];
+				int nos = 0;
+				string[] text = new string[4];
+				string[] cap = new string[4];
+				Color[] upcolor = new Color[4];
 				if (itemData.getGu(this.herodata) != 0)
 				{
-					array[num] = dataManager.findLocalText("itemgu");
-					array2[num] = string.Empty + itemData.getGu(this.herodata) + "%";
-					array3[num] = gameManager.color_item3;
-					num++;
+					text[nos] = dataManager.findLocalText("itemgu");
+					cap[nos] = string.Empty + itemData.getGu(this.herodata) + "%";
+					upcolor[nos] = gameManager.color_item3;
+					nos++;
 				}
 				if (itemData.getMt(this.herodata) != 0)
 				{
-					array[num] = dataManager.findLocalText("itemmt");
-					array2[num] = string.Empty + itemData.getMt(this.herodata) + "%";
-					array3[num] = gameManager.color_item3;
-					num++;
+					text[nos] = dataManager.findLocalText("itemmt");
+					cap[nos] = string.Empty + itemData.getMt(this.herodata) + "%";
+					upcolor[nos] = gameManager.color_item3;
+					nos++;
 				}
 				if (itemData.getAv(this.herodata) != 0)
 				{
-					array[num] = dataManager.findLocalText("itemav");
-					array2[num] = string.Empty + itemData.getAv(this.herodata) + "%";
-					array3[num] = gameManager.color_item3;
-					num++;
+					text[nos] = dataManager.findLocalText("itemav");
+					cap[nos] = string.Empty + itemData.getAv(this.herodata) + "%";
+					upcolor[nos] = gameManager.color_item3;
+					nos++;
 				}
 				if (itemData.getEn(this.herodata) != 0)
 				{
-					array[num] = dataManager.findLocalText("itemen");
-					array2[num] = string.Empty + itemData.getEn(this.herodata) + "%";
-					array3[num] = gameManager.color_item3;
-					num++;
+					text[nos] = dataManager.findLocalText("itemen");
+					cap[nos] = string.Empty + itemData.getEn(this.herodata) + "%";
+					upcolor[nos] = gameManager.color_item3;
+					nos++;
 				}
-				if (itemData.getCn(this.herodata) != 0 && num < 4)
+				if (itemData.getCn(this.herodata) != 0 && nos < 4)
 				{
-					array[num] = dataManager.findLocalText("itemcn");
-					array2[num] = string.Empty + itemData.getCn(this.herodata) + "%";
-					array3[num] = gameManager.color_item3;
-					num++;
+					text[nos] = dataManager.findLocalText("itemcn");
+					cap[nos] = string.Empty + itemData.getCn(this.herodata) + "%";
+					upcolor[nos] = gameManager.color_item3;
+					nos++;
 				}
-				for (int j = 0; j < num; j++)
+				for (int j = 0; j < nos; j++)
 				{
-					gameObject.transform.Find("DFCapa/CapaCap" + j).GetComponent<Text>().text = array[j];
-					gameObject.transform.Find("DFCapa/CapaCap" + j + "/Capa").GetComponent<Text>().text = array2[j];
-					gameObject.transform.Find("DFCapa/CapaCap" + j).GetComponent<Text>().color = array3[j];
+					slot.transform.Find("DFCapa/CapaCap" + j).GetComponent<Text>().text = text[j];
+					slot.transform.Find("DFCapa/CapaCap" + j + "/Capa").GetComponent<Text>().text = cap[j];
+					slot.transform.Find("DFCapa/CapaCap" + j).GetComponent<Text>().color = upcolor[j];
 				}
-				gameObject.transform.Find("ATCapa").gameObject.SetActive(false);
-				gameObject.transform.Find("DFCapa").gameObject.SetActive(true);
+				slot.transform.Find("ATCapa").gameObject.SetActive(false);
+				slot.transform.Find("DFCapa").gameObject.SetActive(true);
 			}
 			else
 			{
-				gameObject.transform.Find("ATCapa").gameObject.SetActive(false);
-				gameObject.transform.Find("DFCapa").gameObject.SetActive(false);
+				slot.transform.Find("ATCapa").gameObject.SetActive(false);
+				slot.transform.Find("DFCapa").gameObject.SetActive(false);
 			}
 			if (this.mode == "BUY" || this.mode == "PEDDLER0")
 			{
-				gameObject.transform.Find("Gold").gameObject.SetActive(true);
-				gameObject.transform.Find("Gold/Gold").GetComponent<Text>().text = string.Empty + itemData.getPrice();
+				slot.transform.Find("Gold").gameObject.SetActive(true);
+				slot.transform.Find("Gold/Gold").GetComponent<Text>().text = string.Empty + itemData.getPrice();
 			}
 			else if (this.mode == "SELL" || this.mode == "SELLPEDDLER0")
 			{
-				gameObject.transform.Find("Gold").gameObject.SetActive(true);
-				gameObject.transform.Find("Gold/Gold").GetComponent<Text>().text = string.Empty + itemData.getSell(this.herodata);
+				slot.transform.Find("Gold").gameObject.SetActive(true);
+				slot.transform.Find("Gold/Gold").GetComponent<Text>().text = string.Empty + itemData.getSell(this.herodata);
 			}
 			else
 			{
-				gameObject.transform.Find("Gold").gameObject.SetActive(false);
+				slot.transform.Find("Gold").gameObject.SetActive(false);
 			}
-			gameObject.transform.Find("Wgt/Wgt").GetComponent<Text>().text = string.Empty + itemData.getWeight();
+			slot.transform.Find("Wgt/Wgt").GetComponent<Text>().text = string.Empty + itemData.getWeight();
 		}
 		this.showEquip();
 		this.showSelect();
@@ -533,12 +532,12 @@ public class UIItem : MonoBehaviour
 		for (int i = 0; i < this.slotobj.Count; i++)
 		{
 			ItemData itemData = this.itemdata[i];
-			bool flag = false;
+			bool equiping = false;
 			if (this.mode != "BUY" && this.mode != "PEDDLER0" && this.mode != "BUYOLIGO" && this.mode != "PEDDLINGBUY" && this.mode != "OUTITEM" && this.mode != "EVENTITEM" && this.mode != "CHEST")
 			{
-				flag = gameManager.playData.getIsEquiping(itemData.getBagID());
+				equiping = gameManager.playData.getIsEquiping(itemData.getBagID());
 			}
-			if (flag)
+			if (equiping)
 			{
 				this.slotobj[i].transform.Find("Icon/Equip").gameObject.SetActive(true);
 			}
@@ -563,17 +562,17 @@ public class UIItem : MonoBehaviour
 		if (itemData != null)
 		{
 			this.infoobj.SetActive(true);
-			ItemData[] array = new ItemData[5];
-			int num = 0;
-			for (int i = 0; i < array.Length; i++)
+			ItemData[] equip = new ItemData[5];
+			int beforeatk = 0;
+			for (int i = 0; i < equip.Length; i++)
 			{
-				array[i] = this.herodata.getEquipItem(i);
+				equip[i] = this.herodata.getEquipItem(i);
 			}
-			ItemData itemData2 = null;
+			ItemData beforeitem = null;
 			if (itemData.getCatgory1() < 5)
 			{
-				itemData2 = array[itemData.getCatgory1()];
-				num = itemData2.getAtkEquip(this.herodata);
+				beforeitem = equip[itemData.getCatgory1()];
+				beforeatk = beforeitem.getAtkEquip(this.herodata);
 			}
 			Sprite icon = itemData.getIcon();
 			if (icon != null)
@@ -586,14 +585,14 @@ public class UIItem : MonoBehaviour
 			}
 			else
 			{
-				this.infoobj.transform.Find("Icon").GetComponent<Image>().color = gameManager.color_qualityback[(int)itemData.quality];
+				this.infoobj.transform.Find("Icon").GetComponent<Image>().color = gameManager.color_qualityback[itemData.quality];
 			}
-			bool flag = false;
+			bool equiping = false;
 			if (this.mode != "BUY" && this.mode != "PEDDLER0" && this.mode != "BUYOLIGO" && this.mode != "PEDDLINGBUY" && this.mode != "OUTITEM" && this.mode != "EVENTITEM" && this.mode != "CHEST")
 			{
-				flag = gameManager.playData.getIsEquiping(itemData.getBagID());
+				equiping = gameManager.playData.getIsEquiping(itemData.getBagID());
 			}
-			if (flag)
+			if (equiping)
 			{
 				this.infoobj.transform.Find("Icon/Equip").gameObject.SetActive(true);
 			}
@@ -605,24 +604,24 @@ public class UIItem : MonoBehaviour
 			Color nameColor = itemData.getNameColor();
 			if (nameColor != Color.black)
 			{
-				Outline[] components = this.infoobj.transform.Find("Caption/Name").GetComponents<Outline>();
-				components[1].effectColor = nameColor;
+				Outline[] outlines = this.infoobj.transform.Find("Caption/Name").GetComponents<Outline>();
+				outlines[1].effectColor = nameColor;
 			}
 			else
 			{
-				Outline[] components2 = this.infoobj.transform.Find("Caption/Name").GetComponents<Outline>();
-				components2[1].effectColor = new Color(0f, 0f, 0f, 0f);
+				Outline[] outlines = this.infoobj.transform.Find("Caption/Name").GetComponents<Outline>();
+				outlines[1].effectColor = new Color(0f, 0f, 0f, 0f);
 			}
 			this.infoobj.transform.Find("Text").GetComponent<Text>().text = itemData.getInfo();
 			this.infoobj.transform.Find("ATCapa/Capa1/Capa").GetComponent<Text>().text = string.Empty;
 			int atkEquip = itemData.getAtkEquip(this.herodata);
 			this.infoobj.transform.Find("ATCapa/Capa1/Capa").GetComponent<Text>().text = string.Empty + atkEquip;
-			if (itemData2 != null && num < atkEquip)
+			if (beforeitem != null && beforeatk < atkEquip)
 			{
 				this.infoobj.transform.Find("ATCapa/Capa1/Updown").GetComponent<Text>().text = "▲";
 				this.infoobj.transform.Find("ATCapa/Capa1/Updown").GetComponent<Text>().color = gameManager.color_item1;
 			}
-			else if (itemData2 != null && num > atkEquip)
+			else if (beforeitem != null && beforeatk > atkEquip)
 			{
 				this.infoobj.transform.Find("ATCapa/Capa1/Updown").GetComponent<Text>().text = "▼";
 				this.infoobj.transform.Find("ATCapa/Capa1/Updown").GetComponent<Text>().color = gameManager.color_item3;
@@ -643,110 +642,109 @@ public class UIItem : MonoBehaviour
 				this.infoobj.transform.Find("DFCapa/CapaCap" + k + "/Capa").GetComponent<Text>().text = string.Empty;
 				this.infoobj.transform.Find("DFCapa/CapaCap" + k + "/Updown").GetComponent<Text>().text = string.Empty;
 			}
-			int num2 = 0;
-			string[] array2 = new string[5];
-			string[] array3 = new string[5];
-			Color[] array4 = new Color[5];
-			string[] array5 = new string[5];
-			Color[] array6 = new Color[5];
-			array2[num2] = dataManager.findLocalText("itemgu");
-			array3[num2] = string.Empty + itemData.getGu(this.herodata) + "%";
-			array4[num2] = gameManager.color_item3;
-			if (itemData2 != null && itemData2.getGu(this.herodata) < itemData.getGu(this.herodata))
+			int nos = 0;
+			string[] text = new string[5];
+			string[] cap = new string[5];
+			Color[] upcolor = new Color[5];
+			string[] updown = new string[5];
+			Color[] updowncolor = new Color[5];
+			text[nos] = dataManager.findLocalText("itemgu");
+			cap[nos] = string.Empty + itemData.getGu(this.herodata) + "%";
+			upcolor[nos] = gameManager.color_item3;
+			if (beforeitem != null && beforeitem.getGu(this.herodata) < itemData.getGu(this.herodata))
 			{
-				array5[num2] = "▲";
-				array6[num2] = gameManager.color_item1;
+				updown[nos] = "▲";
+				updowncolor[nos] = gameManager.color_item1;
 			}
-			else if (itemData2 != null && itemData2.getGu(this.herodata) > itemData.getGu(this.herodata))
+			else if (beforeitem != null && beforeitem.getGu(this.herodata) > itemData.getGu(this.herodata))
 			{
-				array5[num2] = "▼";
-				array6[num2] = gameManager.color_item3;
+				updown[nos] = "▼";
+				updowncolor[nos] = gameManager.color_item3;
 			}
-			num2++;
-			array2[num2] = dataManager.findLocalText("itemmt");
-			array3[num2] = string.Empty + itemData.getMt(this.herodata) + "%";
-			array4[num2] = gameManager.color_item3;
-			if (itemData2 != null && itemData2.getMt(this.herodata) < itemData.getMt(this.herodata))
+			nos++;
+			text[nos] = dataManager.findLocalText("itemmt");
+			cap[nos] = string.Empty + itemData.getMt(this.herodata) + "%";
+			upcolor[nos] = gameManager.color_item3;
+			if (beforeitem != null && beforeitem.getMt(this.herodata) < itemData.getMt(this.herodata))
 			{
-				array5[num2] = "▲";
-				array6[num2] = gameManager.color_item1;
+				updown[nos] = "▲";
+				updowncolor[nos] = gameManager.color_item1;
 			}
-			else if (itemData2 != null && itemData2.getMt(this.herodata) > itemData.getMt(this.herodata))
+			else if (beforeitem != null && beforeitem.getMt(this.herodata) > itemData.getMt(this.herodata))
 			{
-				array5[num2] = "▼";
-				array6[num2] = gameManager.color_item3;
+				updown[nos] = "▼";
+				updowncolor[nos] = gameManager.color_item3;
 			}
-			num2++;
-			array2[num2] = dataManager.findLocalText("itemav");
-			array3[num2] = string.Empty + itemData.getAv(this.herodata) + "%";
-			array4[num2] = gameManager.color_item3;
+			nos++;
+			text[nos] = dataManager.findLocalText("itemav");
+			cap[nos] = string.Empty + itemData.getAv(this.herodata) + "%";
+			upcolor[nos] = gameManager.color_item3;
 			
-			if (itemData2 != null && itemData2.getAv(this.herodata) < itemData.getAv(this.herodata))
+			if (beforeitem != null && beforeitem.getAv(this.herodata) < itemData.getAv(this.herodata))
 			{
-				array5[num2] = "▲";
-				array6[num2] = gameManager.color_item1;
+				updown[nos] = "▲";
+				updowncolor[nos] = gameManager.color_item1;
 			}
-			else if (itemData2 != null && itemData2.getAv(this.herodata) > itemData.getAv(this.herodata))
+			else if (beforeitem != null && beforeitem.getAv(this.herodata) > itemData.getAv(this.herodata))
 			{
-				array5[num2] = "▼";
-				array6[num2] = gameManager.color_item3;
+				updown[nos] = "▼";
+				updowncolor[nos] = gameManager.color_item3;
 			}
-			num2++;
-			array2[num2] = dataManager.findLocalText("itemen");
-			array3[num2] = string.Empty + itemData.getEn(this.herodata) + "%";
-			array4[num2] = gameManager.color_item3;
+			nos++;
+			text[nos] = dataManager.findLocalText("itemen");
+			cap[nos] = string.Empty + itemData.getEn(this.herodata) + "%";
+			upcolor[nos] = gameManager.color_item3;
 			
-			if (itemData2 != null && itemData2.getEn(this.herodata) < itemData.getEn(this.herodata))
+			if (beforeitem != null && beforeitem.getEn(this.herodata) < itemData.getEn(this.herodata))
 			{
-				array5[num2] = "▲";
-				array6[num2] = gameManager.color_item1;
+				updown[nos] = "▲";
+				updowncolor[nos] = gameManager.color_item1;
 			}
-			else if (itemData2 != null && itemData2.getEn(this.herodata) > itemData.getEn(this.herodata))
+			else if (beforeitem != null && beforeitem.getEn(this.herodata) > itemData.getEn(this.herodata))
 			{
-				array5[num2] = "▼";
-				array6[num2] = gameManager.color_item3;
+				updown[nos] = "▼";
+				updowncolor[nos] = gameManager.color_item3;
 			}
-			num2++;
-			array2[num2] = dataManager.findLocalText("itemcn");
-			array3[num2] = string.Empty + itemData.getCn(this.herodata) + "%";
-			array4[num2] = gameManager.color_item3;
+			nos++;
+			text[nos] = dataManager.findLocalText("itemcn");
+			cap[nos] = string.Empty + itemData.getCn(this.herodata) + "%";
+			upcolor[nos] = gameManager.color_item3;
 			
-			if (itemData2 != null && itemData2.getCn(this.herodata) < itemData.getCn(this.herodata))
+			if (beforeitem != null && beforeitem.getCn(this.herodata) < itemData.getCn(this.herodata))
 			{
-				array5[num2] = "▲";
-				array6[num2] = gameManager.color_item1;
+				updown[nos] = "▲";
+				updowncolor[nos] = gameManager.color_item1;
 			}
-			else if (itemData2 != null && itemData2.getCn(this.herodata) > itemData.getCn(this.herodata))
+			else if (beforeitem != null && beforeitem.getCn(this.herodata) > itemData.getCn(this.herodata))
 			{
-				array5[num2] = "▼";
-				array6[num2] = gameManager.color_item3;
+				updown[nos] = "▼";
+				updowncolor[nos] = gameManager.color_item3;
 			}
-			num2++;
-			for (int l = 0; l < num2; l++)
+			nos++;
+			for (int l = 0; l < nos; l++)
 			{
-				this.infoobj.transform.Find("DFCapa/CapaCap" + l).GetComponent<Text>().text = array2[l];
-				this.infoobj.transform.Find("DFCapa/CapaCap" + l + "/Capa").GetComponent<Text>().text = array3[l];
-				this.infoobj.transform.Find("DFCapa/CapaCap" + l).GetComponent<Text>().color = array4[l];
-				this.infoobj.transform.Find("DFCapa/CapaCap" + l + "/Updown").GetComponent<Text>().text = array5[l];
-				this.infoobj.transform.Find("DFCapa/CapaCap" + l + "/Updown").GetComponent<Text>().color = array6[l];
+				this.infoobj.transform.Find("DFCapa/CapaCap" + l).GetComponent<Text>().text = text[l];
+				this.infoobj.transform.Find("DFCapa/CapaCap" + l + "/Capa").GetComponent<Text>().text = cap[l];
+				this.infoobj.transform.Find("DFCapa/CapaCap" + l).GetComponent<Text>().color = upcolor[l];
+				this.infoobj.transform.Find("DFCapa/CapaCap" + l + "/Updown").GetComponent<Text>().text = updown[l];
+				this.infoobj.transform.Find("DFCapa/CapaCap" + l + "/Updown").GetComponent<Text>().color = updowncolor[l];
 			}
 			List<Modifing> list = itemData.getModifyAll();
-			int num3 = 0;
-			num3 = 0;
-			while (num3 < list.Count)
+			int modno = 0;
+			while (modno < list.Count)
 			{
-				if (num3 < 7)
+				if (modno < 7)
 				{
-					this.modifyinfo[num3].SetActive(true);
-					this.modifyinfo[num3].transform.Find("Text").GetComponent<Text>().text = dataManager.findModifyDB(list[num3].id).getName() + "Lv" + list[num3].level;
+					this.modifyinfo[modno].SetActive(true);
+					this.modifyinfo[modno].transform.Find("Text").GetComponent<Text>().text = dataManager.findModifyDB(list[modno].id).getName() + "Lv" + list[modno].level;
 				}
-				num3++;
+				modno++;
 			}
-			while (num3 < this.modifyinfo.Length)
+			while (modno < this.modifyinfo.Length)
 			{
-				this.modifyinfo[num3].transform.Find("Text").GetComponent<Text>().text = string.Empty;
-				this.modifyinfo[num3].SetActive(false);
-				num3++;
+				this.modifyinfo[modno].transform.Find("Text").GetComponent<Text>().text = string.Empty;
+				this.modifyinfo[modno].SetActive(false);
+				modno++;
 			}
 			if (itemData.getCatgory1() == 5)
 			{
@@ -809,8 +807,8 @@ public class UIItem : MonoBehaviour
 		if (charData.isWeightover())
 		{
 			soundManager.playSE("error");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("overweight"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("overweight"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		ItemData itemData = this.itemdata[this.selectno];
@@ -818,8 +816,8 @@ public class UIItem : MonoBehaviour
 		if (itemData.getCatgory1() < 5 && itemData.useequip == 1 && charData.getEquipItem(itemData.getCatgory1()) != itemData)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantusenoequip"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantusenoequip"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		if (itemData.getUseSkill() != string.Empty)
@@ -828,18 +826,18 @@ public class UIItem : MonoBehaviour
 		}
 		if (skillData == null)
 		{
-			int num = 0;
+			int neednum = 0;
 			for (int i = 0; i < itemData.compose.Length; i++)
 			{
 				if (itemData.compose[i] != string.Empty)
 				{
-					num++;
+					neednum++;
 				}
 			}
-			if (num > 0)
+			if (neednum > 0)
 			{
-				List<ItemData> list = new List<ItemData>();
-				int num2 = 0;
+				List<ItemData> materials = new List<ItemData>();
+				int havenum = 0;
 				for (int j = 0; j < itemData.compose.Length; j++)
 				{
 					if (itemData.compose[j] != string.Empty)
@@ -848,37 +846,37 @@ public class UIItem : MonoBehaviour
 						{
 							if (gameManager.playData.bagitemdata[k].getItemID() == itemData.compose[j])
 							{
-								num2++;
-								list.Add(gameManager.playData.bagitemdata[k]);
+								havenum++;
+								materials.Add(gameManager.playData.bagitemdata[k]);
 								break;
 							}
 						}
 					}
 				}
-				if (num == num2)
+				if (neednum == havenum)
 				{
 					soundManager.playSE("equip");
-					ItemData itemData2 = dataManager.findItemDB(itemData.composeditem);
-					itemData2.init(1, 1);
-					gameManager.playData.addBagItemData(itemData2, true);
-					for (int l = 0; l < list.Count; l++)
+					ItemData newitem = dataManager.findItemDB(itemData.composeditem);
+					newitem.init(1, 1);
+					gameManager.playData.addBagItemData(newitem, true);
+					for (int l = 0; l < materials.Count; l++)
 					{
-						if (list[l].getItemID() != "EVENT-OILJAR")
+						if (materials[l].getItemID() != "EVENT-OILJAR")
 						{
-							gameManager.playData.deleteItemData(list[l]);
+							gameManager.playData.deleteItemData(materials[l]);
 						}
 					}
-					if (itemData2.getItemID() == "EVENT-LAMP1")
+					if (newitem.getItemID() == "EVENT-LAMP1")
 					{
 						gameManager.playData.lamp = 50;
 						gameManager.mainManager.GetComponent<dungeonManager>().setDarkness();
 					}
-					if (itemData2.getItemID() != "EVENT-LAMP1")
+					if (newitem.getItemID() != "EVENT-LAMP1")
 					{
 						soundManager.stopBGM();
 						soundManager.playSE("getrare");
-						GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-						gameObject3.GetComponent<UIDialog>().init("ITEM", string.Empty, string.Empty, base.gameObject, string.Empty, string.Empty, itemData2, true);
+						GameObject getdialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+						getdialog.GetComponent<UIDialog>().init("ITEM", string.Empty, string.Empty, base.gameObject, string.Empty, string.Empty, newitem, true);
 					}
 					gameManager.mainManager.GetComponent<dungeonManager>().isturn = true;
 					gameManager.mainManager.GetComponent<dungeonManager>().startTurn();
@@ -887,41 +885,41 @@ public class UIItem : MonoBehaviour
 					return;
 				}
 				soundManager.playSE("error");
-				GameObject gameObject4 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-				gameObject4.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantuseitemonly"), null, string.Empty, string.Empty, null, true);
+				GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+				dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantuseitemonly"), null, string.Empty, string.Empty, null, true);
 				return;
 			}
 			else
 			{
 				soundManager.playSE("error");
-				GameObject gameObject5 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-				gameObject5.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantuseitem"), null, string.Empty, string.Empty, null, true);
+				GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+				dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantuseitem"), null, string.Empty, string.Empty, null, true);
 			}
 		}
 		else
 		{
 			if (skillData.getSkillType(0) == "RETURN")
 			{
-				bool flag = false;
+				bool isenemy = false;
 				int locationX = charData.getLocationX();
 				int locationY = charData.getLocationY();
-				dungeonManager component = gameManager.mainManager.GetComponent<dungeonManager>();
+				dungeonManager dm = gameManager.mainManager.GetComponent<dungeonManager>();
 				for (int l = locationX - 2; l < locationX + 3; l++)
 				{
 					for (int m = locationY - 2; m < locationY + 3; m++)
 					{
-						CharData mapChar = component.getMapChar(l, m);
+						CharData mapChar = dm.getMapChar(l, m);
 						if (mapChar != null && mapChar.getTeamNo() != charData.getTeamNo())
 						{
-							flag = true;
+							isenemy = true;
 						}
 					}
 				}
-				if (flag)
+				if (isenemy)
 				{
 					soundManager.playSE("error");
-					GameObject gameObject6 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-					gameObject6.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantreturn"), null, string.Empty, string.Empty, null, true);
+					GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+					dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("cantreturn"), null, string.Empty, string.Empty, null, true);
 					return;
 				}
 			}
@@ -954,12 +952,12 @@ public class UIItem : MonoBehaviour
 		if (this.selectlost.Count == 0)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectdumpitem"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectdumpitem"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
-		GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-		gameObject2.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkdump"), base.gameObject, "actionDump", string.Empty, null, true);
+		GameObject confirmdialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+		confirmdialog.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkdump"), base.gameObject, "actionDump", string.Empty, null, true);
 	}
 
 	private void actionDump()
@@ -993,15 +991,15 @@ public class UIItem : MonoBehaviour
 		if (gameManager.playData.bagitemdata.Count >= gameManager.playData.getBagItemMaxNum() && !gameManager.bigbag)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("bagfull"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("bagfull"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		if (gameManager.playData.gold < itemData.getPrice() && !gameManager.goldfree)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("shortgold"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("shortgold"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		soundManager.playSE("cash");
@@ -1012,8 +1010,8 @@ public class UIItem : MonoBehaviour
 		}
 		if (itemData.category < 5)
 		{
-			GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject3.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkequip"), base.gameObject, "buyitemarm", string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("checkequip"), base.gameObject, "buyitemarm", string.Empty, null, true);
 		}
 		gameManager.mainManager.GetComponent<dungeonManager>().showHeroStatus();
 	}
@@ -1034,8 +1032,8 @@ public class UIItem : MonoBehaviour
 		if (this.selectlost.Count == 0)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectsellitem"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectsellitem"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		soundManager.playSE("cash");
@@ -1087,8 +1085,8 @@ public class UIItem : MonoBehaviour
 		if (this.selectlost.Count == 0)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectinitem"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectinitem"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		soundManager.playSE("deposit");
@@ -1097,9 +1095,9 @@ public class UIItem : MonoBehaviour
 			ItemData itemData = this.itemdata[this.selectlost[i]];
 			if (itemData.getItemID() == "EVENT-LAMP1")
 			{
-				ItemData itemData2 = dataManager.findItemDB("EVENT-LAMP0");
-				itemData2.init(1, 1);
-				gameManager.playData.deposititemdata.Add(itemData2);
+				ItemData lampitem = dataManager.findItemDB("EVENT-LAMP0");
+				lampitem.init(1, 1);
+				gameManager.playData.deposititemdata.Add(lampitem);
 				gameManager.playData.deleteItemData(itemData);
 				gameManager.playData.lamp = 0;
 			}
@@ -1126,15 +1124,15 @@ public class UIItem : MonoBehaviour
 		if (this.selectlost.Count == 0)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectoutitem"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noselectoutitem"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		if (gameManager.playData.bagitemdata.Count + this.selectlost.Count >= gameManager.playData.getBagItemMaxNum() && !gameManager.bigbag)
 		{
 			soundManager.playSE("error");
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-			gameObject2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("bagfull"), null, string.Empty, string.Empty, null, true);
+			GameObject dialog = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+			dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("bagfull"), null, string.Empty, string.Empty, null, true);
 			return;
 		}
 		soundManager.playSE("get");
@@ -1166,8 +1164,8 @@ public class UIItem : MonoBehaviour
 		gameManager.selectslot = this.selectno;
 		this.selectno = 0;
 		soundManager.playSE("click");
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(gameManager.mainManager.GetComponent<dungeonManager>().UIModify);
-		gameObject.GetComponent<UIModify>().init(this.modifyitem);
+		GameObject uimodify = UnityEngine.Object.Instantiate<GameObject>(gameManager.mainManager.GetComponent<dungeonManager>().UIModify);
+		uimodify.GetComponent<UIModify>().init(this.modifyitem);
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 
@@ -1207,16 +1205,16 @@ public class UIItem : MonoBehaviour
 		this.itemdata[this.selectno] = null;
 		this.slotobj[this.selectno].SetActive(false);
 		this.adjustCursor();
-		int num = 0;
+		int leftnum = 0;
 		for (int i = 0; i < this.itemdata.Count; i++)
 		{
 			if (this.itemdata[i] != null)
 			{
-				num++;
+				leftnum++;
 			}
 		}
 		gameManager.mainManager.GetComponent<dungeonManager>().showHeroStatus();
-		if (num == 0)
+		if (leftnum == 0)
 		{
 			this.back(false);
 			return;
@@ -1225,22 +1223,22 @@ public class UIItem : MonoBehaviour
 
 	private void adjustCursor()
 	{
-		bool flag = false;
+		bool found = false;
 		for (int i = this.selectno; i < this.itemdata.Count; i++)
 		{
-			if (!flag && this.itemdata[i] != null)
+			if (!found && this.itemdata[i] != null)
 			{
-				flag = true;
+				found = true;
 				this.selectno = i;
 			}
 		}
-		if (!flag)
+		if (!found)
 		{
 			for (int j = this.itemdata.Count - 1; j > -1; j--)
 			{
-				if (!flag && this.itemdata[j] != null)
+				if (!found && this.itemdata[j] != null)
 				{
-					flag = true;
+					found = true;
 					this.selectno = j;
 				}
 			}
@@ -1280,12 +1278,12 @@ public class UIItem : MonoBehaviour
 			this.sortname.text = "quality\nsort";
 			list.Sort(delegate(ItemData data_a, ItemData data_b)
 			{
-				int num = data_b.quality - data_a.quality;
-				if (num == 0)
+				int diff = data_b.quality - data_a.quality;
+				if (diff == 0)
 				{
-					num = data_a.getSortNo() - data_b.getSortNo();
+					diff = data_a.getSortNo() - data_b.getSortNo();
 				}
-				return num;
+				return diff;
 			});
 		}
 		this.init(this.mode, string.Empty, null, this.equipno);
