@@ -89,8 +89,7 @@ public class dataManager : MonoBehaviour
         {
             Debug.LogWarning("固定データ読込");
             data = text.text;
-            PlayData result = JsonMapper.ToObject<PlayData>(data);
-            return result;
+            return JsonMapper.ToObject<PlayData>(data);
         }
 
         if (PlayerPrefs.GetString("playdata") == null || PlayerPrefs.GetString("playdata") == string.Empty)
@@ -100,9 +99,7 @@ public class dataManager : MonoBehaviour
 
         data = PlayerPrefs.GetString("playdata");
 
-        PlayData datasave = JsonMapper.ToObject<PlayData>(data);
-
-        return datasave;
+        return JsonMapper.ToObject<PlayData>(data);
     }
 
     //=====================================================================
@@ -160,7 +157,7 @@ public class dataManager : MonoBehaviour
         LocaltextData data = null;
         if (LocalTextDB.TryGetValue(id, out data))
         {
-            return data.text[(int)gameManager.systemData.language];
+            return data.text[gameManager.systemData.language];
         }
 
         Debug.LogWarning(id + " ローカルテキストIDなし");
@@ -170,8 +167,7 @@ public class dataManager : MonoBehaviour
     //================================================================
     public static Dictionary<string, CharData> getCharDB()
     {
-        Dictionary<string, CharData> result = JsonMapper.ToObject<Dictionary<string, CharData>>(getTextResources("MobData"));
-        return result;
+        return JsonMapper.ToObject<Dictionary<string, CharData>>(getTextResources("MobData"));
     }
 
 
@@ -193,12 +189,12 @@ public class dataManager : MonoBehaviour
     //================================================================
     public static DungeonData findDungeonDB(string id)
     {
-        DungeonData[] replay = JsonMapper.ToObject<DungeonData[]>(getTextResources("DungeonData"));
-        for (int i = 0; i < replay.Length; i++)
+        DungeonData[] dungeonlist = JsonMapper.ToObject<DungeonData[]>(getTextResources("DungeonData"));
+        for (int i = 0; i < dungeonlist.Length; i++)
         {
-            if (replay[i].id == id)
+            if (dungeonlist[i].id == id)
             {
-                return replay[i];
+                return dungeonlist[i];
             }
         }
         Debug.LogWarning(id + "ダンジョンIDなし");
@@ -208,8 +204,7 @@ public class dataManager : MonoBehaviour
     //================================================================
     public static DungeonData[] getDungeonDB()
     {
-        DungeonData[] result = JsonMapper.ToObject<DungeonData[]>(getTextResources("DungeonData"));
-        return result;
+        return JsonMapper.ToObject<DungeonData[]>(getTextResources("DungeonData"));
     }
     //================================================================
     public static ItemData findItemDB(string id)
@@ -295,7 +290,7 @@ public class dataManager : MonoBehaviour
             {
                 ItemData selectitem = itemlist[UnityEngine.Random.Range(0, itemlist.Count)];
 
-                if (selectitem.getCatgory1() != 4)
+                if (selectitem.getCatgory1() != (int)ITEMCATEGRY.TEX)
                 {
                     bool israre = false;
                     if (dungeondata.qualitylv > 4 && !israre && UnityEngine.Random.Range(0, 100) < 20)
@@ -330,9 +325,9 @@ public class dataManager : MonoBehaviour
             }
         }
 
-        ItemData beltitem = findItemDB("ITEM-RETURNBELL");
-        beltitem.init(1, 1);
-        returnItemlist.Add(beltitem);
+        ItemData bellitem = findItemDB("ITEM-RETURNBELL");
+        bellitem.init(1, 1);
+        returnItemlist.Add(bellitem);
 
         // within chest lv 5
         if (dungeondata.chestlv < 6)
@@ -369,9 +364,9 @@ public class dataManager : MonoBehaviour
         //chest lv 11 ~
         if (dungeondata.chestlv > 10)
         {
-            ItemData blead2 = findItemDB("ITEM-MEAT0");
-            blead2.init(1, 1);
-            returnItemlist.Add(blead2);
+            ItemData meat = findItemDB("ITEM-MEAT0");
+            meat.init(1, 1);
+            returnItemlist.Add(meat);
 
             ItemData recovery2 = findItemDB("ITEM-RECOVERY2");
             recovery2.init(1, 1);
@@ -462,7 +457,7 @@ public class dataManager : MonoBehaviour
             {
                 ItemData selectitem = itemlist[UnityEngine.Random.Range(0, itemlist.Count)];
 
-                if (selectitem.getCatgory1() != 4)
+                if (selectitem.getCatgory1() != (int)ITEMCATEGRY.TEX)
                 {
                     bool israre = false;
                     if (qualitylevel > 4 && !israre && UnityEngine.Random.Range(0, 100) < 1)
@@ -552,8 +547,7 @@ public class dataManager : MonoBehaviour
 
         if (itemlist.Count > 0)
         {
-            ItemData dropitemlist = itemlist[UnityEngine.Random.Range(0, itemlist.Count)];
-            return dropitemlist;
+            return itemlist[UnityEngine.Random.Range(0, itemlist.Count)];
         }
 
         return null;
@@ -636,8 +630,7 @@ public class dataManager : MonoBehaviour
     //================================================================
     public static Dictionary<string, StatusData> getStatusDB()
     {
-        Dictionary<string, StatusData> result = JsonMapper.ToObject<Dictionary<string, StatusData>>(getTextResources("StatusData"));
-        return result;
+        return JsonMapper.ToObject<Dictionary<string, StatusData>>(getTextResources("StatusData"));
     }
 
     //================================================================
@@ -758,13 +751,13 @@ public class dataManager : MonoBehaviour
     /// </summary>
     public static List<TutorialData> findTutorialDB(string id)
     {
-        List<TutorialData> replay = JsonMapper.ToObject<List<TutorialData>>(getTextResources("TutorialData"));
+        List<TutorialData> tutoriallist = JsonMapper.ToObject<List<TutorialData>>(getTextResources("TutorialData"));
         List<TutorialData> resultlist = new List<TutorialData>();
-        for (int i = 0; i < replay.Count; i++)
+        for (int i = 0; i < tutoriallist.Count; i++)
         {
-            if (id == replay[i].id)
+            if (id == tutoriallist[i].id)
             {
-                resultlist.Add(replay[i]);
+                resultlist.Add(tutoriallist[i]);
             }
         }
 
