@@ -41,55 +41,55 @@ public class UIMap : MonoBehaviour
 		mapping = new List<GameObject>();
 
 		string id2 = nowdungeondata.id2;
-		List<DungeonData> dddlist = new List<DungeonData>();
-		DungeonData[] ddd = dataManager.getDungeonDB();
-		for (int i = 0; i < ddd.Length; i++)
+		List<DungeonData> dungeonlist = new List<DungeonData>();
+		DungeonData[] dungeondb = dataManager.getDungeonDB();
+		for (int i = 0; i < dungeondb.Length; i++)
 		{
-			if (ddd[i].id2 == id2)
+			if (dungeondb[i].id2 == id2)
 			{
-				dddlist.Add(ddd[i]);
+				dungeonlist.Add(dungeondb[i]);
 			}
 		}
 
 		DungeonData nowdd = null;
 
-		for (int i = 0; i < dddlist.Count; i++)
+		for (int i = 0; i < dungeonlist.Count; i++)
 		{
-			if (dddlist[i].mapposx > -1 && dddlist[i].mapposy > -1)
+			if (dungeonlist[i].mapposx > -1 && dungeonlist[i].mapposy > -1)
 			{
-				if (dddlist[i].id != nowdungeondata.id)
+				if (dungeonlist[i].id != nowdungeondata.id)
 				{
-					if (gameManager.playData.getMapping(dddlist[i].id))
+					if (gameManager.playData.getMapping(dungeonlist[i].id))
 					{
 						GameObject obj = Instantiate(mapimage);
 						mapping.Add(obj);
 
 						obj.transform.SetParent(mapbase.transform);
 						obj.GetComponent<RectTransform>().localScale = new Vector3(1.0f, 1.0f, 1.0f);
-						Vector2 pos = new Vector2(dddlist[i].mapposy * 30.0f, dddlist[i].mapposx * -30.0f);
+						Vector2 pos = new Vector2(dungeonlist[i].mapposy * 30.0f, dungeonlist[i].mapposx * -30.0f);
 						obj.GetComponent<RectTransform>().anchoredPosition = pos;
 
-						if (dddlist[i].nextto[0] == string.Empty)
+						if (dungeonlist[i].nextto[0] == string.Empty)
 						{
 							obj.transform.Find("Image/Up").gameObject.SetActive(false);
 						}
-						if (dddlist[i].nextto[1] == string.Empty)
+						if (dungeonlist[i].nextto[1] == string.Empty)
 						{
 							obj.transform.Find("Image/Right").gameObject.SetActive(false);
 						}
-						if (dddlist[i].nextto[2] == string.Empty)
+						if (dungeonlist[i].nextto[2] == string.Empty)
 						{
 							obj.transform.Find("Image/Down").gameObject.SetActive(false);
 						}
-						if (dddlist[i].nextto[3] == string.Empty)
+						if (dungeonlist[i].nextto[3] == string.Empty)
 						{
 							obj.transform.Find("Image/Left").gameObject.SetActive(false);
 						}
-						if (dddlist[i].shortcutdungeon == string.Empty)
+						if (dungeonlist[i].shortcutdungeon == string.Empty)
 						{
 							obj.transform.Find("Image/Flag").gameObject.SetActive(false);
 						}
-						if (dddlist[i].boss == string.Empty || gameManager.playData.getEventFlag(null, dddlist[i].boss) > 0)
+						if (dungeonlist[i].boss == string.Empty || gameManager.playData.getEventFlag(null, dungeonlist[i].boss) > 0)
 						{
 							obj.transform.Find("Image/Boss").gameObject.SetActive(false);
 						}
@@ -97,7 +97,7 @@ public class UIMap : MonoBehaviour
 				}
 				else
 				{
-					nowdd = dddlist[i];
+					nowdd = dungeonlist[i];
 				}
 			}
 		}
@@ -133,19 +133,19 @@ public class UIMap : MonoBehaviour
 
 				obj.transform.Find("Image").GetComponent<Image>().color = new Color(1.0f, 1.0f, 0.5f);
 
-				if (gameManager.playData.fromdirect == 0)
+				if (gameManager.playData.fromdirect == DIRECT.NORTH)
 				{
 					obj.transform.Find("Image/Down").GetComponent<Image>().color = new Color(1.0f, 0.5f, 0.5f);
 				}
-				if (gameManager.playData.fromdirect == 2)
+				if (gameManager.playData.fromdirect == DIRECT.EAST)
 				{
 					obj.transform.Find("Image/Left").GetComponent<Image>().color = new Color(1.0f, 0.5f, 0.5f);
 				}
-				if (gameManager.playData.fromdirect == 4)
+				if (gameManager.playData.fromdirect == DIRECT.SOUTH)
 				{
 					obj.transform.Find("Image/Up").GetComponent<Image>().color = new Color(1.0f, 0.5f, 0.5f);
 				}
-				if (gameManager.playData.fromdirect == 6)
+				if (gameManager.playData.fromdirect == DIRECT.WEST)
 				{
 					obj.transform.Find("Image/Right").GetComponent<Image>().color = new Color(1.0f, 0.5f, 0.5f);
 				}
