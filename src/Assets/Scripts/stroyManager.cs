@@ -68,7 +68,7 @@ public class stroyManager : MonoBehaviour {
 					mode = 9;
 				}
 				else if(mode == 9) {
-					GameObject curtainobj = Instantiate(Resources.Load<GameObject>("Prefab/System/Curtain")) as GameObject;
+					GameObject curtainobj = Instantiate(Resources.Load<GameObject>("Prefab/System/Curtain"));
 					curtainobj.GetComponent<curtainManager>().init(gameObject, "startDungeon", "Loading ...", Color.black, 1f);
 				}
 				setTouch(false);

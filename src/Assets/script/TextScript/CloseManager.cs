@@ -21,8 +21,8 @@ public class closeManager : MonoBehaviour
     public void close()
     {
         //ゲーム終了
-        GameObject littleDialog = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
-        (littleDialog).GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("appclose"), gameObject, "closeAppli");
+        GameObject littleDialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+        littleDialog.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("appclose"), gameObject, "closeAppli");
         littleDialog.name = "CloseDialog";
     }
 
