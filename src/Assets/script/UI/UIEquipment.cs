@@ -87,10 +87,8 @@ public class UIEquipment : MonoBehaviour
 
     public void equip(int no)
     {
-        GameObject Prefab_ItemSel = gameManager.mainManager.GetComponent<dungeonManager>().UIItem;
-        GameObject obj = gameManager.setUI(Prefab_ItemSel);
-        bool flag = obj.GetComponent<UIItem>().init("EQUIP", string.Empty, null, no);
-        if (flag)
+        GameObject obj = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UIItem);
+        if (obj.GetComponent<UIItem>().init("EQUIP", string.Empty, null, no))
         {
             soundManager.playSE("click");
             gameManager.deleteUI(this.gameObject);
@@ -99,9 +97,8 @@ public class UIEquipment : MonoBehaviour
         {
             soundManager.playSE("error");
             //装備品が無い場合
-            GameObject Prefab_Dialog = (GameObject)Resources.Load("Prefab/System/UIDialog");
-            GameObject obj2 = Instantiate(Prefab_Dialog);
-            obj2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noitem"), null, string.Empty, string.Empty);
+            GameObject dialog = Instantiate((GameObject)Resources.Load("Prefab/System/UIDialog"));
+            dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noitem"), null, string.Empty, string.Empty);
         }
     }
 
@@ -127,15 +124,13 @@ public class UIEquipment : MonoBehaviour
         if (gameManager.playData.getHeroData().getSkill().Count < 1)
         {
             soundManager.playSE("error");
-            GameObject Prefab_Dialog = (GameObject)Resources.Load("Prefab/System/UIDialog");
-            GameObject obj2 = Instantiate(Prefab_Dialog);
-            obj2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noskill"), null, string.Empty, string.Empty);
+            GameObject dialog = Instantiate((GameObject)Resources.Load("Prefab/System/UIDialog"));
+            dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noskill"), null, string.Empty, string.Empty);
             return;
         }
         soundManager.playSE("click");
         gameManager.selectmemberno = 0;
-        GameObject Prefab_UISkill = gameManager.mainManager.GetComponent<dungeonManager>().UISkill;
-        GameObject obj = gameManager.setUI(Prefab_UISkill);
+        GameObject obj = gameManager.setUI(gameManager.mainManager.GetComponent<dungeonManager>().UISkill);
         obj.GetComponent<UISkill>().init("SELECT");
         this.delete();
     }

@@ -35,8 +35,8 @@ public class UIGameover : MonoBehaviour
         }
 
         System.TimeSpan ts = System.DateTime.Now - gameManager.playData.lastgameover;
-        int kyori = (ts.Days * 24 + ts.Hours) * 60 + ts.Minutes;
-        if (kyori >= gameManager.moviewait)
+        int passedminutes = (ts.Days * 24 + ts.Hours) * 60 + ts.Minutes;
+        if (passedminutes >= gameManager.moviewait)
         {
             ismovie = true;
             this.text.text = dataManager.findLocalText("gameover0") + dataManager.findLocalText("gameover1");
@@ -55,29 +55,29 @@ public class UIGameover : MonoBehaviour
         {
             if (gameManager.dialog == null)
             {
-                GameObject obj2 = GameObject.Find("CloseManager");
-                if (obj2 != default(GameObject))
+                GameObject obj = GameObject.Find("CloseManager");
+                if (obj != null)
                 {
-                    obj2.GetComponent<closeManager>().close();
+                    obj.GetComponent<closeManager>().close();
                 }
                 return;
             }
         }
 
 
-        Vector3 tmp = this.backimage.GetComponent<RectTransform>().localScale;
-        if (tmp.x > this.size && !this.isend)
+        Vector3 scale = this.backimage.GetComponent<RectTransform>().localScale;
+        if (scale.x > this.size && !this.isend)
         {
-            float pow = 10f * Time.deltaTime * this.speed;
-            tmp.x -= pow;
-            tmp.y -= pow;
-            if (tmp.x < this.size)
+            float shrink = 10f * Time.deltaTime * this.speed;
+            scale.x -= shrink;
+            scale.y -= shrink;
+            if (scale.x < this.size)
             {
-                tmp.x = this.size;
-                tmp.y = this.size;
+                scale.x = this.size;
+                scale.y = this.size;
             }
-            this.backimage.GetComponent<RectTransform>().localScale = tmp;
-            if (tmp.x <= this.size)
+            this.backimage.GetComponent<RectTransform>().localScale = scale;
+            if (scale.x <= this.size)
             {
                 this.isend = true;
                 this.logo.SetActive(true);
@@ -100,9 +100,8 @@ public class UIGameover : MonoBehaviour
         soundManager.playSE("click");
         if (ismovie)
         {
-            GameObject Prefab_Dialog = (GameObject)Resources.Load("Prefab/System/UIDialog");
-            GameObject obj2 = Instantiate(Prefab_Dialog);
-            obj2.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("moviecomment3"), this.gameObject, "actiongohome", string.Empty);
+            GameObject dialog = Instantiate((GameObject)Resources.Load("Prefab/System/UIDialog"));
+            dialog.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("moviecomment3"), this.gameObject, "actiongohome", string.Empty);
         }
         else
         {
@@ -111,51 +110,44 @@ public class UIGameover : MonoBehaviour
     }
     private void actiongohome()
     {
-        GameObject curtainin = (GameObject)Resources.Load("Prefab/System/Curtain");
-        GameObject obj2 = Instantiate(curtainin);
-        obj2.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);//ゲームオーバーやめて帰る
+        GameObject curtain = Instantiate((GameObject)Resources.Load("Prefab/System/Curtain"));
+        curtain.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);//ゲームオーバーやめて帰る
     }
     public void setmovie()//buttonOnly
     {
         soundManager.playSE("click");
-        GameObject Prefab_Dialog = (GameObject)Resources.Load("Prefab/System/UIDialog");
-        GameObject obj2 = Instantiate(Prefab_Dialog);
-        obj2.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("moviecomment2"), this.gameObject, "startmovie", string.Empty);
+        GameObject dialog = Instantiate((GameObject)Resources.Load("Prefab/System/UIDialog"));
+        dialog.GetComponent<UIDialog>().init("YESNO", string.Empty, dataManager.findLocalText("moviecomment2"), this.gameObject, "startmovie", string.Empty);
     }
     private void startmovie()
     {
         gameManager.playData.lastgameover = System.DateTime.Now;
         this.button1.SetActive(false);
         this.button2.SetActive(false);
-        GameObject admobint = gameManager.mainManager;
-        admobint.GetComponent<admobInterstitialManager>().interstitialShow("GAMEOVER", this.gameObject);
+        gameManager.mainManager.GetComponent<admobInterstitialManager>().interstitialShow("GAMEOVER", this.gameObject);
     }
     private IEnumerator showad()
     {
         yield return new WaitForSeconds(0.5f);
         gameManager.playData.bagitemdata = gameManager.mainManager.GetComponent<dungeonManager>().evacuationbag;
         gameManager.saveAuto();
-        GameObject curtainin = (GameObject)Resources.Load("Prefab/System/Curtain");
-        GameObject obj2 = Instantiate(curtainin);
-        obj2.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
+        GameObject curtain = Instantiate((GameObject)Resources.Load("Prefab/System/Curtain"));
+        curtain.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
     }
     public void adsuccess_gameover()
     {
         gameManager.playData.bagitemdata = gameManager.mainManager.GetComponent<dungeonManager>().evacuationbag;
         gameManager.saveAuto();
-        GameObject curtainin = (GameObject)Resources.Load("Prefab/System/Curtain");
-        GameObject obj2 = Instantiate(curtainin);
-        obj2.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
+        GameObject curtain = Instantiate((GameObject)Resources.Load("Prefab/System/Curtain"));
+        curtain.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
     }
     public void adskip_gameover()
     {
         soundManager.playSE("error");
-        GameObject Prefab_Dialog = (GameObject)Resources.Load("Prefab/System/UIDialog");
-        GameObject obj2 = Instantiate(Prefab_Dialog);
-        obj2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("errormovie0"), null, string.Empty, string.Empty);//広告を閉じたので、動画は観られません
-        GameObject curtainin = (GameObject)Resources.Load("Prefab/System/Curtain");
-        GameObject obj3 = Instantiate(curtainin);
-        obj3.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
+        GameObject dialog = Instantiate((GameObject)Resources.Load("Prefab/System/UIDialog"));
+        dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("errormovie0"), null, string.Empty, string.Empty);//広告を閉じたので、動画は観られません
+        GameObject curtain = Instantiate((GameObject)Resources.Load("Prefab/System/Curtain"));
+        curtain.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
     }
     public void adfail_gameover()
     {
@@ -163,18 +155,15 @@ public class UIGameover : MonoBehaviour
         gameManager.saveAuto();
 
         soundManager.playSE("error");
-        GameObject Prefab_Dialog = (GameObject)Resources.Load("Prefab/System/UIDialog");
-        GameObject obj2 = Instantiate(Prefab_Dialog);
-        obj2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("errormovie2"), null, string.Empty, string.Empty);//広告読込エラー
-        GameObject curtainin = (GameObject)Resources.Load("Prefab/System/Curtain");
-        GameObject obj3 = Instantiate(curtainin);
-        obj3.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
+        GameObject dialog = Instantiate((GameObject)Resources.Load("Prefab/System/UIDialog"));
+        dialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("errormovie2"), null, string.Empty, string.Empty);//広告読込エラー
+        GameObject curtain = Instantiate((GameObject)Resources.Load("Prefab/System/Curtain"));
+        curtain.GetComponent<curtainManager>().init(this.gameObject, "actionmove", "Going home ...", Color.black, 1f);
     }
 
     private void actionmove()
     {
-        GameObject go = gameManager.mainManager;
-        go.GetComponent<dungeonManager>().moveDungeon(true);
+        gameManager.mainManager.GetComponent<dungeonManager>().moveDungeon(true);
         gameManager.playData.getHeroData().getLink3DObj().GetComponent<ObjControler>().standupCharObj();
         Destroy(this.gameObject);
     }
