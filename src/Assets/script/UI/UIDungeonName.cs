@@ -37,14 +37,14 @@ public class UIDungeonName : MonoBehaviour
         this.dungeondata = dungeondata;
         dname.text = dungeondata.getName();
         star.text = string.Empty;
-        int num = dungeondata.showlv;
+        int starnum = dungeondata.showlv;
         int round = 0;
-        while (num > 5)
+        while (starnum > 5)
         {
-            num -= 5;
+            starnum -= 5;
             round += 1;
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < starnum; i++)
         {
             star.text += "★";
         }

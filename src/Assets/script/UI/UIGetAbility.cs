@@ -40,9 +40,9 @@ public class UIGetAbility : MonoBehaviour
         int count = 0;
         for (int i = 0; i < this.abilitydata.Count; i++)
         {
-            int data = 0;
-            gameManager.playData.getHeroData().abilitydata.TryGetValue(this.abilitydata[i].getID(), out data);
-            if (data > 0)
+            int abilitylv = 0;
+            gameManager.playData.getHeroData().abilitydata.TryGetValue(this.abilitydata[i].getID(), out abilitylv);
+            if (abilitylv > 0)
             {
                 GameObject slot = null;
                 if (count == 0) slot = this.baseslot;
@@ -62,12 +62,11 @@ public class UIGetAbility : MonoBehaviour
                     slot.transform.Find("Cap" + k).GetComponent<Text>().text = string.Empty;
                     slot.transform.Find("Text" + k).GetComponent<Text>().text = string.Empty;
                 }
-                for (int j = 0; j < data; j++)
+                for (int j = 0; j < abilitylv; j++)
                 {
                     slot.transform.Find("Star").GetComponent<Text>().text += "★";
 
-                    string tmp = "<" + this.abilitydata[i].getNameskill(j, true) + ">";
-                    slot.transform.Find("Cap" + j).GetComponent<Text>().text = tmp;
+                    slot.transform.Find("Cap" + j).GetComponent<Text>().text = "<" + this.abilitydata[i].getNameskill(j, true) + ">";
                     slot.transform.Find("Cap" + j).GetComponent<Text>().color = this.abilitydata[i].getNameColor(j);
                     slot.transform.Find("Text" + j).GetComponent<Text>().text = this.abilitydata[i].getInfo(j);
                 }
