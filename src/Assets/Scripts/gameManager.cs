@@ -43,7 +43,7 @@ public static class gameManager {
 	//開始（帰還）するダンジョン
 	public static string start_dungeon = "Town1";
 	//開始（帰還）するときの向き
-	public static int start_direct = 0;
+	public static int start_direct = DIRECT.NORTH;
 	//満腹度の上限
 	public static int maxfood = 1040;
 	//動画を見られるまでの間隔（分）
@@ -131,8 +131,7 @@ public static class gameManager {
 	//UIを表示する
 	//callobj:呼び出し元（今のところ使っていない。UIへの受け渡しは各UIのinitで行う）
 	public static GameObject setUI(GameObject prefab, GameObject callobj = null) {
-		GameObject ui = Object.Instantiate(prefab) as GameObject;
-		return( ui );
+		return( Object.Instantiate(prefab) );
 	}
 
 	//UIを消す
@@ -181,21 +180,21 @@ public static class gameManager {
 	//向きごとの1ブロック分の移動量(x,y) 0:北(+y) 2:東(+x) 4:南 6:西
 	public static Vector2 getDirectway(int direct) {
 		switch (direct) {
-		case 0:
+		case DIRECT.NORTH:
 			return( new Vector2(0, 1) );
-		case 1:
+		case DIRECT.NORTHEAST:
 			return( new Vector2(1, 1) );
-		case 2:
+		case DIRECT.EAST:
 			return( new Vector2(1, 0) );
-		case 3:
+		case DIRECT.SOUTHEAST:
 			return( new Vector2(1, -1) );
-		case 4:
+		case DIRECT.SOUTH:
 			return( new Vector2(0, -1) );
-		case 5:
+		case DIRECT.SOUTHWEST:
 			return( new Vector2(-1, -1) );
-		case 6:
+		case DIRECT.WEST:
 			return( new Vector2(-1, 0) );
-		case 7:
+		case DIRECT.NORTHWEST:
 			return( new Vector2(-1, 1) );
 		}
 		return( new Vector2(0, 0) );
