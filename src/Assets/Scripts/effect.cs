@@ -76,7 +76,7 @@ public class effect : MonoBehaviour {
         if (effectobj != null)
         {
             //生成
-            effectParent = (GameObject)Instantiate(effectobj);
+            effectParent = Instantiate(effectobj);
 
             //モデルのリンクと同じ親にする
             effectParent.transform.SetParent(this.gameObject.transform);
@@ -85,38 +85,38 @@ public class effect : MonoBehaviour {
             if (image == "hit")
             {
                 float tempzure = 10 + (chardata.block - 1) * 16;
-                if (direct == 0)
+                if (direct == DIRECT.NORTH)
                 {
                     pos.z += tempzure;
                 }
-                if (direct == 1)
+                if (direct == DIRECT.NORTHEAST)
                 {
                     pos.x += tempzure;
                     pos.z += tempzure;
                 }
-                if (direct == 2)
+                if (direct == DIRECT.EAST)
                 {
                     pos.x += tempzure;
                 }
-                if (direct == 3)
+                if (direct == DIRECT.SOUTHEAST)
                 {
                     pos.x += tempzure;
                     pos.z -= tempzure;
                 }
-                if (direct == 4)
+                if (direct == DIRECT.SOUTH)
                 {
                     pos.z -= tempzure;
                 }
-                if (direct == 5)
+                if (direct == DIRECT.SOUTHWEST)
                 {
                     pos.x -= tempzure;
                     pos.z -= tempzure;
                 }
-                if (direct == 6)
+                if (direct == DIRECT.WEST)
                 {
                     pos.x -= tempzure;
                 }
-                if (direct == 7)
+                if (direct == DIRECT.NORTHWEST)
                 {
                     pos.x -= tempzure;
                     pos.z += tempzure;
