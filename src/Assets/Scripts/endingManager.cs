@@ -16,12 +16,12 @@ public class endingManager : MonoBehaviour
     [SerializeField] private string[] staff;
 
     private bool istouch ;
-    private int num;
+    private int roleno;
 
     void Start()
     {
         soundManager.playBGM("Ending");
-        num = 0;
+        roleno = 0;
         istouch = false;
         StartCoroutine(showCong());
     }
@@ -42,17 +42,17 @@ public class endingManager : MonoBehaviour
     {
         yield return new WaitForSeconds(gameManager.getWaitTime(1f));
         congobj.GetComponent<CanvasGroup>().alpha = 0f;
-        float a = congobj.GetComponent<CanvasGroup>().alpha;
+        float alpha = congobj.GetComponent<CanvasGroup>().alpha;
         do
         {
-            a += 1 * Time.deltaTime;
-            if (a > 1)
+            alpha += 1 * Time.deltaTime;
+            if (alpha > 1)
             {
-                a = 1;
+                alpha = 1;
             }
-            congobj.GetComponent<CanvasGroup>().alpha = a;
+            congobj.GetComponent<CanvasGroup>().alpha = alpha;
             yield return null;
-        } while (a < 1);
+        } while (alpha < 1);
 
         yield return new WaitForSeconds(gameManager.getWaitTime(3f));
         congobj.SetActive(false);
@@ -61,11 +61,11 @@ public class endingManager : MonoBehaviour
 
     private IEnumerator showRole()
     {
-        if (role.Length > num)
+        if (role.Length > roleno)
         {
-            roletext.text = role[num];
-            nametext.text = staff[num];
-            num++;
+            roletext.text = role[roleno];
+            nametext.text = staff[roleno];
+            roleno++;
             roleobj.GetComponent<CanvasGroup>().alpha = 0f;
             nameobj.GetComponent<CanvasGroup>().alpha = 0f;
             yield return new WaitForSeconds(gameManager.getWaitTime(1.0f));
@@ -74,17 +74,17 @@ public class endingManager : MonoBehaviour
             yield return new WaitForSeconds(gameManager.getWaitTime(2.0f));
             Instantiate(fallobj);
 
-            float a = nameobj.GetComponent<CanvasGroup>().alpha;
+            float alpha = nameobj.GetComponent<CanvasGroup>().alpha;
             do
             {
-                a += 1 * Time.deltaTime;
-                if (a > 1)
+                alpha += 1 * Time.deltaTime;
+                if (alpha > 1)
                 {
-                    a = 1;
+                    alpha = 1;
                 }
-                nameobj.GetComponent<CanvasGroup>().alpha = a;
+                nameobj.GetComponent<CanvasGroup>().alpha = alpha;
                 yield return null;
-            } while (a < 1);
+            } while (alpha < 1);
             yield return new WaitForSeconds(gameManager.getWaitTime(3.0f));
             StartCoroutine(showRole());
         }
