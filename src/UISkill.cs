@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-//--CLASS-- 
 public class UISkill : MonoBehaviour{
-	//--SERIALIZE-- 
 	private CharData chardata;
 	//Slot
 	[SerializeField]
@@ -29,14 +27,12 @@ public class UISkill : MonoBehaviour{
 	//RangeBlock
 	[SerializeField]
 	private GameObject RangeBlock;
-	//--SERIALIZE-- 
 
 	private string mode = "";
 
 	private List<SkillData> skilldata;
 	private int selectno = 0;
 
-	//--INIT-- 
 	void Start () {
 	}
 	public void init(string mode){
@@ -58,9 +54,7 @@ public class UISkill : MonoBehaviour{
 		showSelect ();
 		showSetskill ();
 	}
-	//--INIT-- 
 
-	//--FLOW-- 
 	void Update () {
 		if(Input.GetKeyDown(KeyCode.Escape)){
 			if (gameManager.dialog == null) {
@@ -80,10 +74,8 @@ public class UISkill : MonoBehaviour{
 			mode = "SELECT";
 		} 
 	}
-	//--FLOW-- 
 
 
-	//--TOUCH-- 
 	public void touchSlot(GameObject obj){
 		int no = int.Parse (obj.name.Replace ("Slot", string.Empty));
 		if (this.selectno != no) {
@@ -98,9 +90,7 @@ public class UISkill : MonoBehaviour{
 			}
 		}
 	}
-	//--TOUCH-- 
 
-	//--SHOW-- 
 	private void showList(){
 		for (int i = 0; i < skilldata.Count; i++) {
 			GameObject slot = null;
@@ -153,9 +143,7 @@ public class UISkill : MonoBehaviour{
 			}
 		}
 	}
-	//--SHOW-- 
 
-	//--SKILL-- 
 	public void use(){
 		if (mode == "SELECT") {
 			useskill ();
@@ -175,7 +163,7 @@ public class UISkill : MonoBehaviour{
 				if (UnityEngine.Random.Range (0, 100) < hero.getAbilitySaving ()) {
 					saving = true;
 				}
-				ItemData item = hero.getEquipItem (3);
+				ItemData item = hero.getEquipItem ((int)ITEMSLOT.ARMOR);
 				if (UnityEngine.Random.Range (0, 100) < item.getModifyLevel ("SAVING") * 2) {
 					saving = true;
 				}
@@ -251,7 +239,7 @@ public class UISkill : MonoBehaviour{
             soundManager.playSE("click");
             Listobj.SetActive (false);
 			mode = "USE";
-			Squareobj2 = Instantiate(Squareobj) as GameObject;
+			Squareobj2 = Instantiate(Squareobj);
 			Squareobj2.SetActive (true);
 			int range = 0;
 			if (skill.reflect == 0) {
@@ -429,5 +417,4 @@ public class UISkill : MonoBehaviour{
             //SHOWBLOCKS
         }
 	}
-	//--SKILL-- 
 }
