@@ -8,8 +8,8 @@ public class UISound : MonoBehaviour {
 	private Slider SE;
 	// Use this for initialization
 	void Start () {
-	    BGM.value = (float)gameManager.systemData.bgm * 0.01f;
-	    SE.value = (float)gameManager.systemData.se * 0.01f;
+	    BGM.value = gameManager.systemData.bgm * 0.01f;
+	    SE.value = gameManager.systemData.se * 0.01f;
 	}
 	
 	// Update is called once per frame
