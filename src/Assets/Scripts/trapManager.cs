@@ -98,9 +98,9 @@ public class trapManager : MonoBehaviour
                 yield break;
             }
 
-            GameObject obj2 = gameManager.setUI(//UIを立ち上げ
+            GameObject itemuiobj = gameManager.setUI(//UIを立ち上げ
                 gameManager.mainManager.GetComponent<dungeonManager>().UIItem);
-            obj2.GetComponent<UIItem>().init("CHEST", string.Empty, itemdata);
+            itemuiobj.GetComponent<UIItem>().init("CHEST", string.Empty, itemdata);
 
             Destroy(GameObject.Find("UIPlayer(Clone)"));//フィールド表示を消しておく
 
@@ -169,33 +169,33 @@ public class trapManager : MonoBehaviour
             {
                 effectstring = "trap";
                 se = "poison";
-                int num = Random.Range(0, 7);
+                int kindno = Random.Range(0, 7);
                 string kind = string.Empty;
-                if (num == 0)
+                if (kindno == 0)
                 {
                     kind = "SLEEP";
                 }
-                else if (num == 1)
+                else if (kindno == 1)
                 {
                     kind = "CONFUSION";
                 }
-                else if (num == 2)
+                else if (kindno == 2)
                 {
                     kind = "SMOKE";
                 }
-                else if (num == 3)
+                else if (kindno == 3)
                 {
                     kind = "WEAKENING";
                 }
-                else if (num == 4)
+                else if (kindno == 4)
                 {
                     kind = "SOFTENING";
                 }
-                else if (num == 5)
+                else if (kindno == 5)
                 {
                     kind = "BLUNTING";
                 }
-                else if (num == 6)
+                else if (kindno == 6)
                 {
                     kind = "PARALYSIS";
                 }
