@@ -211,7 +211,7 @@ public class ObjControler : MonoBehaviour {
 					angles.y=angleTarget.y;
 				}
 			}else{
-				angles.y=angleTarget.y-0;
+				angles.y=angleTarget.y;
 				isRotation=0;
 				UI.SendMessage ("setRotateFinish");
 			}
@@ -225,7 +225,7 @@ public class ObjControler : MonoBehaviour {
 					angles.y=angleTarget.y;
 				}
 			}else{
-				angles.y=angleTarget.y-0;
+				angles.y=angleTarget.y;
 				isRotation=0;
 				UI.SendMessage ("setRotateFinish");
 			}
@@ -294,21 +294,21 @@ public class ObjControler : MonoBehaviour {
 
 	public void moveMelee(){
 		charobj.transform.eulerAngles=getCharAngle(chardata.getDirect());
-		if(chardata.getDirect()==0){
+		if(chardata.getDirect()==DIRECT.NORTH){
 			StartCoroutine(actionMelee(0,1));
-		}else if(chardata.getDirect()==1){
+		}else if(chardata.getDirect()==DIRECT.NORTHEAST){
 			StartCoroutine(actionMelee(1,1));
-		}else if(chardata.getDirect()==2){
+		}else if(chardata.getDirect()==DIRECT.EAST){
 			StartCoroutine(actionMelee(1,0));
-		}else if(chardata.getDirect()==3){
+		}else if(chardata.getDirect()==DIRECT.SOUTHEAST){
 			StartCoroutine(actionMelee(1,-1));
-		}else if(chardata.getDirect()==4){
+		}else if(chardata.getDirect()==DIRECT.SOUTH){
 			StartCoroutine(actionMelee(0,-1));
-		}else if(chardata.getDirect()==5){
+		}else if(chardata.getDirect()==DIRECT.SOUTHWEST){
 			StartCoroutine(actionMelee(-1,-1));
-		}else if(chardata.getDirect()==6){
+		}else if(chardata.getDirect()==DIRECT.WEST){
 			StartCoroutine(actionMelee(-1,0));
-		}else if(chardata.getDirect()==7){
+		}else if(chardata.getDirect()==DIRECT.NORTHWEST){
 			StartCoroutine(actionMelee(-1,1));
 		}
 	}
@@ -394,21 +394,21 @@ public class ObjControler : MonoBehaviour {
 		charobj.transform.eulerAngles=getCharAngle(chardata.getDirect());
 
 
-		if(chardata.getDirect()==0){
+		if(chardata.getDirect()==DIRECT.NORTH){
 			StartCoroutine(actionIndirect(0,1,startpos,targetpos,bulletname,landchar));
-		}else if(chardata.getDirect()==1){
+		}else if(chardata.getDirect()==DIRECT.NORTHEAST){
 			StartCoroutine(actionIndirect(1,1,startpos,targetpos,bulletname,landchar));
-		}else if(chardata.getDirect()==2){
+		}else if(chardata.getDirect()==DIRECT.EAST){
 			StartCoroutine(actionIndirect(1,0,startpos,targetpos,bulletname,landchar));
-		}else if(chardata.getDirect()==3){
+		}else if(chardata.getDirect()==DIRECT.SOUTHEAST){
 			StartCoroutine(actionIndirect(1,-1,startpos,targetpos,bulletname,landchar));
-		}else if(chardata.getDirect()==4){
+		}else if(chardata.getDirect()==DIRECT.SOUTH){
 			StartCoroutine(actionIndirect(0,-1,startpos,targetpos,bulletname,landchar));
-		}else if(chardata.getDirect()==5){
+		}else if(chardata.getDirect()==DIRECT.SOUTHWEST){
 			StartCoroutine(actionIndirect(-1,-1,startpos,targetpos,bulletname,landchar));
-		}else if(chardata.getDirect()==6){
+		}else if(chardata.getDirect()==DIRECT.WEST){
 			StartCoroutine(actionIndirect(-1,0,startpos,targetpos,bulletname,landchar));
-		}else if(chardata.getDirect()==7){
+		}else if(chardata.getDirect()==DIRECT.NORTHWEST){
 			StartCoroutine(actionIndirect(-1,1,startpos,targetpos,bulletname,landchar));
 		}
 	}
@@ -508,9 +508,9 @@ public class ObjControler : MonoBehaviour {
 		if (isscreen){
 			fobject = (GameObject)Instantiate (Resources.Load ("Prefab/Bullet/FallObj"));
 			for(int i=0;i<hitchar.Count;i++){
-				GameObject bulob=(GameObject)Instantiate (Resources.Load ("Prefab/Bullet/"+bulletname));
-				bulob.transform.position=hitchar[i].getLink3DObj().transform.position;
-				bulob.transform.SetParent (fobject.transform);
+				GameObject bulletobj=(GameObject)Instantiate (Resources.Load ("Prefab/Bullet/"+bulletname));
+				bulletobj.transform.position=hitchar[i].getLink3DObj().transform.position;
+				bulletobj.transform.SetParent (fobject.transform);
 			}
 			Vector3 pos=fobject.transform.position;
 			pos.y=200f;
@@ -538,7 +538,7 @@ public class ObjControler : MonoBehaviour {
 		//画面を表示している状態の時にのみ行う。
 		if(isscreen){
 			//ダメージ表示オブジェクト
-			GameObject go=(GameObject)Instantiate(gameManager.mainManager.GetComponent<dungeonManager>().effectdamage);
+			GameObject go=Instantiate(gameManager.mainManager.GetComponent<dungeonManager>().effectdamage);
 			//表示する順番をずらす
 			go.transform.Find("Canvas").GetComponent<Canvas>().sortingOrder-=num;
 			//表示解像度に合わせる
@@ -710,21 +710,21 @@ public class ObjControler : MonoBehaviour {
 	}
 	// 向きから角度を計算
 	private Vector3 getCharAngle(int chardirect){
-		if(chardirect==0){
+		if(chardirect==DIRECT.NORTH){
 			return new Vector3(0,0,0);
-		}else if(chardirect==1){
+		}else if(chardirect==DIRECT.NORTHEAST){
 			return new Vector3(0,45,0);
-		}else if(chardirect==2){
+		}else if(chardirect==DIRECT.EAST){
 			return new Vector3(0,90,0);
-		}else if(chardirect==3){
+		}else if(chardirect==DIRECT.SOUTHEAST){
 			return new Vector3(0,135,0);
-		}else if(chardirect==4){
+		}else if(chardirect==DIRECT.SOUTH){
 			return new Vector3(0,180,0);
-		}else if(chardirect==5){
+		}else if(chardirect==DIRECT.SOUTHWEST){
 			return new Vector3(0,225,0);
-		}else if(chardirect==6){
+		}else if(chardirect==DIRECT.WEST){
 			return new Vector3(0,270,0);
-		}else if(chardirect==7){
+		}else if(chardirect==DIRECT.NORTHWEST){
 			return new Vector3(0,315,0);
 		}
 		return new Vector3(0,0,0);
