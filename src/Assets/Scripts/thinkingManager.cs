@@ -139,7 +139,7 @@ public class thinkingManager : MonoBehaviour{
 				//近接武器の動きを行う
 				ItemData item;
 				item = chardata.getEquipItem(0);
-				int itemraw = item.getDistance (chardata);
+				int itemdistance = item.getDistance (chardata);
 
 				//自分のマスについて繰り返す
 				for (int i = 0; i < chardata.block; i++) {
@@ -167,41 +167,41 @@ public class thinkingManager : MonoBehaviour{
 
 										//直線状なら
 										if(charx == targetx && chary < targety){
-											setdirect = 0;
+											setdirect = DIRECT.NORTH;
 											cost = tempy;
 										}
 										if(charx < targetx && chary < targety && tempx == tempy){
-											setdirect = 1;
+											setdirect = DIRECT.NORTHEAST;
 											cost = tempx;
 										}
 										if(charx < targetx && chary == targety){
-											setdirect = 2;
+											setdirect = DIRECT.EAST;
 											cost = tempx;
 										}
 										if(charx < targetx && chary > targety && tempx == tempy){
-											setdirect = 3;
+											setdirect = DIRECT.SOUTHEAST;
 											cost = tempx;
 										}
 										if(charx == targetx && chary > targety){
-											setdirect = 4;
+											setdirect = DIRECT.SOUTH;
 											cost = tempy;
 										}
 										if(charx > targetx && chary > targety && tempx == tempy){
-											setdirect = 5;
+											setdirect = DIRECT.SOUTHWEST;
 											cost = tempx;
 										}
 										if(charx > targetx && chary == targety){
-											setdirect = 6;
+											setdirect = DIRECT.WEST;
 											cost = tempx;
 										}
 										if(charx > targetx && chary < targety && tempx == tempy){
-											setdirect = 7;
+											setdirect = DIRECT.NORTHWEST;
 											cost = tempx;
 										}
 
 										//集めた情報を判定して、近接を取るかを確かめる
 										if(setdirect != -1){
-											if(tempx <= itemraw && tempy <= itemraw){
+											if(tempx <= itemdistance && tempy <= itemdistance){
 												int onesteptype = dm.getIsOneStepOkNg(chardata, setdirect,false,true,1, cost);
 
 
@@ -231,7 +231,7 @@ public class thinkingManager : MonoBehaviour{
 				//遠距離武器の動きを行う
 				ItemData item;
 				item = chardata.getEquipItem(1);
-				int itemraw = item.getDistance (chardata);
+				int itemdistance = item.getDistance (chardata);
 
 				//自分のマスについて繰り返す
 				for (int i = 0; i < chardata.block; i++) {
@@ -259,41 +259,41 @@ public class thinkingManager : MonoBehaviour{
 
 										//直線状なら
 										if(charx == targetx && chary < targety){
-											setdirect = 0;
+											setdirect = DIRECT.NORTH;
 											cost = tempy;
 										}
 										if(charx < targetx && chary < targety && tempx == tempy){
-											setdirect = 1;
+											setdirect = DIRECT.NORTHEAST;
 											cost = tempx;
 										}
 										if(charx < targetx && chary == targety){
-											setdirect = 2;
+											setdirect = DIRECT.EAST;
 											cost = tempx;
 										}
 										if(charx < targetx && chary > targety && tempx == tempy){
-											setdirect = 3;
+											setdirect = DIRECT.SOUTHEAST;
 											cost = tempx;
 										}
 										if(charx == targetx && chary > targety){
-											setdirect = 4;
+											setdirect = DIRECT.SOUTH;
 											cost = tempy;
 										}
 										if(charx > targetx && chary > targety && tempx == tempy){
-											setdirect = 5;
+											setdirect = DIRECT.SOUTHWEST;
 											cost = tempx;
 										}
 										if(charx > targetx && chary == targety){
-											setdirect = 6;
+											setdirect = DIRECT.WEST;
 											cost = tempx;
 										}
 										if(charx > targetx && chary < targety && tempx == tempy){
-											setdirect = 7;
+											setdirect = DIRECT.NORTHWEST;
 											cost = tempx;
 										}
 
 										//集めた情報を判定して、遠距離を取るかを確かめる
 										if(setdirect != -1){
-											if(tempx <= itemraw && tempy <= itemraw){
+											if(tempx <= itemdistance && tempy <= itemdistance){
 												int onesteptype = dm.getIsOneStepOkNg(chardata, setdirect,false,true,1, cost);
 
 												if(onesteptype == 1 || onesteptype == 2){
@@ -365,24 +365,24 @@ public class thinkingManager : MonoBehaviour{
 					int targety = herochardata.getLocationY ();
 
 					//方向によって戻る位置を微妙に変える
-					if (herochardata.direct == 0) {
+					if (herochardata.direct == DIRECT.NORTH) {
 						targety--;
-					} else if (herochardata.direct == 1) {
+					} else if (herochardata.direct == DIRECT.NORTHEAST) {
 						targetx--;
 						targety--;
-					} else if (herochardata.direct == 2) {
+					} else if (herochardata.direct == DIRECT.EAST) {
 						targetx--;
-					} else if (herochardata.direct == 3) {
+					} else if (herochardata.direct == DIRECT.SOUTHEAST) {
 						targetx--;
 						targety++;
-					} else if (herochardata.direct == 4) {
+					} else if (herochardata.direct == DIRECT.SOUTH) {
 						targety++;
-					} else if (herochardata.direct == 5) {
+					} else if (herochardata.direct == DIRECT.SOUTHWEST) {
 						targetx++;
 						targety++;
-					} else if (herochardata.direct == 6) {
+					} else if (herochardata.direct == DIRECT.WEST) {
 						targetx++;
-					} else if (herochardata.direct == 7) {
+					} else if (herochardata.direct == DIRECT.NORTHWEST) {
 						targetx++;
 						targety--;
 					}
@@ -409,43 +409,43 @@ public class thinkingManager : MonoBehaviour{
 
 		List<string> list = new List<string>();
 
-		if (dm.getIsOneStepOkNg (chardata, 0, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 0, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 0, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.NORTH, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.NORTH, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.NORTH, 1).Count == 0){
 				list.Add("UP");
 			}
 		}
-		if (dm.getIsOneStepOkNg (chardata, 1, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 1, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 1, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.NORTHEAST, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.NORTHEAST, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.NORTHEAST, 1).Count == 0){
 				list.Add("RIGHTUP");
 			}
 		}
-		if (dm.getIsOneStepOkNg (chardata, 2, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 2, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 2, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.EAST, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.EAST, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.EAST, 1).Count == 0){
 				list.Add("RIGHT");
 			}
 		}
-		if (dm.getIsOneStepOkNg (chardata, 3, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 3, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 3, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.SOUTHEAST, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.SOUTHEAST, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.SOUTHEAST, 1).Count == 0){
 				list.Add("RIGHTDOWN");
 			}
 		}
-		if (dm.getIsOneStepOkNg (chardata, 4, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 4, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 4, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.SOUTH, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.SOUTH, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.SOUTH, 1).Count == 0){
 				list.Add("DOWN");
 			}
 		}
-		if (dm.getIsOneStepOkNg (chardata, 5, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 5, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 5, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.SOUTHWEST, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.SOUTHWEST, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.SOUTHWEST, 1).Count == 0){
 				list.Add("LEFTDOWN");
 			}
 		}
-		if (dm.getIsOneStepOkNg (chardata, 6, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 6, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 6, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.WEST, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.WEST, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.WEST, 1).Count == 0){
 				list.Add("LEFT");
 			}
 		}
-		if (dm.getIsOneStepOkNg (chardata, 7, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, 7, true, true, 1, 1) == 2)) {
-			if(dm.getMatrixChardate (chardata, 7, 1).Count == 0){
+		if (dm.getIsOneStepOkNg (chardata, DIRECT.NORTHWEST, true, true, 1, 1) == 1 || (chardata.isFloat() && dm.getIsOneStepOkNg (chardata, DIRECT.NORTHWEST, true, true, 1, 1) == 2)) {
+			if(dm.getMatrixChardate (chardata, DIRECT.NORTHWEST, 1).Count == 0){
 				list.Add("LEFTUP");
 			}
 		}
@@ -502,86 +502,86 @@ public class thinkingManager : MonoBehaviour{
 		if (Mathf.Abs (tempx) == Mathf.Abs (tempy)) {
 			//右上方向にいるなら
 			if (targetx > charx && targety > chary) {
-				select1 = 1;
-				select2 = 0;
-				minus1 = 2;
-				minus2 = 7;
-				minus3 = 3;
-				minus4 = 6;
-				minus5 = 4;
+				select1 = DIRECT.NORTHEAST;
+				select2 = DIRECT.NORTH;
+				minus1 = DIRECT.EAST;
+				minus2 = DIRECT.NORTHWEST;
+				minus3 = DIRECT.SOUTHEAST;
+				minus4 = DIRECT.WEST;
+				minus5 = DIRECT.SOUTH;
 			}
 			//右下方向にいるなら
 			if (targetx > charx && targety < chary) {
-				select1 = 3;
-				select2 = 2;
-				minus1 = 4;
-				minus2 = 1;
-				minus3 = 5;
-				minus4 = 0;
-				minus5 = 6;
+				select1 = DIRECT.SOUTHEAST;
+				select2 = DIRECT.EAST;
+				minus1 = DIRECT.SOUTH;
+				minus2 = DIRECT.NORTHEAST;
+				minus3 = DIRECT.SOUTHWEST;
+				minus4 = DIRECT.NORTH;
+				minus5 = DIRECT.WEST;
 			}
 			//左下方向にいるなら
 			if (targetx < charx && targety < chary) {
-				select1 = 5;
-				select2 = 4;
-				minus1 = 6;
-				minus2 = 3;
-				minus3 = 7;
-				minus4 = 2;
-				minus5 = 0;
+				select1 = DIRECT.SOUTHWEST;
+				select2 = DIRECT.SOUTH;
+				minus1 = DIRECT.WEST;
+				minus2 = DIRECT.SOUTHEAST;
+				minus3 = DIRECT.NORTHWEST;
+				minus4 = DIRECT.EAST;
+				minus5 = DIRECT.NORTH;
 			}
 			//左上方向にいるなら
 			if (targetx < charx && targety > chary) {
-				select1 = 7;
-				select2 = 6;
-				minus1 = 0;
-				minus2 = 5;
-				minus3 = 1;
-				minus4 = 4;
-				minus5 = 2;
+				select1 = DIRECT.NORTHWEST;
+				select2 = DIRECT.WEST;
+				minus1 = DIRECT.NORTH;
+				minus2 = DIRECT.SOUTHWEST;
+				minus3 = DIRECT.NORTHEAST;
+				minus4 = DIRECT.SOUTH;
+				minus5 = DIRECT.EAST;
 			}
 		} else {
 			//X軸のほうが大きいなら
 			if (Mathf.Abs (tempx) > Mathf.Abs (tempy)) {
 				//左右方向を優先する
 				if (targetx > charx) {
-					select1 = 2;
-					select2 = 1;
-					minus1 = 3;
-					minus2 = 0;
-					minus3 = 4;
-					minus4 = 5;
-					minus5 = 7;
+					select1 = DIRECT.EAST;
+					select2 = DIRECT.NORTHEAST;
+					minus1 = DIRECT.SOUTHEAST;
+					minus2 = DIRECT.NORTH;
+					minus3 = DIRECT.SOUTH;
+					minus4 = DIRECT.SOUTHWEST;
+					minus5 = DIRECT.NORTHWEST;
 				} else if (targetx < charx) {
-					select1 = 6;
-					select2 = 5;
-					minus1 = 7;
-					minus2 = 4;
-					minus3 = 0;
-					minus4 = 3;
-					minus5 = 1;
+					select1 = DIRECT.WEST;
+					select2 = DIRECT.SOUTHWEST;
+					minus1 = DIRECT.NORTHWEST;
+					minus2 = DIRECT.SOUTH;
+					minus3 = DIRECT.NORTH;
+					minus4 = DIRECT.SOUTHEAST;
+					minus5 = DIRECT.NORTHEAST;
 				}
 			}
 			//Y軸のほうが大きいなら
 			if (Mathf.Abs (tempx) < Mathf.Abs (tempy)) {
 				//上下方向を優先する
 				if (targety > chary) {
-					select1 = 0;
-					select2 = 7;
-					minus1 = 1;
-					minus2 = 6;
-					minus3 = 2;
-					minus4 = 5;
-					minus5 = 3;
+					select1 = DIRECT.NORTH;
+					select2 = DIRECT.NORTHWEST;
+					minus1 = DIRECT.NORTHEAST;
+					minus2 = DIRECT.WEST;
+					minus3 = DIRECT.EAST;
+					minus4 = DIRECT.SOUTHWEST;
+					minus5 = DIRECT.SOUTHEAST;
 				}
 				if (targety < chary) {
-					select1 = 4;
-					select2 = 3;
-					minus1 = 5;
-					minus2 = 2;
-					minus3 = 6;
-					minus4 = 1;
-					minus5 = 7;
+					select1 = DIRECT.SOUTH;
+					select2 = DIRECT.SOUTHEAST;
+					minus1 = DIRECT.SOUTHWEST;
+					minus2 = DIRECT.EAST;
+					minus3 = DIRECT.WEST;
+					minus4 = DIRECT.NORTHEAST;
+					minus5 = DIRECT.NORTHWEST;
 				}
 			}
 		}
@@ -644,7 +644,7 @@ public class thinkingManager : MonoBehaviour{
 		//移動先のキャラを取得
 		List<CharData> temp = dm.getMatrixChardate (chardata, movekouho, 1);
 
-		if (movekouho == 0) {
+		if (movekouho == DIRECT.NORTH) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "UP";
@@ -653,7 +653,7 @@ public class thinkingManager : MonoBehaviour{
 			}
 		}
 
-		if (movekouho == 1) {
+		if (movekouho == DIRECT.NORTHEAST) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "RIGHTUP";
@@ -662,7 +662,7 @@ public class thinkingManager : MonoBehaviour{
 			}
 		}
 
-		if (movekouho == 2) {
+		if (movekouho == DIRECT.EAST) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "RIGHT";
@@ -671,7 +671,7 @@ public class thinkingManager : MonoBehaviour{
 			}
 		}
 
-		if (movekouho == 3) {
+		if (movekouho == DIRECT.SOUTHEAST) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "RIGHTDOWN";
@@ -680,7 +680,7 @@ public class thinkingManager : MonoBehaviour{
 			}
 		}
 
-		if (movekouho == 4) {
+		if (movekouho == DIRECT.SOUTH) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "DOWN";
@@ -689,7 +689,7 @@ public class thinkingManager : MonoBehaviour{
 			}
 		}
 
-		if (movekouho == 5) {
+		if (movekouho == DIRECT.SOUTHWEST) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "LEFTDOWN";
@@ -698,7 +698,7 @@ public class thinkingManager : MonoBehaviour{
 			}
 		}
 
-		if (movekouho == 6) {
+		if (movekouho == DIRECT.WEST) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "LEFT";
@@ -707,7 +707,7 @@ public class thinkingManager : MonoBehaviour{
 			}
 		}
 
-		if (movekouho == 7) {
+		if (movekouho == DIRECT.NORTHWEST) {
 			if (type == 1 || (chardata.isFloat() && type == 2)) {
 				if(temp.Count == 0){
 					direct = "LEFTUP";
@@ -765,49 +765,49 @@ public class thinkingManager : MonoBehaviour{
 
 		//動き情報を割り出す
 		if (direct == "UP") {
-			chardata.setDirect (0);
+			chardata.setDirect (DIRECT.NORTH);
 			targetx = charposx;
 			targety = charposy + 1;
 			ismove = true;
 		}
 		if (direct == "RIGHTUP") {
-			chardata.setDirect (1);
+			chardata.setDirect (DIRECT.NORTHEAST);
 			targetx = charposx + 1;
 			targety = charposy + 1;
 			ismove = true;
 		}
 		if (direct == "RIGHT") {
-			chardata.setDirect (2);
+			chardata.setDirect (DIRECT.EAST);
 			targetx = charposx + 1;
 			targety = charposy;
 			ismove = true;
 		}
 		if (direct == "RIGHTDOWN") {
-			chardata.setDirect (3);
+			chardata.setDirect (DIRECT.SOUTHEAST);
 			targetx = charposx + 1;
 			targety = charposy -1;
 			ismove = true;
 		}
 		if (direct == "DOWN") {
-			chardata.setDirect (4);
+			chardata.setDirect (DIRECT.SOUTH);
 			targetx = charposx;
 			targety = charposy -1;
 			ismove = true;
 		}
 		if (direct == "LEFTDOWN") {
-			chardata.setDirect (5);
+			chardata.setDirect (DIRECT.SOUTHWEST);
 			targetx = charposx - 1;
 			targety = charposy - 1;
 			ismove = true;
 		}
 		if (direct == "LEFT") {
-			chardata.setDirect (6);
+			chardata.setDirect (DIRECT.WEST);
 			targetx = charposx - 1;
 			targety = charposy;
 			ismove = true;
 		}
 		if (direct == "LEFTUP") {
-			chardata.setDirect (7);
+			chardata.setDirect (DIRECT.NORTHWEST);
 			targetx = charposx - 1;
 			targety = charposy + 1;
 			ismove = true;
@@ -939,7 +939,7 @@ public class thinkingManager : MonoBehaviour{
 
 
 		//見つけたキャラのうち、もっとも近いところにいるキャラを欲する
-		List<CharData> fonddata2 = new List<CharData>();
+		List<CharData> nearestdata = new List<CharData>();
 		for (int i = 0; i < founddata.Count; i++) {
 
 			//自分とターゲットの距離を測る
@@ -959,26 +959,26 @@ public class thinkingManager : MonoBehaviour{
 							int tempx = Mathf.Abs(targetx - checkx);
 							int tempy = Mathf.Abs(targety - checky);
 
-							int tempcon = 0;
+							int dis = 0;
 
 							if(tempx > tempy){
-								tempcon = tempx;
+								dis = tempx;
 							}else{
-								tempcon = tempy;
+								dis = tempy;
 							}
 
-							if (minusdis == tempcon) {
+							if (minusdis == dis) {
 
 								//距離が0なら向いている方向に動けるかを確認
-								if(tempcon <= 0){
+								if(dis <= 0){
 
-									int temptext = dm.getIsOneStepOkNg(chardata, chardata.direct, true, true, 1, tempcon);
-									if(temptext > 0){
-										fonddata2.Add(founddata[i]);
+									int onesteptype = dm.getIsOneStepOkNg(chardata, chardata.direct, true, true, 1, dis);
+									if(onesteptype > 0){
+										nearestdata.Add(founddata[i]);
 									}
 
 								}else{
-									fonddata2.Add(founddata[i]);
+									nearestdata.Add(founddata[i]);
 								}
 
 							}
@@ -991,11 +991,11 @@ public class thinkingManager : MonoBehaviour{
 
 		//一番近くにキャラが居た場合
 		if (chardata.getTargetChar () != null) {
-			for (int i = 0; i < fonddata2.Count; i++) {
+			for (int i = 0; i < nearestdata.Count; i++) {
 
 				//今のターゲットと一致する場合変更しない
-				if (chardata.getTargetChar().getNo() == fonddata2 [i].getNo()) {
-					return fonddata2[i].getNo();
+				if (chardata.getTargetChar().getNo() == nearestdata [i].getNo()) {
+					return nearestdata[i].getNo();
 				}
 			}
 		}
@@ -1003,9 +1003,8 @@ public class thinkingManager : MonoBehaviour{
 
 
 		//近い中でデータが見つかった場合はナンバーをランダムで出す
-		if (fonddata2.Count > 0) {
-			CharData targetchar = fonddata2[UnityEngine.Random.Range(0,fonddata2.Count)];
-			return targetchar.getNo();
+		if (nearestdata.Count > 0) {
+			return nearestdata[UnityEngine.Random.Range(0,nearestdata.Count)].getNo();
 
 		//データが見つからなかった場合は今のターゲットか-1を返す
 		}else{
