@@ -148,11 +148,11 @@ public class battleManager : MonoBehaviour
 							int targetY = 0;
 							int originX = chardata.getLocationX() + blockX;
 							int originY = chardata.getLocationY() - blockY;
-							if (chardata.getDirect() == 0)
+							if (chardata.getDirect() == DIRECT.NORTH)
 							{
 								originX += offset;
 							}
-							if (chardata.getDirect() == 1)
+							if (chardata.getDirect() == DIRECT.NORTHEAST)
 							{
 								if (sideStart < 0)
 								{
@@ -163,11 +163,11 @@ public class battleManager : MonoBehaviour
 									originY -= offset;
 								}
 							}
-							if (chardata.getDirect() == 2)
+							if (chardata.getDirect() == DIRECT.EAST)
 							{
 								originY += offset;
 							}
-							if (chardata.getDirect() == 3)
+							if (chardata.getDirect() == DIRECT.SOUTHEAST)
 							{
 								if (sideStart < 0)
 								{
@@ -178,11 +178,11 @@ public class battleManager : MonoBehaviour
 									originY -= offset;
 								}
 							}
-							if (chardata.getDirect() == 4)
+							if (chardata.getDirect() == DIRECT.SOUTH)
 							{
 								originX += offset;
 							}
-							if (chardata.getDirect() == 5)
+							if (chardata.getDirect() == DIRECT.SOUTHWEST)
 							{
 								if (sideStart < 0)
 								{
@@ -193,11 +193,11 @@ public class battleManager : MonoBehaviour
 									originY -= offset;
 								}
 							}
-							if (chardata.getDirect() == 6)
+							if (chardata.getDirect() == DIRECT.WEST)
 							{
 								originY += offset;
 							}
-							if (chardata.getDirect() == 7)
+							if (chardata.getDirect() == DIRECT.NORTHWEST)
 							{
 								if (sideStart < 0)
 								{
@@ -208,7 +208,7 @@ public class battleManager : MonoBehaviour
 									originY += offset;
 								}
 							}
-							startPos[lineIndex] = new Vector3((float)originX * gameManager.block_size, 0f, (float)originY * gameManager.block_size);
+							startPos[lineIndex] = new Vector3(originX * gameManager.block_size, 0f, originY * gameManager.block_size);
 							for (int step = 1; step < useSkill.getDistance(chardata) + 1; step++)
 							{
 								targetX = originX + step * (int)directway.x;
@@ -219,27 +219,27 @@ public class battleManager : MonoBehaviour
 									int wallY1 = targetY;
 									int wallX2 = targetX;
 									int wallY2 = targetY;
-									if (chardata.getDirect() == 1)
+									if (chardata.getDirect() == DIRECT.NORTHEAST)
 									{
 										wallX1--;
 										wallY2--;
 									}
-									if (chardata.getDirect() == 3)
+									if (chardata.getDirect() == DIRECT.SOUTHEAST)
 									{
 										wallX1--;
 										wallY2++;
 									}
-									if (chardata.getDirect() == 5)
+									if (chardata.getDirect() == DIRECT.SOUTHWEST)
 									{
 										wallX1++;
 										wallY2++;
 									}
-									if (chardata.getDirect() == 7)
+									if (chardata.getDirect() == DIRECT.NORTHWEST)
 									{
 										wallX1++;
 										wallY2--;
 									}
-									targetPos[lineIndex] = new Vector3((float)targetX * gameManager.block_size, 0f, (float)targetY * gameManager.block_size);
+									targetPos[lineIndex] = new Vector3(targetX * gameManager.block_size, 0f, targetY * gameManager.block_size);
 									if (!blocked && targetX < gameManager.map_size && targetX > -1 && targetY < gameManager.map_size && targetY > -1)
 									{
 										if (base.GetComponent<dungeonManager>().getMapStatus(wallX1, wallY1) == "B" || base.GetComponent<dungeonManager>().getMapStatus(wallX2, wallY2) == "B")
@@ -284,7 +284,7 @@ public class battleManager : MonoBehaviour
 											}
 											if (isTarget)
 											{
-												startPos[lineIndex] = new Vector3((float)originX * gameManager.block_size, 0f, (float)originY * gameManager.block_size);
+												startPos[lineIndex] = new Vector3(originX * gameManager.block_size, 0f, originY * gameManager.block_size);
 												hitChars.Add(this.matrixCharObj[targetX, targetY]);
 												landChars.Add(this.matrixCharObj[targetX, targetY]);
 												if (pierce != 0)
@@ -396,10 +396,10 @@ public class battleManager : MonoBehaviour
 						}
 						if (this.ischestcheck && chestEvent == null)
 						{
-							EventData mapEvent2 = base.GetComponent<dungeonManager>().getMapEvent(x, y, chardata.getDirect(), 0, 0);
-							if (mapEvent2 != null && mapEvent2.eventid == "CHEST-RANDOM")
+							EventData mapEvent = base.GetComponent<dungeonManager>().getMapEvent(x, y, chardata.getDirect(), 0, 0);
+							if (mapEvent != null && mapEvent.eventid == "CHEST-RANDOM")
 							{
-								chestEvent = mapEvent2;
+								chestEvent = mapEvent;
 							}
 						}
 					}
@@ -519,29 +519,29 @@ public class battleManager : MonoBehaviour
 							int power = 0;
 							if (useSkill.getSkillType(skillIndex) == "MELEE-AT")
 							{
-								power = (int)((float)chardata.getAtk1() * (useSkill.getPower1(skillIndex, chardata) / 100f));
+								power = (int)(chardata.getAtk1() * (useSkill.getPower1(skillIndex, chardata) / 100f));
 							}
 							if (useSkill.getSkillType(skillIndex) == "INDIRECT-AT")
 							{
-								power = (int)((float)chardata.getAtk2() * (useSkill.getPower1(skillIndex, chardata) / 100f));
+								power = (int)(chardata.getAtk2() * (useSkill.getPower1(skillIndex, chardata) / 100f));
 								if (chardata.getAbilityRongrange("BOW"))
 								{
 									int distX = Mathf.Abs(chardata.getLocationX() - hitChars[targetIndex].getLocationX());
 									int distY = Mathf.Abs(chardata.getLocationY() - hitChars[targetIndex].getLocationY());
 									if (distX >= distY)
 									{
-										power = (int)((float)power * (1f + (float)distX * 0.2f));
+										power = (int)(power * (1f + distX * 0.2f));
 									}
 									else
 									{
-										power = (int)((float)power * (1f + (float)distY * 0.2f));
+										power = (int)(power * (1f + distY * 0.2f));
 									}
 								}
 							}
 							if (useSkill.getSkillType(skillIndex) == "CHEMICAL-AT")
 							{
 								power = chardata.getInt(-1, null) + useSkill.getPower1(skillIndex, chardata);
-								power = (int)((float)power * chardata.getAbilityInteligence());
+								power = (int)(power * chardata.getAbilityInteligence());
 							}
 							bool isCritical = false;
 							if (gameManager.true_critical)
@@ -578,7 +578,7 @@ public class battleManager : MonoBehaviour
 									criticalRate += chardata.getAch2();
 								}
 								criticalRate += chardata.getAbilityFullswing();
-								power = (int)((float)power * criticalRate);
+								power = (int)(power * criticalRate);
 							}
 							if (result == 1)
 							{
@@ -587,7 +587,7 @@ public class battleManager : MonoBehaviour
 									if (chardata.getAbilityFireweapon() || chardata.getAbilityElectricweapon())
 									{
 										power += chardata.getInt(-1, null);
-										power = (int)((float)power * chardata.getAbilityInteligence());
+										power = (int)(power * chardata.getAbilityInteligence());
 										if (chardata.getAbilityFireweapon())
 										{
 											attributes[1] += attributes[0];
@@ -609,7 +609,7 @@ public class battleManager : MonoBehaviour
 									if (chardata.getAbilityBlastweapon())
 									{
 										int blastPower = chardata.getInt(-1, null) + useSkill.getPower1(skillIndex, chardata);
-										blastPower = (int)((float)blastPower * chardata.getAbilityInteligence());
+										blastPower = (int)(blastPower * chardata.getAbilityInteligence());
 										attributes[1] += attributes[0];
 										attributes[0] = 0;
 										message = "fire";
@@ -629,8 +629,8 @@ public class battleManager : MonoBehaviour
 														blastChar.setIsAttacked(true);
 														int blastDamage = blastPower;
 														AttributeData blastAttribute = blastChar.getResultAttribute(attributes);
-														blastDamage = (int)((float)blastDamage * blastAttribute.attributerate);
-														blastDamage = (int)UnityEngine.Random.Range((float)blastDamage * 0.9f, (float)blastDamage * 1.1f);
+														blastDamage = (int)(blastDamage * blastAttribute.attributerate);
+														blastDamage = (int)UnityEngine.Random.Range(blastDamage * 0.9f, blastDamage * 1.1f);
 														blastChar.setBeforeDamage(blastDamage);
 														blastChar.setHp(this.matrixCharObj[blastX, blastY].getHp() - blastDamage);
 														blastChar.setLastattacker(chardata);
@@ -642,13 +642,13 @@ public class battleManager : MonoBehaviour
 									}
 								}
 							}
-							float mt = 1f - (float)hitChars[targetIndex].getMt() * 0.01f;
+							float mt = 1f - hitChars[targetIndex].getMt() * 0.01f;
 							if (mt > 0.1f && hitChars[targetIndex].getStatusLevel("REBAR") > 0)
 							{
 								mt = 0.1f;
 							}
 							AttributeData resultAttribute = hitChars[targetIndex].getResultAttribute(attributes);
-							power = (int)((float)power * resultAttribute.attributerate);
+							power = (int)(power * resultAttribute.attributerate);
 							if (resultAttribute.isweak)
 							{
 								weakpoint = 1;
@@ -659,8 +659,8 @@ public class battleManager : MonoBehaviour
 							}
 							if (result != 1 && useSkill.getSkillType(skillIndex) != "CHEMICAL-AT")
 							{
-								damage = (int)((float)power * mt);
-								damage = (int)((float)damage * hitChars[targetIndex].getAbilityMtup());
+								damage = (int)(power * mt);
+								damage = (int)(damage * hitChars[targetIndex].getAbilityMtup());
 								if (damage < 0)
 								{
 									damage = 0;
@@ -672,25 +672,25 @@ public class battleManager : MonoBehaviour
 							}
 							if (useSkill.getSkillType(skillIndex) != "CHEMICAL-AT")
 							{
-								damage = (int)((float)damage * chardata.getAbilityFightingspirits());
+								damage = (int)(damage * chardata.getAbilityFightingspirits());
 							}
 							if (chardata.getStatusLevel("DRUM") > 0)
 							{
-								damage = (int)((float)damage * 1.5f);
+								damage = (int)(damage * 1.5f);
 							}
 							if (chardata.getAbilityBackstab() && directTarget == "SIDE")
 							{
-								damage = (int)((float)damage * 1.5f);
+								damage = (int)(damage * 1.5f);
 							}
 							if (chardata.getAbilityBackstab() && directTarget == "BACK")
 							{
-								damage = (int)((float)damage * 2f);
+								damage = (int)(damage * 2f);
 							}
 							if (chardata.equipment[1] == string.Empty && chardata.equipment[2] == string.Empty)
 							{
-								damage = (int)((float)damage * chardata.getAbilityTwohand());
+								damage = (int)(damage * chardata.getAbilityTwohand());
 							}
-							damage = (int)((float)damage * chardata.getAbilityBiology());
+							damage = (int)(damage * chardata.getAbilityBiology());
 							if (damage < 0)
 							{
 								damage = 0;
@@ -760,9 +760,9 @@ public class battleManager : MonoBehaviour
 							}
 							if (attackCount > 0)
 							{
-								damage = (int)((float)damage * ((useSkill.addrate + chardata.getModifyLevel("ADDATTACK", string.Empty) * 3) * 0.01f));
+								damage = (int)(damage * ((useSkill.addrate + chardata.getModifyLevel("ADDATTACK", string.Empty) * 3) * 0.01f));
 							}
-							damage = (int)UnityEngine.Random.Range((float)damage * 0.9f, (float)damage * 1.1f);
+							damage = (int)UnityEngine.Random.Range(damage * 0.9f, damage * 1.1f);
 							hitChars[targetIndex].setBeforeDamage(damage);
 							hitChars[targetIndex].setHp(hitChars[targetIndex].getHp() - damage);
 							hitChars[targetIndex].setLastattacker(chardata);
@@ -773,7 +773,7 @@ public class battleManager : MonoBehaviour
 								{
 									killResult = hitChars[targetIndex].attackStatus("KILL", 100, 5, 1, chardata);
 								}
-								if (killResult == 3)
+								if (killResult == (int)Type.STATUS.DEATH)
 								{
 									result = 3;
 								}
@@ -856,7 +856,7 @@ public class battleManager : MonoBehaviour
 										}
 										if (chardata.getAbilityForestpower() > 0f)
 										{
-											drainHp += (int)((float)damage * chardata.getAbilityForestpower());
+											drainHp += (int)(damage * chardata.getAbilityForestpower());
 										}
 									}
 									if (drainHp > 0)
@@ -918,45 +918,45 @@ public class battleManager : MonoBehaviour
 									{
 										hitChars[targetIndex].setSp(hitChars[targetIndex].getSp() + 1);
 									}
-									int modifyLevel = chardata.getModifyLevel("POISON", useSkill.getSkillType(skillIndex));
-									if (damage > 0 && modifyLevel > 0)
+									int poisonModifyLevel = chardata.getModifyLevel("POISON", useSkill.getSkillType(skillIndex));
+									if (damage > 0 && poisonModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("POISON", 50 + modifyLevel * 10, 5, 1, null);
+										hitChars[targetIndex].attackStatus("POISON", 50 + poisonModifyLevel * 10, 5, 1, null);
 									}
-									int modifyLevel2 = chardata.getModifyLevel("TOPPLE", useSkill.getSkillType(skillIndex));
-									if (damage > 0 && modifyLevel2 > 0)
+									int toppleModifyLevel = chardata.getModifyLevel("TOPPLE", useSkill.getSkillType(skillIndex));
+									if (damage > 0 && toppleModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("TOPPLE", 50 + modifyLevel2 * 10, 2, 1, null);
+										hitChars[targetIndex].attackStatus("TOPPLE", 50 + toppleModifyLevel * 10, 2, 1, null);
 									}
-									int modifyLevel3 = chardata.getModifyLevel("PARALYSIS", useSkill.getSkillType(skillIndex));
-									if (damage > 0 && modifyLevel3 > 0)
+									int paralysisModifyLevel = chardata.getModifyLevel("PARALYSIS", useSkill.getSkillType(skillIndex));
+									if (damage > 0 && paralysisModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("PARALYSIS", 50 + modifyLevel3 * 10, 5, 1, null);
+										hitChars[targetIndex].attackStatus("PARALYSIS", 50 + paralysisModifyLevel * 10, 5, 1, null);
 									}
-									int modifyLevel4 = chardata.getModifyLevel("WEAKENING", useSkill.getSkillType(skillIndex));
-									if (damage > 0 && modifyLevel4 > 0)
+									int weakeningModifyLevel = chardata.getModifyLevel("WEAKENING", useSkill.getSkillType(skillIndex));
+									if (damage > 0 && weakeningModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("WEAKENING", 50 + modifyLevel4 * 10, 5, 1, null);
+										hitChars[targetIndex].attackStatus("WEAKENING", 50 + weakeningModifyLevel * 10, 5, 1, null);
 									}
-									int modifyLevel5 = chardata.getModifyLevel("SOFTENING", useSkill.getSkillType(skillIndex));
-									if (damage > 0 && modifyLevel5 > 0)
+									int softeningModifyLevel = chardata.getModifyLevel("SOFTENING", useSkill.getSkillType(skillIndex));
+									if (damage > 0 && softeningModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("SOFTENING", 50 + modifyLevel5 * 10, 5, 1, null);
+										hitChars[targetIndex].attackStatus("SOFTENING", 50 + softeningModifyLevel * 10, 5, 1, null);
 									}
-									int modifyLevel6 = chardata.getModifyLevel("SWOON", useSkill.getSkillType(skillIndex));
-									if (damage > 0 && modifyLevel6 > 0)
+									int swoonModifyLevel = chardata.getModifyLevel("SWOON", useSkill.getSkillType(skillIndex));
+									if (damage > 0 && swoonModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("SWOON", 50 + modifyLevel6 * 10, 2, 1, null);
+										hitChars[targetIndex].attackStatus("SWOON", 50 + swoonModifyLevel * 10, 2, 1, null);
 									}
-									int modifyLevel7 = chardata.getModifyLevel("BLUNTING", string.Empty);
-									if (damage > 0 && modifyLevel7 > 0)
+									int bluntingModifyLevel = chardata.getModifyLevel("BLUNTING", string.Empty);
+									if (damage > 0 && bluntingModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("BLUNTING", 50 + modifyLevel7 * 10, 5, 1, null);
+										hitChars[targetIndex].attackStatus("BLUNTING", 50 + bluntingModifyLevel * 10, 5, 1, null);
 									}
-									int modifyLevel8 = chardata.getModifyLevel("SMOKE", string.Empty);
-									if (damage > 0 && modifyLevel8 > 0)
+									int smokeModifyLevel = chardata.getModifyLevel("SMOKE", string.Empty);
+									if (damage > 0 && smokeModifyLevel > 0)
 									{
-										hitChars[targetIndex].attackStatus("SMOKE", 50 + modifyLevel8 * 10, 5, 1, null);
+										hitChars[targetIndex].attackStatus("SMOKE", 50 + smokeModifyLevel * 10, 5, 1, null);
 									}
 								}
 							}
@@ -987,13 +987,13 @@ public class battleManager : MonoBehaviour
 							if (hitChars[targetIndex].getType() != "ROBOT")
 							{
 								int heal = useSkill.power1[skillIndex];
-								heal = (int)((float)heal * chardata.getAbilityHealing());
+								heal = (int)(heal * chardata.getAbilityHealing());
 								if (hitChars[targetIndex].getType() == "PET")
 								{
-									heal = (int)((float)heal * chardata.getAbilityVeterinary());
+									heal = (int)(heal * chardata.getAbilityVeterinary());
 								}
 								heal += chardata.getInt(-1, null) * 2;
-								heal = (int)UnityEngine.Random.Range((float)heal * 0.9f, (float)heal * 1.1f);
+								heal = (int)UnityEngine.Random.Range(heal * 0.9f, heal * 1.1f);
 								damage = heal * -1;
 								hitChars[targetIndex].setHp(hitChars[targetIndex].getHp() + heal);
 								hitChars[targetIndex].setIsAttacked(true);
@@ -1008,7 +1008,7 @@ public class battleManager : MonoBehaviour
 							if (hitChars[targetIndex].getType() != "ROBOT")
 							{
 								int itemHeal = useSkill.power1[skillIndex];
-								itemHeal = (int)UnityEngine.Random.Range((float)itemHeal * 0.9f, (float)itemHeal * 1.1f);
+								itemHeal = (int)UnityEngine.Random.Range(itemHeal * 0.9f, itemHeal * 1.1f);
 								damage = itemHeal * -1;
 								hitChars[targetIndex].setHp(hitChars[targetIndex].getHp() + itemHeal);
 								hitChars[targetIndex].setIsAttacked(true);
@@ -1023,7 +1023,7 @@ public class battleManager : MonoBehaviour
 							if (hitChars[targetIndex].getType() != "ROBOT")
 							{
 								int spiritValue = useSkill.power1[skillIndex];
-								spiritValue = (int)UnityEngine.Random.Range((float)spiritValue * 0.9f, (float)spiritValue * 1.1f);
+								spiritValue = (int)UnityEngine.Random.Range(spiritValue * 0.9f, spiritValue * 1.1f);
 								spirit = spiritValue * -1;
 								hitChars[targetIndex].setSp(hitChars[targetIndex].getSp() + spiritValue);
 								hitChars[targetIndex].setIsAttacked(true);
@@ -1037,8 +1037,8 @@ public class battleManager : MonoBehaviour
 						{
 							if (hitChars[targetIndex].getType() == "ROBOT")
 							{
-								int repair = (int)((float)hitChars[targetIndex].getMaxHp() * ((float)useSkill.power1[skillIndex] * 0.01f));
-								repair = (int)UnityEngine.Random.Range((float)repair * 0.9f, (float)repair * 1.1f);
+								int repair = (int)(hitChars[targetIndex].getMaxHp() * (useSkill.power1[skillIndex] * 0.01f));
+								repair = (int)UnityEngine.Random.Range(repair * 0.9f, repair * 1.1f);
 								damage = repair * -1;
 								hitChars[targetIndex].setHp(hitChars[targetIndex].getHp() + repair);
 								hitChars[targetIndex].setIsAttacked(true);
@@ -1172,38 +1172,38 @@ public class battleManager : MonoBehaviour
 							{
 								int locationX = chardata.getLocationX();
 								int locationY = chardata.getLocationY();
-								if (chardata.getDirect() == 0)
+								if (chardata.getDirect() == DIRECT.NORTH)
 								{
 									locationY++;
 								}
-								if (chardata.getDirect() == 1)
+								if (chardata.getDirect() == DIRECT.NORTHEAST)
 								{
 									locationX++;
 									locationY++;
 								}
-								if (chardata.getDirect() == 2)
+								if (chardata.getDirect() == DIRECT.EAST)
 								{
 									locationX++;
 								}
-								if (chardata.getDirect() == 3)
+								if (chardata.getDirect() == DIRECT.SOUTHEAST)
 								{
 									locationX++;
 									locationY--;
 								}
-								if (chardata.getDirect() == 4)
+								if (chardata.getDirect() == DIRECT.SOUTH)
 								{
 									locationY--;
 								}
-								if (chardata.getDirect() == 5)
+								if (chardata.getDirect() == DIRECT.SOUTHWEST)
 								{
 									locationX--;
 									locationY--;
 								}
-								if (chardata.getDirect() == 6)
+								if (chardata.getDirect() == DIRECT.WEST)
 								{
 									locationX--;
 								}
-								if (chardata.getDirect() == 7)
+								if (chardata.getDirect() == DIRECT.NORTHWEST)
 								{
 									locationX--;
 									locationY++;
@@ -1243,47 +1243,47 @@ public class battleManager : MonoBehaviour
 								{
 									if (matrixChardate.Count == 0)
 									{
-										int locationX2 = chardata.getLocationX();
-										int locationY2 = chardata.getLocationY();
-										if (chardata.getDirect() == 0)
+										int locationX = chardata.getLocationX();
+										int locationY = chardata.getLocationY();
+										if (chardata.getDirect() == DIRECT.NORTH)
 										{
-											locationY2 += distance;
+											locationY += distance;
 										}
-										if (chardata.getDirect() == 1)
+										if (chardata.getDirect() == DIRECT.NORTHEAST)
 										{
-											locationX2 += distance;
-											locationY2 += distance;
+											locationX += distance;
+											locationY += distance;
 										}
-										if (chardata.getDirect() == 2)
+										if (chardata.getDirect() == DIRECT.EAST)
 										{
-											locationX2 += distance;
+											locationX += distance;
 										}
-										if (chardata.getDirect() == 3)
+										if (chardata.getDirect() == DIRECT.SOUTHEAST)
 										{
-											locationX2 += distance;
-											locationY2 -= distance;
+											locationX += distance;
+											locationY -= distance;
 										}
-										if (chardata.getDirect() == 4)
+										if (chardata.getDirect() == DIRECT.SOUTH)
 										{
-											locationY2 -= distance;
+											locationY -= distance;
 										}
-										if (chardata.getDirect() == 5)
+										if (chardata.getDirect() == DIRECT.SOUTHWEST)
 										{
-											locationX2 -= distance;
-											locationY2 -= distance;
+											locationX -= distance;
+											locationY -= distance;
 										}
-										if (chardata.getDirect() == 6)
+										if (chardata.getDirect() == DIRECT.WEST)
 										{
-											locationX2 -= distance;
+											locationX -= distance;
 										}
-										if (chardata.getDirect() == 7)
+										if (chardata.getDirect() == DIRECT.NORTHWEST)
 										{
-											locationX2 -= distance;
-											locationY2 += distance;
+											locationX -= distance;
+											locationY += distance;
 										}
 										teleported = true;
 										gameManager.playData.stoptime = 1;
-										base.StartCoroutine(this.tereport(chardata, locationX2, locationY2));
+										base.StartCoroutine(this.tereport(chardata, locationX, locationY));
 										break;
 									}
 								}
@@ -1309,84 +1309,84 @@ public class battleManager : MonoBehaviour
 						if (useSkill.getSkillType(skillIndex) == "BACKSTEP")
 						{
 							int backDirect = -1;
-							if (chardata.getDirect() == 0)
+							if (chardata.getDirect() == DIRECT.NORTH)
 							{
-								backDirect = 4;
+								backDirect = DIRECT.SOUTH;
 							}
-							else if (chardata.getDirect() == 1)
+							else if (chardata.getDirect() == DIRECT.NORTHEAST)
 							{
-								backDirect = 5;
+								backDirect = DIRECT.SOUTHWEST;
 							}
-							else if (chardata.getDirect() == 2)
+							else if (chardata.getDirect() == DIRECT.EAST)
 							{
-								backDirect = 6;
+								backDirect = DIRECT.WEST;
 							}
-							else if (chardata.getDirect() == 3)
+							else if (chardata.getDirect() == DIRECT.SOUTHEAST)
 							{
-								backDirect = 7;
+								backDirect = DIRECT.NORTHWEST;
 							}
-							else if (chardata.getDirect() == 4)
+							else if (chardata.getDirect() == DIRECT.SOUTH)
 							{
-								backDirect = 0;
+								backDirect = DIRECT.NORTH;
 							}
-							else if (chardata.getDirect() == 5)
+							else if (chardata.getDirect() == DIRECT.SOUTHWEST)
 							{
-								backDirect = 1;
+								backDirect = DIRECT.NORTHEAST;
 							}
-							else if (chardata.getDirect() == 6)
+							else if (chardata.getDirect() == DIRECT.WEST)
 							{
-								backDirect = 2;
+								backDirect = DIRECT.EAST;
 							}
-							else if (chardata.getDirect() == 7)
+							else if (chardata.getDirect() == DIRECT.NORTHWEST)
 							{
-								backDirect = 3;
+								backDirect = DIRECT.SOUTHEAST;
 							}
-							int oneStepOkNg2 = base.GetComponent<dungeonManager>().getIsOneStepOkNg(chardata, backDirect, true, false, 1, 1);
-							List<CharData> matrixChardate2 = base.GetComponent<dungeonManager>().getMatrixChardate(chardata, backDirect, 1);
-							if (oneStepOkNg2 == 1 || (oneStepOkNg2 == 2 && chardata.isFloat()))
+							int oneStepOkNg = base.GetComponent<dungeonManager>().getIsOneStepOkNg(chardata, backDirect, true, false, 1, 1);
+							List<CharData> matrixChardate = base.GetComponent<dungeonManager>().getMatrixChardate(chardata, backDirect, 1);
+							if (oneStepOkNg == 1 || (oneStepOkNg == 2 && chardata.isFloat()))
 							{
-								if (matrixChardate2.Count == 0)
+								if (matrixChardate.Count == 0)
 								{
-									int locationX3 = chardata.getLocationX();
-									int locationY3 = chardata.getLocationY();
-									if (chardata.getDirect() == 0)
+									int locationX = chardata.getLocationX();
+									int locationY = chardata.getLocationY();
+									if (chardata.getDirect() == DIRECT.NORTH)
 									{
-										locationY3--;
+										locationY--;
 									}
-									if (chardata.getDirect() == 1)
+									if (chardata.getDirect() == DIRECT.NORTHEAST)
 									{
-										locationX3--;
-										locationY3--;
+										locationX--;
+										locationY--;
 									}
-									if (chardata.getDirect() == 2)
+									if (chardata.getDirect() == DIRECT.EAST)
 									{
-										locationX3--;
+										locationX--;
 									}
-									if (chardata.getDirect() == 3)
+									if (chardata.getDirect() == DIRECT.SOUTHEAST)
 									{
-										locationX3--;
-										locationY3++;
+										locationX--;
+										locationY++;
 									}
-									if (chardata.getDirect() == 4)
+									if (chardata.getDirect() == DIRECT.SOUTH)
 									{
-										locationY3++;
+										locationY++;
 									}
-									if (chardata.getDirect() == 5)
+									if (chardata.getDirect() == DIRECT.SOUTHWEST)
 									{
-										locationX3++;
-										locationY3++;
+										locationX++;
+										locationY++;
 									}
-									if (chardata.getDirect() == 6)
+									if (chardata.getDirect() == DIRECT.WEST)
 									{
-										locationX3++;
+										locationX++;
 									}
-									if (chardata.getDirect() == 7)
+									if (chardata.getDirect() == DIRECT.NORTHWEST)
 									{
-										locationX3++;
-										locationY3--;
+										locationX++;
+										locationY--;
 									}
 									gameManager.playData.stoptime = 1;
-									base.StartCoroutine(this.tereport(chardata, locationX3, locationY3));
+									base.StartCoroutine(this.tereport(chardata, locationX, locationY));
 								}
 								else
 								{
@@ -1418,9 +1418,9 @@ public class battleManager : MonoBehaviour
 						}
 						if (useSkill.getSkillType(skillIndex) == "EVENT")
 						{
-							EventData eventData2 = new EventData();
-							eventData2.category = useSkill.power3[skillIndex];
-							gameManager.mainManager.GetComponent<eventManager>().driveEvent(eventData2);
+							EventData eventData = new EventData();
+							eventData.category = useSkill.power3[skillIndex];
+							gameManager.mainManager.GetComponent<eventManager>().driveEvent(eventData);
 						}
 						if (skillIndex == 0 && showResult)
 						{
@@ -1446,17 +1446,17 @@ public class battleManager : MonoBehaviour
 							{
 								hitsound = "guard";
 							}
-							ShowData showData2 = new ShowData();
-							showData2.chardata = hitChars[targetIndex];
-							showData2.damage = damage;
-							showData2.weakpoint = weakpoint;
-							showData2.fromdirect = this.getFromDirect(hitChars[targetIndex], chardata);
-							showData2.hitimage1 = useSkill.hitimage;
-							showData2.hitimage2 = useSkill.hitimage2;
-							showData2.criticalimage = message;
-							showData2.hitsound = hitsound;
-							showData2.criticalandmiss = result;
-							numData.addShowdata(showData2);
+							ShowData showData = new ShowData();
+							showData.chardata = hitChars[targetIndex];
+							showData.damage = damage;
+							showData.weakpoint = weakpoint;
+							showData.fromdirect = this.getFromDirect(hitChars[targetIndex], chardata);
+							showData.hitimage1 = useSkill.hitimage;
+							showData.hitimage2 = useSkill.hitimage2;
+							showData.criticalimage = message;
+							showData.hitsound = hitsound;
+							showData.criticalandmiss = result;
+							numData.addShowdata(showData);
 							if (hitChars[targetIndex].targetno == -1 && hitChars[targetIndex].getTeamNo() != chardata.getTeamNo())
 							{
 								hitChars[targetIndex].targetno = chardata.getNo();
@@ -1465,42 +1465,42 @@ public class battleManager : MonoBehaviour
 						if (useSkill.getSkillType(skillIndex) == "CHARM" && result == 2)
 						{
 							hitChars[targetIndex].setIsAttacked(true);
-							ShowData showData3 = new ShowData();
-							showData3.chardata = hitChars[targetIndex];
-							showData3.damage = 0;
-							showData3.hitimage1 = "charm";
-							showData3.hitimage2 = useSkill.hitimage2;
-							showData3.criticalimage = string.Empty;
-							showData3.hitsound = string.Empty;
-							showData3.criticalandmiss = 0;
-							numData.addShowdata(showData3);
+							ShowData showData = new ShowData();
+							showData.chardata = hitChars[targetIndex];
+							showData.damage = 0;
+							showData.hitimage1 = "charm";
+							showData.hitimage2 = useSkill.hitimage2;
+							showData.criticalimage = string.Empty;
+							showData.hitsound = string.Empty;
+							showData.criticalandmiss = 0;
+							numData.addShowdata(showData);
 						}
 						if (skillIndex == 0 && counterDamage > 0)
 						{
 							chardata.setIsAttacked(true);
-							ShowData showData4 = new ShowData();
-							showData4.chardata = chardata;
-							showData4.damage = counterDamage;
-							showData4.hitimage1 = useSkill.hitimage;
-							showData4.hitimage2 = useSkill.hitimage2;
-							showData4.criticalimage = message;
-							showData4.hitsound = hitsound;
-							showData4.criticalandmiss = result;
-							numData.addShowdata(showData4);
+							ShowData showData = new ShowData();
+							showData.chardata = chardata;
+							showData.damage = counterDamage;
+							showData.hitimage1 = useSkill.hitimage;
+							showData.hitimage2 = useSkill.hitimage2;
+							showData.criticalimage = message;
+							showData.hitsound = hitsound;
+							showData.criticalandmiss = result;
+							numData.addShowdata(showData);
 						}
 						if (skillIndex == 0 && drainHp > 0)
 						{
 							chardata.setIsAttacked(true);
-							ShowData showData5 = new ShowData();
-							showData5.chardata = chardata;
-							showData5.damage = drainHp * -1;
-							showData5.fromdirect = this.getFromDirect(chardata, hitChars[targetIndex]);
-							showData5.hitimage1 = "drain";
-							showData5.hitimage2 = string.Empty;
-							showData5.criticalimage = string.Empty;
-							showData5.hitsound = string.Empty;
-							showData5.criticalandmiss = 0;
-							numData.addShowdata(showData5);
+							ShowData showData = new ShowData();
+							showData.chardata = chardata;
+							showData.damage = drainHp * -1;
+							showData.fromdirect = this.getFromDirect(chardata, hitChars[targetIndex]);
+							showData.hitimage1 = "drain";
+							showData.hitimage2 = string.Empty;
+							showData.criticalimage = string.Empty;
+							showData.hitsound = string.Empty;
+							showData.criticalandmiss = 0;
+							numData.addShowdata(showData);
 						}
 						if (!hasSelfEffect)
 						{
@@ -1582,9 +1582,9 @@ public class battleManager : MonoBehaviour
 		{
 			GameObject obj = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefab/Effect/Boot"));
 			Vector3 scale = obj.transform.localScale;
-			scale.x *= (float)chardata.block;
-			scale.y *= (float)chardata.block;
-			scale.z *= (float)chardata.block;
+			scale.x *= chardata.block;
+			scale.y *= chardata.block;
+			scale.z *= chardata.block;
 			obj.transform.localScale = scale;
 			Vector3 charpos = chardata.getLink3DObj().transform.position;
 			Vector3 pos = obj.transform.position;
@@ -1606,9 +1606,9 @@ public class battleManager : MonoBehaviour
 			{
 				obj = UnityEngine.Object.Instantiate<GameObject>(prefabobj);
 				Vector3 scale = obj.transform.localScale;
-				scale.x *= (float)chardata.block;
-				scale.y *= (float)chardata.block;
-				scale.z *= (float)chardata.block;
+				scale.x *= chardata.block;
+				scale.y *= chardata.block;
+				scale.z *= chardata.block;
 				obj.transform.localScale = scale;
 				Vector3 charpos = chardata.getLink3DObj().transform.position;
 				Vector3 pos = obj.transform.position;
@@ -1658,122 +1658,122 @@ public class battleManager : MonoBehaviour
 
 	private string getDirectTarget(CharData atchar, CharData dfchar)
 	{
-		if (atchar.getDirect() == 0)
+		if (atchar.getDirect() == DIRECT.NORTH)
 		{
-			if (dfchar.getDirect() == 0 || dfchar.getDirect() == 1 || dfchar.getDirect() == 7)
+			if (dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.NORTHEAST || dfchar.getDirect() == DIRECT.NORTHWEST)
 			{
 				return "BACK";
 			}
-			if (dfchar.getDirect() == 2 || dfchar.getDirect() == 6)
+			if (dfchar.getDirect() == DIRECT.EAST || dfchar.getDirect() == DIRECT.WEST)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 4 || dfchar.getDirect() == 3 || dfchar.getDirect() == 5)
+			if (dfchar.getDirect() == DIRECT.SOUTH || dfchar.getDirect() == DIRECT.SOUTHEAST || dfchar.getDirect() == DIRECT.SOUTHWEST)
 			{
 				return "FRONT";
 			}
 		}
-		else if (atchar.getDirect() == 1)
+		else if (atchar.getDirect() == DIRECT.NORTHEAST)
 		{
-			if (dfchar.getDirect() == 7 || dfchar.getDirect() == 3)
+			if (dfchar.getDirect() == DIRECT.NORTHWEST || dfchar.getDirect() == DIRECT.SOUTHEAST)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 1 || dfchar.getDirect() == 0 || dfchar.getDirect() == 2)
+			if (dfchar.getDirect() == DIRECT.NORTHEAST || dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.EAST)
 			{
 				return "BACK";
 			}
-			if (dfchar.getDirect() == 6 || dfchar.getDirect() == 4 || dfchar.getDirect() == 5)
+			if (dfchar.getDirect() == DIRECT.WEST || dfchar.getDirect() == DIRECT.SOUTH || dfchar.getDirect() == DIRECT.SOUTHWEST)
 			{
 				return "FRONT";
 			}
 		}
-		else if (atchar.getDirect() == 2)
+		else if (atchar.getDirect() == DIRECT.EAST)
 		{
-			if (dfchar.getDirect() == 0 || dfchar.getDirect() == 4)
+			if (dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.SOUTH)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 2 || dfchar.getDirect() == 1 || dfchar.getDirect() == 3)
+			if (dfchar.getDirect() == DIRECT.EAST || dfchar.getDirect() == DIRECT.NORTHEAST || dfchar.getDirect() == DIRECT.SOUTHEAST)
 			{
 				return "BACK";
 			}
-			if (dfchar.getDirect() == 6 || dfchar.getDirect() == 5 || dfchar.getDirect() == 7)
+			if (dfchar.getDirect() == DIRECT.WEST || dfchar.getDirect() == DIRECT.SOUTHWEST || dfchar.getDirect() == DIRECT.NORTHWEST)
 			{
 				return "FRONT";
 			}
 		}
-		else if (atchar.getDirect() == 3)
+		else if (atchar.getDirect() == DIRECT.SOUTHEAST)
 		{
-			if (dfchar.getDirect() == 7 || dfchar.getDirect() == 0 || dfchar.getDirect() == 6)
+			if (dfchar.getDirect() == DIRECT.NORTHWEST || dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.WEST)
 			{
 				return "FRONT";
 			}
-			if (dfchar.getDirect() == 1 || dfchar.getDirect() == 5)
+			if (dfchar.getDirect() == DIRECT.NORTHEAST || dfchar.getDirect() == DIRECT.SOUTHWEST)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 3 || dfchar.getDirect() == 2 || dfchar.getDirect() == 4)
+			if (dfchar.getDirect() == DIRECT.SOUTHEAST || dfchar.getDirect() == DIRECT.EAST || dfchar.getDirect() == DIRECT.SOUTH)
 			{
 				return "BACK";
 			}
 		}
-		else if (atchar.getDirect() == 4)
+		else if (atchar.getDirect() == DIRECT.SOUTH)
 		{
-			if (dfchar.getDirect() == 0 || dfchar.getDirect() == 7 || dfchar.getDirect() == 1)
+			if (dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.NORTHWEST || dfchar.getDirect() == DIRECT.NORTHEAST)
 			{
 				return "FRONT";
 			}
-			if (dfchar.getDirect() == 2 || dfchar.getDirect() == 6)
+			if (dfchar.getDirect() == DIRECT.EAST || dfchar.getDirect() == DIRECT.WEST)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 4 || dfchar.getDirect() == 3 || dfchar.getDirect() == 5)
+			if (dfchar.getDirect() == DIRECT.SOUTH || dfchar.getDirect() == DIRECT.SOUTHEAST || dfchar.getDirect() == DIRECT.SOUTHWEST)
 			{
 				return "BACK";
 			}
 		}
-		else if (atchar.getDirect() == 5)
+		else if (atchar.getDirect() == DIRECT.SOUTHWEST)
 		{
-			if (dfchar.getDirect() == 3 || dfchar.getDirect() == 7)
+			if (dfchar.getDirect() == DIRECT.SOUTHEAST || dfchar.getDirect() == DIRECT.NORTHWEST)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 0 || dfchar.getDirect() == 1 || dfchar.getDirect() == 2)
+			if (dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.NORTHEAST || dfchar.getDirect() == DIRECT.EAST)
 			{
 				return "FRONT";
 			}
-			if (dfchar.getDirect() == 5 || dfchar.getDirect() == 6 || dfchar.getDirect() == 4)
+			if (dfchar.getDirect() == DIRECT.SOUTHWEST || dfchar.getDirect() == DIRECT.WEST || dfchar.getDirect() == DIRECT.SOUTH)
 			{
 				return "BACK";
 			}
 		}
-		else if (atchar.getDirect() == 6)
+		else if (atchar.getDirect() == DIRECT.WEST)
 		{
-			if (dfchar.getDirect() == 0 || dfchar.getDirect() == 4)
+			if (dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.SOUTH)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 2 || dfchar.getDirect() == 1 || dfchar.getDirect() == 3)
+			if (dfchar.getDirect() == DIRECT.EAST || dfchar.getDirect() == DIRECT.NORTHEAST || dfchar.getDirect() == DIRECT.SOUTHEAST)
 			{
 				return "FRONT";
 			}
-			if (dfchar.getDirect() == 6 || dfchar.getDirect() == 5 || dfchar.getDirect() == 7)
+			if (dfchar.getDirect() == DIRECT.WEST || dfchar.getDirect() == DIRECT.SOUTHWEST || dfchar.getDirect() == DIRECT.NORTHWEST)
 			{
 				return "BACK";
 			}
 		}
-		else if (atchar.getDirect() == 7)
+		else if (atchar.getDirect() == DIRECT.NORTHWEST)
 		{
-			if (dfchar.getDirect() == 1 || dfchar.getDirect() == 5)
+			if (dfchar.getDirect() == DIRECT.NORTHEAST || dfchar.getDirect() == DIRECT.SOUTHWEST)
 			{
 				return "SIDE";
 			}
-			if (dfchar.getDirect() == 2 || dfchar.getDirect() == 3 || dfchar.getDirect() == 4)
+			if (dfchar.getDirect() == DIRECT.EAST || dfchar.getDirect() == DIRECT.SOUTHEAST || dfchar.getDirect() == DIRECT.SOUTH)
 			{
 				return "FRONT";
 			}
-			if (dfchar.getDirect() == 0 || dfchar.getDirect() == 6 || dfchar.getDirect() == 7)
+			if (dfchar.getDirect() == DIRECT.NORTH || dfchar.getDirect() == DIRECT.WEST || dfchar.getDirect() == DIRECT.NORTHWEST)
 			{
 				return "BACK";
 			}
@@ -1785,35 +1785,35 @@ public class battleManager : MonoBehaviour
 	{
 		if (centerchar.getLocationX() == fromchar.getLocationX() && centerchar.getLocationY() < fromchar.getLocationY())
 		{
-			return 0;
+			return DIRECT.NORTH;
 		}
 		if (centerchar.getLocationX() < fromchar.getLocationX() && centerchar.getLocationY() < fromchar.getLocationY())
 		{
-			return 1;
+			return DIRECT.NORTHEAST;
 		}
 		if (centerchar.getLocationX() < fromchar.getLocationX() && centerchar.getLocationY() == fromchar.getLocationY())
 		{
-			return 2;
+			return DIRECT.EAST;
 		}
 		if (centerchar.getLocationX() < fromchar.getLocationX() && centerchar.getLocationY() > fromchar.getLocationY())
 		{
-			return 3;
+			return DIRECT.SOUTHEAST;
 		}
 		if (centerchar.getLocationX() == fromchar.getLocationX() && centerchar.getLocationY() > fromchar.getLocationY())
 		{
-			return 4;
+			return DIRECT.SOUTH;
 		}
 		if (centerchar.getLocationX() > fromchar.getLocationX() && centerchar.getLocationY() > fromchar.getLocationY())
 		{
-			return 5;
+			return DIRECT.SOUTHWEST;
 		}
 		if (centerchar.getLocationX() > fromchar.getLocationX() && centerchar.getLocationY() == fromchar.getLocationY())
 		{
-			return 6;
+			return DIRECT.WEST;
 		}
 		if (centerchar.getLocationX() > fromchar.getLocationX() && centerchar.getLocationY() < fromchar.getLocationY())
 		{
-			return 7;
+			return DIRECT.NORTHWEST;
 		}
 		return -1;
 	}
