@@ -215,9 +215,7 @@ public class CharData
 
     public string getName()
     {
-        string retname = name[gameManager.systemData.language];
-
-        return retname;
+        return name[gameManager.systemData.language];
     }
 
     public string getObjFile()
@@ -349,8 +347,7 @@ public class CharData
 
     public int getMaxWeight()
     {
-        int retint = getStr() * 4;
-        return retint;
+        return getStr() * 4;
     }
 
     public bool isWeightover()
@@ -418,8 +415,7 @@ public class CharData
         }
         bonus += getStatusLevel("TOUGH");
         int maxhp1 = maxhp + getStr() * 4 + level * 4;
-        int rethp = (int)((maxhp1 + eqitem) * bonus);
-        return rethp;
+        return (int)((maxhp1 + eqitem) * bonus);
     }
 
     public int getSp()
@@ -459,8 +455,7 @@ public class CharData
             }
         }
         int maxsp1 = maxsp + getInt() * 10;
-        int retsp = (int)((maxsp1 + eqitem) * bonus);
-        return retsp;
+        return (int)((maxsp1 + eqitem) * bonus);
     }
 
     public CharData getLastattacker()
@@ -935,8 +930,7 @@ public class CharData
     public void setStatus(string id, int turn, int level)
     {
         //共通変化を取得
-        string keyid = id;
-        StatusData newstatus = dataManager.findStatusDB(keyid);
+        StatusData newstatus = dataManager.findStatusDB(id);
         int newturn = turn;
         if (id == "REGENERATION")
         {
@@ -2062,38 +2056,32 @@ public class CharData
 
     public int getAbilityBlow()
     {
-        int getAbilityBlow = getAbilityLevel("ABILITY-BLOW");
-        return getAbilityBlow;
+        return getAbilityLevel("ABILITY-BLOW");
     }
 
     public int getAbilitySlash()
     {
-        int getAbilitySlashf = getAbilityLevel("ABILITY-SLASH");
-        return getAbilitySlashf;
+        return getAbilityLevel("ABILITY-SLASH");
     }
 
     public int getAbilitySting()
     {
-        int getAbilityStingf = getAbilityLevel("ABILITY-STING");
-        return getAbilityStingf;
+        return getAbilityLevel("ABILITY-STING");
     }
 
     public int getAbilityShoot()
     {
-        int getAbilityShootf = getAbilityLevel("ABILITY-SHOOT");
-        return getAbilityShootf;
+        return getAbilityLevel("ABILITY-SHOOT");
     }
 
     private int getAbilityShield()
     {
-        int getAbilityShieldf = getAbilityLevel("ABILITY-SHIELD") * 5;
-        return getAbilityShieldf;
+        return getAbilityLevel("ABILITY-SHIELD") * 5;
     }
 
     private int getAbilityParrying()
     {
-        int getAbilityParryingf = getAbilityLevel("ABILITY-PARRYING") * 5;
-        return getAbilityParryingf;
+        return getAbilityLevel("ABILITY-PARRYING") * 5;
     }
 
     public int getAbilityMiningRange()
@@ -2151,128 +2139,107 @@ public class CharData
 
     public float getAbilityHealing()
     {
-        float getAbilityHealing = 1.0f + getAbilityLevel("ABILITY-HEALING") * 0.2f;
-        return getAbilityHealing;
+        return 1.0f + getAbilityLevel("ABILITY-HEALING") * 0.2f;
     }
 
     public float getAbilityTwohand()
     {
-        float getAbilityTwohandf = 1.0f + getAbilityLevel("ABILITY-TWOHAND") * 0.1f;
-        return getAbilityTwohandf;
+        return 1.0f + getAbilityLevel("ABILITY-TWOHAND") * 0.1f;
     }
 
     public int getAbilityAiming()
     {
-        int getAbilityAimingf = getAbilityLevel("ABILITY-AIMING") * 10;
-        return getAbilityAimingf;
+        return getAbilityLevel("ABILITY-AIMING") * 10;
     }
 
     public float getAbilityAnatomy()
     {
-        float anatomyf = getAbilityLevel("ABILITY-ANATOMY") * 0.2f;
-        return anatomyf;
+        return getAbilityLevel("ABILITY-ANATOMY") * 0.2f;
     }
 
     public float getAbilityBiology()
     {
-        float getAbilityBiologyf = 1.0f + getAbilityLevel("ABILITY-BIOLOGY") * 0.2f;
-        return getAbilityBiologyf;
+        return 1.0f + getAbilityLevel("ABILITY-BIOLOGY") * 0.2f;
     }
 
     public int getAbilityToolslore()
     {
-        int getAbilityToolsloref = getAbilityLevel("ABILITY-TOOLSLORE");
-        return getAbilityToolsloref * 20;
+        return getAbilityLevel("ABILITY-TOOLSLORE") * 20;
     }
 
     public float getAbilityVeterinary()
     {
-        float getAbilityVeterinaryf = 1.0f + getAbilityLevel("ABILITY-VETERINARY") * 0.4f;
-        return getAbilityVeterinaryf;
+        return 1.0f + getAbilityLevel("ABILITY-VETERINARY") * 0.4f;
     }
 
     public float getAbilityInteligence()
     {
-        float getAbilityInteligencef = 1.0f + getAbilityLevel("ABILITY-INTELLIGENCE") * 0.3f;
-        return getAbilityInteligencef;
+        return 1.0f + getAbilityLevel("ABILITY-INTELLIGENCE") * 0.3f;
     }
 
     public int getAbilityInteligenceLevel()
     {
-        int getAbilityInteligenceLevelf = getAbilityLevel("ABILITY-INTELLIGENCE");
-        return getAbilityInteligenceLevelf;
+        return getAbilityLevel("ABILITY-INTELLIGENCE");
     }
 
     public int getAbilityDesign()
     {
-        int getAbilityDesignf = getAbilityLevel("ABILITY-DESIGN");
-        return getAbilityDesignf;
+        return getAbilityLevel("ABILITY-DESIGN");
     }
 
     public int getAblitityRapidreading()
     {
-        int getAblitityRapidreadingf = getAbilityLevel("ABILITY-RAPIDREADING") * 2;
-        return getAblitityRapidreadingf;
+        return getAbilityLevel("ABILITY-RAPIDREADING") * 2;
     }
 
     public int getAbilityCamping()
     {
-        int getAbilityCampingf = getAbilityLevel("ABILITY-CAMPING");
-        return getAbilityCampingf;
+        return getAbilityLevel("ABILITY-CAMPING");
     }
 
     public int getAbilityFocus()
     {
-        int getAbilityFocusf = getAbilityLevel("ABILITY-FOCUS");
-        return getAbilityFocusf;
+        return getAbilityLevel("ABILITY-FOCUS");
     }
 
     public int getAbilitySaving()
     {
-        int getAbilitySavingf = getAbilityLevel("ABILITY-SAVING") * 10;
-        return getAbilitySavingf;
+        return getAbilityLevel("ABILITY-SAVING") * 10;
     }
 
     public int getAbilityHidingrate()
     {
-        int getAbilityHidingratef = getAbilityLevel("ABILITY-HIDING") * 10 + 40;
-        return getAbilityHidingratef;
+        return getAbilityLevel("ABILITY-HIDING") * 10 + 40;
     }
 
     public int getAbilityHidingturn()
     {
-        int getAbilityHidingturnf = getAbilityLevel("ABILITY-HIDING") * 2 + 1;
-        return getAbilityHidingturnf;
+        return getAbilityLevel("ABILITY-HIDING") * 2 + 1;
     }
 
     public int getAbilityStealth()
     {
-        int getAbilityStealthf = getAbilityLevel("ABILITY-STEALTH") * 10 + 40;
-        return getAbilityStealthf;
+        return getAbilityLevel("ABILITY-STEALTH") * 10 + 40;
     }
 
     public int getAbilityPoison()
     {
-        int getAbilityPoisonf = getAbilityLevel("ABILITY-POISON");
-        return getAbilityPoisonf;
+        return getAbilityLevel("ABILITY-POISON");
     }
 
     public int getAbilitySleeping()
     {
-        int getAbilitySleepingf = getAbilityLevel("ABILITY-SLEEPING") * 10;
-        return getAbilitySleepingf;
+        return getAbilityLevel("ABILITY-SLEEPING") * 10;
     }
 
     public int getAbilityConfusion()
     {
-        int getAbilityConfusionf = getAbilityLevel("ABILITY-CONFUSE") * 10;
-        return getAbilityConfusionf;
+        return getAbilityLevel("ABILITY-CONFUSE") * 10;
     }
 
     public int getAbilityCalm()
     {
-        int getAbilityCalmf = getAbilityLevel("ABILITY-CALM") * 10;
-        return getAbilityCalmf;
+        return getAbilityLevel("ABILITY-CALM") * 10;
     }
 
     public int getAbilityResist()
@@ -2304,14 +2271,12 @@ public class CharData
 
     public int getAbilityRemovetrap()
     {
-        int getAbilityRemovetrapf = getAbilityLevel("ABILITY-REMOVETRAP") * 20;
-        return getAbilityRemovetrapf;
+        return getAbilityLevel("ABILITY-REMOVETRAP") * 20;
     }
 
     public float getAbilityItemidentification()
     {
-        float getAbilityItemidentificationf = 1.0f + getAbilityLevel("ABILITY-ITEMIDENTIFICATION") * 0.2f;
-        return getAbilityItemidentificationf;
+        return 1.0f + getAbilityLevel("ABILITY-ITEMIDENTIFICATION") * 0.2f;
     }
 
 
