@@ -823,29 +823,29 @@ public class CharData
         }
 
         //属性を計算
-        ItemData attribute = null;
+        ItemData eqitem = null;
         if (equipment[2] != string.Empty)
         {
-            attribute = gameManager.playData.findBagItemData(equipment[2]);
+            eqitem = gameManager.playData.findBagItemData(equipment[2]);
             for (int i = 0; i < attributedf.Length; i++)
             {
-                attributedf[i] += attribute.getAttribute(this, i, "DF");
+                attributedf[i] += eqitem.getAttribute(this, i, "DF");
             }
         }
         if (equipment[3] != string.Empty)
         {
-            attribute = gameManager.playData.findBagItemData(equipment[3]);
+            eqitem = gameManager.playData.findBagItemData(equipment[3]);
             for (int i = 0; i < attributedf.Length; i++)
             {
-                attributedf[i] += attribute.getAttribute(this, i, "DF");
+                attributedf[i] += eqitem.getAttribute(this, i, "DF");
             }
         }
         if (equipment[4] != string.Empty)
         {
-            attribute = gameManager.playData.findBagItemData(equipment[4]);
+            eqitem = gameManager.playData.findBagItemData(equipment[4]);
             for (int i = 0; i < attributedf.Length; i++)
             {
-                attributedf[i] += attribute.getAttribute(this, i, "DF");
+                attributedf[i] += eqitem.getAttribute(this, i, "DF");
             }
         }
         return attributedf;
@@ -1321,8 +1321,8 @@ public class CharData
                 indirectCT = 0;
             }
         }
-        List<string> nowkills = new List<string>(skillCT.Keys);
-        foreach (string key in nowkills)
+        List<string> keys = new List<string>(skillCT.Keys);
+        foreach (string key in keys)
         {
             if (getUseSkill() == null || getUseSkill().id != key)
             {
@@ -1408,7 +1408,7 @@ public class CharData
     public int attackStatus(string id, int successrate, int turn, int level, CharData attacker = null)
     {
         int resist = 0;
-        int resist2 = 0;
+        int abilityrate = 0;
         int antistatus = 0;
 
         if (id == "KILL")
@@ -1455,7 +1455,7 @@ public class CharData
         {
             resist = getResist2(4);
             antistatus = getModifyLevel("ANTISLEEP") * 7;
-            resist2 = getAbilitySleeping();
+            abilityrate = getAbilitySleeping();
             if (antistatus > 0)
             {
                 antistatus += 30;
@@ -1465,7 +1465,7 @@ public class CharData
         {
             resist = getResist2(5);
             antistatus = getModifyLevel("ANTICONFUSION") * 7;
-            resist2 = getAbilityConfusion();
+            abilityrate = getAbilityConfusion();
             if (antistatus > 0)
             {
                 antistatus += 30;
@@ -1537,7 +1537,7 @@ public class CharData
         if (id == "CALM")
         {
             resist = getResist2(16);
-            resist2 = getAbilityCalm();
+            abilityrate = getAbilityCalm();
         }
         //鎮静状態では強化状態と混乱状態の両方が受けにくくなる
         if (getStatusLevel("CALM") > 0)
@@ -1552,7 +1552,7 @@ public class CharData
         {
             issuccess = true;
         }
-        if (totalrate > 0 && UnityEngine.Random.Range(0, 100) < resist2)
+        if (totalrate > 0 && UnityEngine.Random.Range(0, 100) < abilityrate)
         {
             issuccess = true;
         }
@@ -1652,16 +1652,16 @@ public class CharData
             ret = 1;
         }
         abilitydata[id] = ret;
-        int ret2 = 0;
-        if (abilitieddata.TryGetValue(id, out ret2))
+        int abilitiedlv = 0;
+        if (abilitieddata.TryGetValue(id, out abilitiedlv))
         {
-            ret2 += 1;
+            abilitiedlv += 1;
         }
         else
         {
-            ret2 = 1;
+            abilitiedlv = 1;
         }
-        abilitieddata[id] = ret2;
+        abilitieddata[id] = abilitiedlv;
         return ret;
     }
 
@@ -2244,29 +2244,29 @@ public class CharData
 
     public int getAbilityResist()
     {
-        int getAbilityResistf = getAbilityLevel("ABILITY-RESISTING");
-        int getAbilityResistf2 = 0;
-        if (getAbilityResistf == 1)
+        int level = getAbilityLevel("ABILITY-RESISTING");
+        int ret = 0;
+        if (level == 1)
         {
-            getAbilityResistf2 = 10;
+            ret = 10;
         }
-        else if (getAbilityResistf == 2)
+        else if (level == 2)
         {
-            getAbilityResistf2 = 30;
+            ret = 30;
         }
-        else if (getAbilityResistf == 3)
+        else if (level == 3)
         {
-            getAbilityResistf2 = 50;
+            ret = 50;
         }
-        else if (getAbilityResistf == 4)
+        else if (level == 4)
         {
-            getAbilityResistf2 = 70;
+            ret = 70;
         }
-        else if (getAbilityResistf == 5)
+        else if (level == 5)
         {
-            getAbilityResistf2 = 90;
+            ret = 90;
         }
-        return getAbilityResistf2;
+        return ret;
     }
 
     public int getAbilityRemovetrap()
