@@ -601,7 +601,7 @@ public class CharData
         ItemData weapon = getEquipItem(0);
         rate += weapon.getAch();
 
-        return (float)rate * 0.01f;
+        return rate * 0.01f;
     }
 
     public float getAch2()
@@ -611,7 +611,7 @@ public class CharData
         ItemData weapon = getEquipItem(1);
         rate += weapon.getAch();
 
-        return (float)rate * 0.01f;
+        return rate * 0.01f;
     }
 
     public int getChRate1()
