@@ -338,7 +338,7 @@ public class ItemData {
 				List<ModifyData> _db = dataManager.getModifyDB(getCatgory1());
 				ModifyData _modifydb = null;
 				int _modifylv = 0;
-				bool _ng = true;
+				bool _ok = true;
 				do {
 					_modifydb = _db[UnityEngine.Random.Range(0, _db.Count)];
 					int _minlv = modifyminlv;
@@ -347,14 +347,14 @@ public class ItemData {
 					}
 					_modifylv = UnityEngine.Random.Range( _minlv, (modifylevel - 1));
 
-					_ng = true;
+					_ok = true;
 					for (int k = 0; k < modify.Count; k++) {
 						ModifyData _data = dataManager.findModifyDB(modify[k].id );
 						if (_data.id == _modifydb.getId() || (_data.overlap != -1 && _data.overlap == _modifydb.overlap) ) {
-							_ng = false;
+							_ok = false;
 						}
 					}
-				} while (!_ng);
+				} while (!_ok);
 
 				if( modifyno != -1 ) {
 					int _successrate = 30 + modifyfailed*10;
