@@ -92,47 +92,47 @@ public class AbilityData {
 	}
 	public int getNeedGold(CharData chardata)
     {
-		int nlv = 0;
-		chardata.abilitydata.TryGetValue(this.id, out nlv);
-		int nlv2 = 0;
-		chardata.abilitieddata.TryGetValue(this.id, out nlv2);
+		int abilitylv = 0;
+		chardata.abilitydata.TryGetValue(this.id, out abilitylv);
+		int abilitiedlv = 0;
+		chardata.abilitieddata.TryGetValue(this.id, out abilitiedlv);
 
-		if (nlv == 0)
+		if (abilitylv == 0)
 		{
-			if (nlv2 > 0)
+			if (abilitiedlv > 0)
 				return 100 * this.lv;
 			else
 				return 1000 * this.lv;
 		}
-		else if (nlv == 1)
+		else if (abilitylv == 1)
 		{
-			if (nlv2 > 1)
+			if (abilitiedlv > 1)
 				return 500 * this.lv;
 			else
 				return 5000 * this.lv;
 		}
-		else if (nlv == 2)
+		else if (abilitylv == 2)
 		{
-			if (nlv2 > 2)
+			if (abilitiedlv > 2)
 				return 3000 * this.lv;
 			else
 				return 30000 * this.lv;
 		}
-		else if (nlv == 3)
+		else if (abilitylv == 3)
 		{
-			if (nlv2 > 3)
+			if (abilitiedlv > 3)
 				return 10000 * this.lv;
 			else
 				return 100000 * this.lv;
 		}
-		else if (nlv == 4)
+		else if (abilitylv == 4)
 		{
-			if (nlv2 > 4)
+			if (abilitiedlv > 4)
 				return 30000 * this.lv;
 			else
 				return 300000 * this.lv;
 		}
-		else if (nlv == 5)
+		else if (abilitylv == 5)
 		{
 			return -1;
 		}
