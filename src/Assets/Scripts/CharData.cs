@@ -215,9 +215,7 @@ public class CharData
 
     public string getName()
     {
-        string retname = name[gameManager.systemData.language];
-
-        return retname;
+        return name[gameManager.systemData.language];
     }
 
     public string getObjFile()
@@ -349,8 +347,7 @@ public class CharData
 
     public int getMaxWeight()
     {
-        int retint = getStr() * 4;
-        return retint;
+        return getStr() * 4;
     }
 
     public bool isWeightover()
@@ -418,8 +415,7 @@ public class CharData
         }
         bonus += getStatusLevel("TOUGH");
         int maxhp1 = maxhp + getStr() * 4 + level * 4;
-        int rethp = (int)((maxhp1 + eqitem) * bonus);
-        return rethp;
+        return (int)((maxhp1 + eqitem) * bonus);
     }
 
     public int getSp()
@@ -459,8 +455,7 @@ public class CharData
             }
         }
         int maxsp1 = maxsp + getInt() * 10;
-        int retsp = (int)((maxsp1 + eqitem) * bonus);
-        return retsp;
+        return (int)((maxsp1 + eqitem) * bonus);
     }
 
     public CharData getLastattacker()
@@ -606,7 +601,7 @@ public class CharData
         ItemData weapon = getEquipItem(0);
         rate += weapon.getAch();
 
-        return (float)rate * 0.01f;
+        return rate * 0.01f;
     }
 
     public float getAch2()
@@ -616,7 +611,7 @@ public class CharData
         ItemData weapon = getEquipItem(1);
         rate += weapon.getAch();
 
-        return (float)rate * 0.01f;
+        return rate * 0.01f;
     }
 
     public int getChRate1()
@@ -828,29 +823,29 @@ public class CharData
         }
 
         //属性を計算
-        ItemData attribute = null;
+        ItemData eqitem = null;
         if (equipment[2] != string.Empty)
         {
-            attribute = gameManager.playData.findBagItemData(equipment[2]);
+            eqitem = gameManager.playData.findBagItemData(equipment[2]);
             for (int i = 0; i < attributedf.Length; i++)
             {
-                attributedf[i] += attribute.getAttribute(this, i, "DF");
+                attributedf[i] += eqitem.getAttribute(this, i, "DF");
             }
         }
         if (equipment[3] != string.Empty)
         {
-            attribute = gameManager.playData.findBagItemData(equipment[3]);
+            eqitem = gameManager.playData.findBagItemData(equipment[3]);
             for (int i = 0; i < attributedf.Length; i++)
             {
-                attributedf[i] += attribute.getAttribute(this, i, "DF");
+                attributedf[i] += eqitem.getAttribute(this, i, "DF");
             }
         }
         if (equipment[4] != string.Empty)
         {
-            attribute = gameManager.playData.findBagItemData(equipment[4]);
+            eqitem = gameManager.playData.findBagItemData(equipment[4]);
             for (int i = 0; i < attributedf.Length; i++)
             {
-                attributedf[i] += attribute.getAttribute(this, i, "DF");
+                attributedf[i] += eqitem.getAttribute(this, i, "DF");
             }
         }
         return attributedf;
@@ -935,8 +930,7 @@ public class CharData
     public void setStatus(string id, int turn, int level)
     {
         //共通変化を取得
-        string keyid = id;
-        StatusData newstatus = dataManager.findStatusDB(keyid);
+        StatusData newstatus = dataManager.findStatusDB(id);
         int newturn = turn;
         if (id == "REGENERATION")
         {
@@ -1327,8 +1321,8 @@ public class CharData
                 indirectCT = 0;
             }
         }
-        List<string> nowkills = new List<string>(skillCT.Keys);
-        foreach (string key in nowkills)
+        List<string> keys = new List<string>(skillCT.Keys);
+        foreach (string key in keys)
         {
             if (getUseSkill() == null || getUseSkill().id != key)
             {
@@ -1414,7 +1408,7 @@ public class CharData
     public int attackStatus(string id, int successrate, int turn, int level, CharData attacker = null)
     {
         int resist = 0;
-        int resist2 = 0;
+        int abilityrate = 0;
         int antistatus = 0;
 
         if (id == "KILL")
@@ -1461,7 +1455,7 @@ public class CharData
         {
             resist = getResist2(4);
             antistatus = getModifyLevel("ANTISLEEP") * 7;
-            resist2 = getAbilitySleeping();
+            abilityrate = getAbilitySleeping();
             if (antistatus > 0)
             {
                 antistatus += 30;
@@ -1471,7 +1465,7 @@ public class CharData
         {
             resist = getResist2(5);
             antistatus = getModifyLevel("ANTICONFUSION") * 7;
-            resist2 = getAbilityConfusion();
+            abilityrate = getAbilityConfusion();
             if (antistatus > 0)
             {
                 antistatus += 30;
@@ -1543,7 +1537,7 @@ public class CharData
         if (id == "CALM")
         {
             resist = getResist2(16);
-            resist2 = getAbilityCalm();
+            abilityrate = getAbilityCalm();
         }
         //鎮静状態では強化状態と混乱状態の両方が受けにくくなる
         if (getStatusLevel("CALM") > 0)
@@ -1558,7 +1552,7 @@ public class CharData
         {
             issuccess = true;
         }
-        if (totalrate > 0 && UnityEngine.Random.Range(0, 100) < resist2)
+        if (totalrate > 0 && UnityEngine.Random.Range(0, 100) < abilityrate)
         {
             issuccess = true;
         }
@@ -1658,16 +1652,16 @@ public class CharData
             ret = 1;
         }
         abilitydata[id] = ret;
-        int ret2 = 0;
-        if (abilitieddata.TryGetValue(id, out ret2))
+        int abilitiedlv = 0;
+        if (abilitieddata.TryGetValue(id, out abilitiedlv))
         {
-            ret2 += 1;
+            abilitiedlv += 1;
         }
         else
         {
-            ret2 = 1;
+            abilitiedlv = 1;
         }
-        abilitieddata[id] = ret2;
+        abilitieddata[id] = abilitiedlv;
         return ret;
     }
 
@@ -2062,38 +2056,32 @@ public class CharData
 
     public int getAbilityBlow()
     {
-        int getAbilityBlow = getAbilityLevel("ABILITY-BLOW");
-        return getAbilityBlow;
+        return getAbilityLevel("ABILITY-BLOW");
     }
 
     public int getAbilitySlash()
     {
-        int getAbilitySlashf = getAbilityLevel("ABILITY-SLASH");
-        return getAbilitySlashf;
+        return getAbilityLevel("ABILITY-SLASH");
     }
 
     public int getAbilitySting()
     {
-        int getAbilityStingf = getAbilityLevel("ABILITY-STING");
-        return getAbilityStingf;
+        return getAbilityLevel("ABILITY-STING");
     }
 
     public int getAbilityShoot()
     {
-        int getAbilityShootf = getAbilityLevel("ABILITY-SHOOT");
-        return getAbilityShootf;
+        return getAbilityLevel("ABILITY-SHOOT");
     }
 
     private int getAbilityShield()
     {
-        int getAbilityShieldf = getAbilityLevel("ABILITY-SHIELD") * 5;
-        return getAbilityShieldf;
+        return getAbilityLevel("ABILITY-SHIELD") * 5;
     }
 
     private int getAbilityParrying()
     {
-        int getAbilityParryingf = getAbilityLevel("ABILITY-PARRYING") * 5;
-        return getAbilityParryingf;
+        return getAbilityLevel("ABILITY-PARRYING") * 5;
     }
 
     public int getAbilityMiningRange()
@@ -2151,167 +2139,144 @@ public class CharData
 
     public float getAbilityHealing()
     {
-        float getAbilityHealing = 1.0f + getAbilityLevel("ABILITY-HEALING") * 0.2f;
-        return getAbilityHealing;
+        return 1.0f + getAbilityLevel("ABILITY-HEALING") * 0.2f;
     }
 
     public float getAbilityTwohand()
     {
-        float getAbilityTwohandf = 1.0f + getAbilityLevel("ABILITY-TWOHAND") * 0.1f;
-        return getAbilityTwohandf;
+        return 1.0f + getAbilityLevel("ABILITY-TWOHAND") * 0.1f;
     }
 
     public int getAbilityAiming()
     {
-        int getAbilityAimingf = getAbilityLevel("ABILITY-AIMING") * 10;
-        return getAbilityAimingf;
+        return getAbilityLevel("ABILITY-AIMING") * 10;
     }
 
     public float getAbilityAnatomy()
     {
-        float anatomyf = getAbilityLevel("ABILITY-ANATOMY") * 0.2f;
-        return anatomyf;
+        return getAbilityLevel("ABILITY-ANATOMY") * 0.2f;
     }
 
     public float getAbilityBiology()
     {
-        float getAbilityBiologyf = 1.0f + getAbilityLevel("ABILITY-BIOLOGY") * 0.2f;
-        return getAbilityBiologyf;
+        return 1.0f + getAbilityLevel("ABILITY-BIOLOGY") * 0.2f;
     }
 
     public int getAbilityToolslore()
     {
-        int getAbilityToolsloref = getAbilityLevel("ABILITY-TOOLSLORE");
-        return getAbilityToolsloref * 20;
+        return getAbilityLevel("ABILITY-TOOLSLORE") * 20;
     }
 
     public float getAbilityVeterinary()
     {
-        float getAbilityVeterinaryf = 1.0f + getAbilityLevel("ABILITY-VETERINARY") * 0.4f;
-        return getAbilityVeterinaryf;
+        return 1.0f + getAbilityLevel("ABILITY-VETERINARY") * 0.4f;
     }
 
     public float getAbilityInteligence()
     {
-        float getAbilityInteligencef = 1.0f + getAbilityLevel("ABILITY-INTELLIGENCE") * 0.3f;
-        return getAbilityInteligencef;
+        return 1.0f + getAbilityLevel("ABILITY-INTELLIGENCE") * 0.3f;
     }
 
     public int getAbilityInteligenceLevel()
     {
-        int getAbilityInteligenceLevelf = getAbilityLevel("ABILITY-INTELLIGENCE");
-        return getAbilityInteligenceLevelf;
+        return getAbilityLevel("ABILITY-INTELLIGENCE");
     }
 
     public int getAbilityDesign()
     {
-        int getAbilityDesignf = getAbilityLevel("ABILITY-DESIGN");
-        return getAbilityDesignf;
+        return getAbilityLevel("ABILITY-DESIGN");
     }
 
     public int getAblitityRapidreading()
     {
-        int getAblitityRapidreadingf = getAbilityLevel("ABILITY-RAPIDREADING") * 2;
-        return getAblitityRapidreadingf;
+        return getAbilityLevel("ABILITY-RAPIDREADING") * 2;
     }
 
     public int getAbilityCamping()
     {
-        int getAbilityCampingf = getAbilityLevel("ABILITY-CAMPING");
-        return getAbilityCampingf;
+        return getAbilityLevel("ABILITY-CAMPING");
     }
 
     public int getAbilityFocus()
     {
-        int getAbilityFocusf = getAbilityLevel("ABILITY-FOCUS");
-        return getAbilityFocusf;
+        return getAbilityLevel("ABILITY-FOCUS");
     }
 
     public int getAbilitySaving()
     {
-        int getAbilitySavingf = getAbilityLevel("ABILITY-SAVING") * 10;
-        return getAbilitySavingf;
+        return getAbilityLevel("ABILITY-SAVING") * 10;
     }
 
     public int getAbilityHidingrate()
     {
-        int getAbilityHidingratef = getAbilityLevel("ABILITY-HIDING") * 10 + 40;
-        return getAbilityHidingratef;
+        return getAbilityLevel("ABILITY-HIDING") * 10 + 40;
     }
 
     public int getAbilityHidingturn()
     {
-        int getAbilityHidingturnf = getAbilityLevel("ABILITY-HIDING") * 2 + 1;
-        return getAbilityHidingturnf;
+        return getAbilityLevel("ABILITY-HIDING") * 2 + 1;
     }
 
     public int getAbilityStealth()
     {
-        int getAbilityStealthf = getAbilityLevel("ABILITY-STEALTH") * 10 + 40;
-        return getAbilityStealthf;
+        return getAbilityLevel("ABILITY-STEALTH") * 10 + 40;
     }
 
     public int getAbilityPoison()
     {
-        int getAbilityPoisonf = getAbilityLevel("ABILITY-POISON");
-        return getAbilityPoisonf;
+        return getAbilityLevel("ABILITY-POISON");
     }
 
     public int getAbilitySleeping()
     {
-        int getAbilitySleepingf = getAbilityLevel("ABILITY-SLEEPING") * 10;
-        return getAbilitySleepingf;
+        return getAbilityLevel("ABILITY-SLEEPING") * 10;
     }
 
     public int getAbilityConfusion()
     {
-        int getAbilityConfusionf = getAbilityLevel("ABILITY-CONFUSE") * 10;
-        return getAbilityConfusionf;
+        return getAbilityLevel("ABILITY-CONFUSE") * 10;
     }
 
     public int getAbilityCalm()
     {
-        int getAbilityCalmf = getAbilityLevel("ABILITY-CALM") * 10;
-        return getAbilityCalmf;
+        return getAbilityLevel("ABILITY-CALM") * 10;
     }
 
     public int getAbilityResist()
     {
-        int getAbilityResistf = getAbilityLevel("ABILITY-RESISTING");
-        int getAbilityResistf2 = 0;
-        if (getAbilityResistf == 1)
+        int level = getAbilityLevel("ABILITY-RESISTING");
+        int ret = 0;
+        if (level == 1)
         {
-            getAbilityResistf2 = 10;
+            ret = 10;
         }
-        else if (getAbilityResistf == 2)
+        else if (level == 2)
         {
-            getAbilityResistf2 = 30;
+            ret = 30;
         }
-        else if (getAbilityResistf == 3)
+        else if (level == 3)
         {
-            getAbilityResistf2 = 50;
+            ret = 50;
         }
-        else if (getAbilityResistf == 4)
+        else if (level == 4)
         {
-            getAbilityResistf2 = 70;
+            ret = 70;
         }
-        else if (getAbilityResistf == 5)
+        else if (level == 5)
         {
-            getAbilityResistf2 = 90;
+            ret = 90;
         }
-        return getAbilityResistf2;
+        return ret;
     }
 
     public int getAbilityRemovetrap()
     {
-        int getAbilityRemovetrapf = getAbilityLevel("ABILITY-REMOVETRAP") * 20;
-        return getAbilityRemovetrapf;
+        return getAbilityLevel("ABILITY-REMOVETRAP") * 20;
     }
 
     public float getAbilityItemidentification()
     {
-        float getAbilityItemidentificationf = 1.0f + getAbilityLevel("ABILITY-ITEMIDENTIFICATION") * 0.2f;
-        return getAbilityItemidentificationf;
+        return 1.0f + getAbilityLevel("ABILITY-ITEMIDENTIFICATION") * 0.2f;
     }
 
 
