@@ -73,18 +73,18 @@ public class statusManager : MonoBehaviour {
 	public void showUpdata() {
 		herodata = gameManager.playData.getHeroData();
 		if(herodata != null) {
-			float ration = (float)herodata.getHp() / (float)herodata.getMaxHp();
-			if(ration > 1f) {
-				ration = 1f;
+			float hpratio = (float)herodata.getHp() / (float)herodata.getMaxHp();
+			if(hpratio > 1f) {
+				hpratio = 1f;
 			}
-			HPBar.localScale = new Vector3(ration, 1f, 1f);
+			HPBar.localScale = new Vector3(hpratio, 1f, 1f);
 			HP.text = "" + herodata.getHp();
 			HPMax.text = "" + herodata.getMaxHp();
-			float ration2 = (float)herodata.getSp() / (float)herodata.getMaxSp();
-			if(ration2 > 1f) {
-				ration2 = 1f;
+			float spratio = (float)herodata.getSp() / (float)herodata.getMaxSp();
+			if(spratio > 1f) {
+				spratio = 1f;
 			}
-			SPBar.localScale = new Vector3(ration2, 1f, 1f);
+			SPBar.localScale = new Vector3(spratio, 1f, 1f);
 			SP.text = "" + herodata.getSp();
 			SPMax.text = "" + herodata.getMaxSp();
 			if(herodata.getNextExp() == -1) {
@@ -93,11 +93,11 @@ public class statusManager : MonoBehaviour {
 				EXPNext.text = "-----";
 			}
 			else {
-				float ratio = (float)herodata.getExp() / (float)herodata.getNextExp();
-				if(ratio > 1f) {
-					ratio = 1f;
+				float expratio = (float)herodata.getExp() / (float)herodata.getNextExp();
+				if(expratio > 1f) {
+					expratio = 1f;
 				}
-				EXPBar.localScale = new Vector3(ratio, 1f, 1f);
+				EXPBar.localScale = new Vector3(expratio, 1f, 1f);
 				EXP.text = "" + herodata.getExp();
 				EXPNext.text = "" + herodata.getNextExp();
 			}
@@ -109,20 +109,20 @@ public class statusManager : MonoBehaviour {
 			else {
 				HGR.color = Color.white;
 			}
-			float ration3 = (float)gameManager.playData.getFood() / (float)gameManager.maxfood;
-			if(ration3 > 1f) {
-				ration3 = 1f;
+			float foodratio = (float)gameManager.playData.getFood() / (float)gameManager.maxfood;
+			if(foodratio > 1f) {
+				foodratio = 1f;
 			}
-			HungryBar.localScale = new Vector3(ration3, 1f, 1f);
+			HungryBar.localScale = new Vector3(foodratio, 1f, 1f);
 			//AIR
 			if(dm.dungeondata.air < 0) {
 				AIRobj.SetActive(true);
-				AIR.text = "" + Mathf.CeilToInt((float)(gameManager.playData.air / 10));
-				float ration4 = (float)gameManager.playData.air / 1000f;
-				if(ration4 > 1f) {
-					ration4 = 1f;
+				AIR.text = "" + Mathf.CeilToInt(gameManager.playData.air / 10);
+				float airratio = (float)gameManager.playData.air / 1000f;
+				if(airratio > 1f) {
+					airratio = 1f;
 				}
-				AirBar.localScale = new Vector3(ration4, 1f, 1f);
+				AirBar.localScale = new Vector3(airratio, 1f, 1f);
 			}
 			else {
 				AIRobj.SetActive(false);
@@ -152,13 +152,13 @@ public class statusManager : MonoBehaviour {
 		yield return new WaitForSeconds(gameManager.getWaitTime(0f));
 		for(int i=0;i<gameManager.playData.activechardata.Count;i++) {
 			CharData charadata = gameManager.playData.activechardata[i];
-			GameObject statedata = charadata.getLink3DObj();
+			GameObject charobj = charadata.getLink3DObj();
 			foreach(StatusData data in charadata.status.Values) {
-				if(statedata.GetComponent<ObjControler>().statuseffect.transform.Find(data.id) == null) {
+				if(charobj.GetComponent<ObjControler>().statuseffect.transform.Find(data.id) == null) {
 					if(Resources.Load("Prefab/Status/"+data.id) != null) {
 						GameObject obj = Instantiate(Resources.Load("Prefab/Status/"+data.id)) as GameObject;
 						obj.name = data.id;
-						obj.transform.SetParent(statedata.GetComponent<ObjControler>().statuseffect.transform);
+						obj.transform.SetParent(charobj.GetComponent<ObjControler>().statuseffect.transform);
 						obj.transform.localPosition = new Vector3(0f, (charadata.block-1)*16f, 0f);
 						obj.transform.localScale = new Vector3(1f, 1f, 1f);
 					}
@@ -193,20 +193,20 @@ public class statusManager : MonoBehaviour {
 			}
 			if(charadata.getType() == "PET") {
 				//魅了が存在しない場合
-				if(statedata.GetComponent<ObjControler>().statuseffect.transform.Find("CHARM") == null) {
+				if(charobj.GetComponent<ObjControler>().statuseffect.transform.Find("CHARM") == null) {
 					if(Resources.Load("Prefab/Status/CHARM") != null) {
 						GameObject obj = Instantiate(Resources.Load("Prefab/Status/CHARM")) as GameObject;
 						obj.name = "CHARM";
-						obj.transform.SetParent(statedata.GetComponent<ObjControler>().statuseffect.transform);
+						obj.transform.SetParent(charobj.GetComponent<ObjControler>().statuseffect.transform);
 						obj.transform.localPosition = new Vector3(0f, (charadata.block-1)*16f, 0f);
 						obj.transform.localScale = new Vector3(1f, 1f, 1f);
 					}
 				}
 			}
-			int childcount = statedata.GetComponent<ObjControler>().statuseffect.transform.childCount;
+			int childcount = charobj.GetComponent<ObjControler>().statuseffect.transform.childCount;
 			GameObject[] childobj = new GameObject[childcount];
 			for(int j=0;j<childcount;j++) {
-				childobj[j] = statedata.GetComponent<ObjControler>().statuseffect.transform.GetChild(j).gameObject;
+				childobj[j] = charobj.GetComponent<ObjControler>().statuseffect.transform.GetChild(j).gameObject;
 			}
 			for(int j=0;j<childobj.Length;j++) {
 				string id = childobj[j].name;
@@ -224,7 +224,7 @@ public class statusManager : MonoBehaviour {
 	public void buttonstatus(int no) {
 		if(statusdata[no] != null) {
 			soundManager.playSE("click");
-			GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+			GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
 			dialog.GetComponent<UIDialog>().init("OKONLY", statusdata[no].getName(), statusdata[no].getInfo(), null, string.Empty, string.Empty, null, true);
 		}
 	}
