@@ -48,8 +48,8 @@ public class eventManager : MonoBehaviour {
             bool have = false;
             if (eventdata.needitem1 != string.Empty) {
                 // マジックアイテムの所持確認
-                for (int i2 = 0; i2 < gameManager.playData.bagitemdata.Count; i2++) {
-                    if (gameManager.playData.bagitemdata[i2].itemid == eventdata.needitem1) {
+                for (int i = 0; i < gameManager.playData.bagitemdata.Count; i++) {
+                    if (gameManager.playData.bagitemdata[i].itemid == eventdata.needitem1) {
                         have = true;
                     }
                 }
@@ -62,7 +62,7 @@ public class eventManager : MonoBehaviour {
                 soundManager.playSE("open");
 
                 // UIの表示
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init(
                     "OKONLY",
                     eventdata.title[gameManager.systemData.language],
@@ -79,7 +79,7 @@ public class eventManager : MonoBehaviour {
                 soundManager.playSE(eventdata.se);
 
                 // UIの表示
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init(
                     "OKONLY",
                     eventdata.title[gameManager.systemData.language],
@@ -94,22 +94,22 @@ public class eventManager : MonoBehaviour {
         if (eventdata.category == "KEYMOVE") {
             bool have = false;
             // マジックアイテムの所持確認
-            for (int i2 = 0; i2 < gameManager.playData.bagitemdata.Count; i2++) {
-                if (gameManager.playData.bagitemdata[i2].getItemID() == eventdata.needitem1) {
+            for (int i = 0; i < gameManager.playData.bagitemdata.Count; i++) {
+                if (gameManager.playData.bagitemdata[i].getItemID() == eventdata.needitem1) {
                     have = true;
                 }
             }
 
             // キーアイテムが会った時のみ移動UIの表示
             if (have) {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init(
                     "YESNO",
                     string.Empty,
                     eventdata.comment2[gameManager.systemData.language], this.gameObject, "move", string.Empty
                 );
             } else {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init(
                     "OKONLY",
                     string.Empty,
@@ -178,8 +178,8 @@ public class eventManager : MonoBehaviour {
 
             if (have1 && have2) {
                 gameManager.talkerobj = eventdata.getInstObj();
-                GameObject s = Instantiate(gameManager.mainManager.GetComponent<dungeonManager>().UITalk);
-                s.GetComponent<UITalk>().init(
+                GameObject objUI = Instantiate(gameManager.mainManager.GetComponent<dungeonManager>().UITalk);
+                objUI.GetComponent<UITalk>().init(
                     eventdata.category, // カテゴリ，会話，選択後メソッド名
                     eventdata.title[gameManager.systemData.language],
                     "「" + eventdata.comment2[gameManager.systemData.language] + "」", eventdata.cameraobj,
@@ -223,7 +223,7 @@ public class eventManager : MonoBehaviour {
         // 移動イベント
         //------------------------------------------
         if (eventdata.category == "MOVE") {
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("YESNO",
                     string.Empty, // タイトル
                     eventdata.comment1[gameManager.systemData.language], // 本文
@@ -242,7 +242,7 @@ public class eventManager : MonoBehaviour {
         // 帰還
         //------------------------------------------
         if (eventdata.category == "RETURN") {
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("YESNO",
                     string.Empty, // タイトル
                     eventdata.comment1[gameManager.systemData.language], // 本文
@@ -261,7 +261,7 @@ public class eventManager : MonoBehaviour {
         //------------------------------------------
         if (eventdata.category == "OBJECT") {
             soundManager.playSE(eventdata.se);
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("OKONLY",
                     eventdata.title[gameManager.systemData.language], // タイトル
                     eventdata.comment1[gameManager.systemData.language], // 本文
@@ -274,7 +274,7 @@ public class eventManager : MonoBehaviour {
         // 道路
         //------------------------------------------
         if (eventdata.category == "ROAD") {
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("OKONLY",
                     string.Empty, // タイトル
                     eventdata.comment1[gameManager.systemData.language], // 本文
@@ -295,7 +295,7 @@ public class eventManager : MonoBehaviour {
         //------------------------------------------
         if (eventdata.category == "SELL") {
             soundManager.playSE("talk");
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("YESNO",
                     eventdata.title[gameManager.systemData.language], // タイトル
                     eventdata.comment1[gameManager.systemData.language], // 本文
@@ -307,7 +307,7 @@ public class eventManager : MonoBehaviour {
         //------------------------------------------
         if (eventdata.category == "CHANGE") {
             soundManager.playSE("talk");
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("YESNO",
                     eventdata.title[gameManager.systemData.language], // タイトル
                     eventdata.comment1[gameManager.systemData.language], // 本文
@@ -331,14 +331,14 @@ public class eventManager : MonoBehaviour {
             }
 
             if (check) {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init("YESNO",
                         eventdata.title[gameManager.systemData.language], // タイトル
                         eventdata.comment2[gameManager.systemData.language], // 本文
                         this.gameObject, "actionswitch", string.Empty
                 );
             } else {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init("OKONLY",
                         eventdata.title[gameManager.systemData.language],
                         eventdata.comment1[gameManager.systemData.language], null, string.Empty, string.Empty
@@ -369,21 +369,21 @@ public class eventManager : MonoBehaviour {
             }
             if (eventdata.needitem1 == string.Empty || have1) {
                 if (eventdata.ngitem == string.Empty || haveng == false) {
-                    GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                    GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                     objdialog.GetComponent<UIDialog>().init("YESNO",
                             eventdata.title[gameManager.systemData.language], // タイトル
                             eventdata.comment2[gameManager.systemData.language], // 本文
                             this.gameObject, "actionget", string.Empty
                     );
                 } else {
-                    GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                    GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                     objdialog.GetComponent<UIDialog>().init("OKONLY",
                             string.Empty,
                             eventdata.comment1[gameManager.systemData.language], null, string.Empty, string.Empty
                     );
                 }
             } else {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init("OKONLY",
                         string.Empty,
                         eventdata.comment1[gameManager.systemData.language], null, string.Empty, string.Empty
@@ -397,10 +397,8 @@ public class eventManager : MonoBehaviour {
         //------------------------------------------
         if (eventdata.category == "CHEST") {
             ChestData chestdata = new ChestData();
-            int x = -1;
-            int y = -1;
-            chestdata.x = x;
-            chestdata.y = y;
+            chestdata.x = -1;
+            chestdata.y = -1;
             chestdata.locklevel = 0;
             GameObject targetobj = GameObject.Find(eventdata.obj + "(" + eventdata.eventid + ")");
             StartCoroutine(gameManager.mainManager.GetComponent<trapManager>().startTrap(chestdata, targetobj, false,eventdata.eventid));
@@ -410,8 +408,7 @@ public class eventManager : MonoBehaviour {
         // 宝箱（ランダム）
         //------------------------------------------
         if (eventdata.category == "CHESTRANDOM") {
-            int num = eventdata.chestno;
-            ChestData chestdata = gameManager.playData.chestdata[num];
+            ChestData chestdata = gameManager.playData.chestdata[eventdata.chestno];
             GameObject targetobj = GameObject.Find(eventdata.obj + "(" + eventdata.eventid + eventdata.chestno + ")");
             StartCoroutine(gameManager.mainManager.GetComponent<trapManager>().startTrap(chestdata, targetobj, false,string.Empty));
         }
@@ -430,7 +427,7 @@ public class eventManager : MonoBehaviour {
         // 動画ボーナス
         //------------------------------------------
         if (eventdata.category == "CHESTMOVIE") {
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("YESNO",
                     string.Empty, // タイトル
                     dataManager.findLocalText("moviecomment4"), // 本文
@@ -491,14 +488,14 @@ public class eventManager : MonoBehaviour {
             }
 
             if (havestone) {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init("YESNO",
                         eventdata.title[gameManager.systemData.language], // タイトル
                         eventdata.comment2[gameManager.systemData.language], // 本文
                         this.gameObject, "setstonelid", string.Empty
                 );
             } else {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init("OKONLY",
                         string.Empty,
                         eventdata.comment1[gameManager.systemData.language], null, string.Empty, string.Empty
@@ -513,14 +510,14 @@ public class eventManager : MonoBehaviour {
         //------------------------------------------
         if (eventdata.category == "MOVEDIMENTION") {
             if (gameManager.playData.clearnum < 1) {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog2")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog2"));
                 objdialog.GetComponent<UIDialog>().init("YESNO",
                         eventdata.title[gameManager.systemData.language], // タイトル
                         eventdata.comment1[gameManager.systemData.language], // 本文
                         this.gameObject, "movedimention", "nomove"
                 );
             } else {
-                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+                GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
                 objdialog.GetComponent<UIDialog>().init("OKONLY",
                         eventdata.title[gameManager.systemData.language], // タイトル
                         dataManager.findLocalText("cantmovedimention"), // 本文
@@ -562,22 +559,22 @@ public class eventManager : MonoBehaviour {
         dungeonManager dm = gameManager.mainManager.GetComponent<dungeonManager>();
 
         // 石蓋配置
-        int j = 1;
+        int lidno = 1;
         for (int i = 14; i < 17; ++i) {
             for (int k = 14; k < 17; ++k) {
                 if (k != 15 || i != 15) {
                     GameObject sample = Resources.Load<GameObject>("Prefab/Event/Stonelid");
                     if (sample != null) {
                         soundManager.playSE("stonelid");
-                        gameManager.playData.progressEvent("BIGHALL" + j);
+                        gameManager.playData.progressEvent("BIGHALL" + lidno);
                         GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Event/Stonelid"));
-                        obj.name = "Event/Stonelid(STONELID" + j + ")";
+                        obj.name = "Event/Stonelid(STONELID" + lidno + ")";
                         obj.transform.parent = dm.DungeonObjBox.transform;
                         Vector3 pos = obj.transform.position;
                         pos.x = k * gameManager.block_size;
                         pos.z = i * gameManager.block_size;
                         obj.transform.position = pos;
-                        ++j;
+                        ++lidno;
 
                         yield return new WaitForSeconds(gameManager.getWaitTime(0.5f));
                     }
@@ -592,21 +589,21 @@ public class eventManager : MonoBehaviour {
 
         // アイテム消去
         if (drivingevent.delitem1 != string.Empty || drivingevent.delitem2 != string.Empty) {
-            ItemData a = null;
-            ItemData b = null;
-            for (int i2 = 0; i2 < gameManager.playData.bagitemdata.Count; i2++) {
-                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem1) {
-                    a = gameManager.playData.bagitemdata[i2];
+            ItemData delitemdata1 = null;
+            ItemData delitemdata2 = null;
+            for (int i = 0; i < gameManager.playData.bagitemdata.Count; i++) {
+                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem1) {
+                    delitemdata1 = gameManager.playData.bagitemdata[i];
                 }
-                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem2) {
-                    b = gameManager.playData.bagitemdata[i2];
+                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem2) {
+                    delitemdata2 = gameManager.playData.bagitemdata[i];
                 }
             }
-            if (a != null) {
-                gameManager.playData.deleteItemData(a);
+            if (delitemdata1 != null) {
+                gameManager.playData.deleteItemData(delitemdata1);
             }
-            if (b != null) {
-                gameManager.playData.deleteItemData(b);
+            if (delitemdata2 != null) {
+                gameManager.playData.deleteItemData(delitemdata2);
             }
         }
 
@@ -639,17 +636,17 @@ public class eventManager : MonoBehaviour {
 
         // アイテム本消去
         List<ItemData> bagitemdata = new List<ItemData>();
-        foreach (ItemData a in gameManager.playData.bagitemdata) {
-            if (a.getItemID().IndexOf("EVENT") == -1) {
-                bagitemdata.Add(a);
+        foreach (ItemData item in gameManager.playData.bagitemdata) {
+            if (item.getItemID().IndexOf("EVENT") == -1) {
+                bagitemdata.Add(item);
             }
         }
         gameManager.playData.bagitemdata = bagitemdata;
 
         List<ItemData> deposititemdata = new List<ItemData>();
-        foreach (ItemData a in gameManager.playData.deposititemdata) {
-            if (a.getItemID().IndexOf("EVENT") == -1) {
-                deposititemdata.Add(a);
+        foreach (ItemData item in gameManager.playData.deposititemdata) {
+            if (item.getItemID().IndexOf("EVENT") == -1) {
+                deposititemdata.Add(item);
             }
         }
         gameManager.playData.deposititemdata = deposititemdata;
@@ -676,21 +673,21 @@ public class eventManager : MonoBehaviour {
 
         // アイテム消去
         if (drivingevent.delitem1 != string.Empty || drivingevent.delitem2 != string.Empty) {
-            ItemData a = null;
-            ItemData b = null;
-            for (int i2 = 0; i2 < gameManager.playData.bagitemdata.Count; i2++) {
-                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem1) {
-                    a = gameManager.playData.bagitemdata[i2];
+            ItemData delitemdata1 = null;
+            ItemData delitemdata2 = null;
+            for (int i = 0; i < gameManager.playData.bagitemdata.Count; i++) {
+                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem1) {
+                    delitemdata1 = gameManager.playData.bagitemdata[i];
                 }
-                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem2) {
-                    b = gameManager.playData.bagitemdata[i2];
+                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem2) {
+                    delitemdata2 = gameManager.playData.bagitemdata[i];
                 }
             }
-            if (a != null) {
-                gameManager.playData.deleteItemData(a);
+            if (delitemdata1 != null) {
+                gameManager.playData.deleteItemData(delitemdata1);
             }
-            if (b != null) {
-                gameManager.playData.deleteItemData(b);
+            if (delitemdata2 != null) {
+                gameManager.playData.deleteItemData(delitemdata2);
             }
 
         }
@@ -747,7 +744,7 @@ public class eventManager : MonoBehaviour {
         gameManager.playData.addBagItemData(itemdata, true);
         soundManager.stopBGM();
         soundManager.playSE("getrare");
-        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
         objdialog.GetComponent<UIDialog>().init(
             "ITEM",
             string.Empty, string.Empty, this.gameObject, string.Empty, string.Empty, itemdata
@@ -755,21 +752,21 @@ public class eventManager : MonoBehaviour {
 
         // 交換で使ったアイテムを消す
         if (drivingevent.delitem1 != string.Empty || drivingevent.delitem2 != string.Empty) {
-            ItemData a = null;
-            ItemData b = null;
-            for (int i2 = 0; i2 < gameManager.playData.bagitemdata.Count; i2++) {
-                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem1) {
-                    a = gameManager.playData.bagitemdata[i2];
+            ItemData delitemdata1 = null;
+            ItemData delitemdata2 = null;
+            for (int i = 0; i < gameManager.playData.bagitemdata.Count; i++) {
+                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem1) {
+                    delitemdata1 = gameManager.playData.bagitemdata[i];
                 }
-                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem2) {
-                    b = gameManager.playData.bagitemdata[i2];
+                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem2) {
+                    delitemdata2 = gameManager.playData.bagitemdata[i];
                 }
             }
-            if (a != null) {
-                gameManager.playData.deleteItemData(a);
+            if (delitemdata1 != null) {
+                gameManager.playData.deleteItemData(delitemdata1);
             }
-            if (b != null) {
-                gameManager.playData.deleteItemData(b);
+            if (delitemdata2 != null) {
+                gameManager.playData.deleteItemData(delitemdata2);
             }
         }
 
@@ -791,8 +788,8 @@ public class eventManager : MonoBehaviour {
 
         if (have == false) {
             soundManager.playSE("error");
-            GameObject objdialog2 = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
-            objdialog2.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noeventitem1") + dataManager.findItemDB(drivingevent.needitem1).getName() + dataManager.findLocalText("noeventitem2"), null, string.Empty, string.Empty);
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
+            objdialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("noeventitem1") + dataManager.findItemDB(drivingevent.needitem1).getName() + dataManager.findLocalText("noeventitem2"), null, string.Empty, string.Empty);
             return;
         }
 
@@ -813,21 +810,21 @@ public class eventManager : MonoBehaviour {
 
         // アイテム消去
         if (drivingevent.delitem1 != string.Empty || drivingevent.delitem2 != string.Empty) {
-            ItemData a = null;
-            ItemData b = null;
-            for (int i2 = 0; i2 < gameManager.playData.bagitemdata.Count; i2++) {
-                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem1) {
-                    a = gameManager.playData.bagitemdata[i2];
+            ItemData delitemdata1 = null;
+            ItemData delitemdata2 = null;
+            for (int i = 0; i < gameManager.playData.bagitemdata.Count; i++) {
+                if (drivingevent.delitem1 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem1) {
+                    delitemdata1 = gameManager.playData.bagitemdata[i];
                 }
-                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i2].getItemID() == drivingevent.delitem2) {
-                    b = gameManager.playData.bagitemdata[i2];
+                if (drivingevent.delitem2 != string.Empty && gameManager.playData.bagitemdata[i].getItemID() == drivingevent.delitem2) {
+                    delitemdata2 = gameManager.playData.bagitemdata[i];
                 }
             }
-            if (a != null) {
-                gameManager.playData.deleteItemData(a);
+            if (delitemdata1 != null) {
+                gameManager.playData.deleteItemData(delitemdata1);
             }
-            if (b != null) {
-                gameManager.playData.deleteItemData(b);
+            if (delitemdata2 != null) {
+                gameManager.playData.deleteItemData(delitemdata2);
             }
 
         }
@@ -861,7 +858,7 @@ public class eventManager : MonoBehaviour {
         gameManager.playData.addBagItemData(itemdata, true);
         soundManager.stopBGM();
         soundManager.playSE("getrare");
-        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
         objdialog.GetComponent<UIDialog>().init(
             "ITEM",
             string.Empty, string.Empty, this.gameObject, string.Empty, string.Empty, itemdata
@@ -890,7 +887,7 @@ public class eventManager : MonoBehaviour {
         yield return new WaitForSeconds(gameManager.getWaitTime(0.0f));
 
         if (alert != string.Empty) {
-            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+            GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
             objdialog.GetComponent<UIDialog>().init("OKONLY",
                 string.Empty,
                 dataManager.findLocalText(alert), null, string.Empty, string.Empty
@@ -985,22 +982,21 @@ public class eventManager : MonoBehaviour {
     }
 
     public void adsuccess_chest() {
-        int num = drivingevent.chestno;
-        ChestData chestdata = gameManager.playData.chestdata[num];
+        ChestData chestdata = gameManager.playData.chestdata[drivingevent.chestno];
         GameObject targetobj = GameObject.Find(drivingevent.obj + "(" + drivingevent.eventid + drivingevent.chestno + ")");
         StartCoroutine(gameManager.mainManager.GetComponent<trapManager>().startTrap(chestdata, targetobj, false, string.Empty, true));
     }
 
     public void adskip_chest() {
         soundManager.playSE("error");
-        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
         objdialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("errormovie0"), null, string.Empty, string.Empty);
         actionnoopenchest();
     }
 
     public void adfail_chest() {
         soundManager.playSE("error");
-        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog")) as GameObject;
+        GameObject objdialog = Instantiate(Resources.Load<GameObject>("Prefab/System/UIDialog"));
         objdialog.GetComponent<UIDialog>().init("OKONLY", string.Empty, dataManager.findLocalText("errormovie1"), null, string.Empty, string.Empty);
         actionnoopenchest();
     }
@@ -1012,8 +1008,7 @@ public class eventManager : MonoBehaviour {
     }
 
     void actionnoopenchest() {
-        int num = drivingevent.chestno;
-        ChestData chestdata = gameManager.playData.chestdata[num];
+        ChestData chestdata = gameManager.playData.chestdata[drivingevent.chestno];
         chestdata.trap = "NOMOVIE";//////////////////広告リトライ
         GameObject targetobj = GameObject.Find(drivingevent.obj + "(" + drivingevent.eventid + drivingevent.chestno + ")");
         StartCoroutine(gameManager.mainManager.GetComponent<trapManager>().startTrap(chestdata, targetobj, false,string.Empty));
