@@ -243,7 +243,7 @@ public class dungeonManager : MonoBehaviour {
 
 		if (gameManager.playData.getDungeonID2 () == string.Empty || gameManager.playData.getDungeonID2 () != dungeondata.id2) {
 			gameManager.playData.setDungeonID2 (dungeondata.id2);
-			GameObject obj = Instantiate (UIDungeonName) as GameObject;
+			GameObject obj = Instantiate (UIDungeonName);
 			obj.GetComponent<UIDungeonName> ().init (dungeondata);
 		} else {
 			Instantiate (UIPlayer);
@@ -290,9 +290,9 @@ public class dungeonManager : MonoBehaviour {
 				//空腹度の処理
 				bool damage = gameManager.playData.setAngry ();
 				if (damage) {
-					int hundred = herodata.getMaxHp () / 10;
-					hundred = (int)UnityEngine.Random.Range (hundred * 0.9f, hundred * 1.1f);
-					herodata.setHp (herodata.getHp () - hundred);
+					int hungerdamage = herodata.getMaxHp () / 10;
+					hungerdamage = (int)UnityEngine.Random.Range (hungerdamage * 0.9f, hungerdamage * 1.1f);
+					herodata.setHp (herodata.getHp () - hungerdamage);
 				}
 
 				if (herodata.getHp () <= 0 || gameManager.playData.air < 1) {
@@ -374,10 +374,10 @@ public class dungeonManager : MonoBehaviour {
 
 			//ステータスエフェクト削除
 			if (isloadmap) {
-				GameObject[] healprefab = GameObject.FindGameObjectsWithTag ("StatusEffect");
-				foreach (GameObject heal in healprefab) {
-					if (heal != null) {
-						Destroy (heal.gameObject);
+				GameObject[] statuseffects = GameObject.FindGameObjectsWithTag ("StatusEffect");
+				foreach (GameObject statuseffect in statuseffects) {
+					if (statuseffect != null) {
+						Destroy (statuseffect.gameObject);
 					}
 				}
 			}
@@ -478,7 +478,7 @@ public class dungeonManager : MonoBehaviour {
 						chardata.child = newchardata.child;
 						chardata.skillCT = new Dictionary<string, int> ();
 
-						GameObject newobj = Instantiate (Resources.Load<GameObject> ("Prefab/Char/" + newchardata.objfile)) as GameObject;
+						GameObject newobj = Instantiate (Resources.Load<GameObject> ("Prefab/Char/" + newchardata.objfile));
 						newobj.transform.SetParent (body.transform);
 						newobj.transform.localPosition = new Vector3 (0f, 0f, 0f);
 						newobj.transform.localScale = new Vector3 (1f, 1f, 1f);
@@ -510,7 +510,7 @@ public class dungeonManager : MonoBehaviour {
 		//ダンジョン脱出処理
 		string checkmapstatus = getMapStatus (gameManager.playData.getHeroData ().getLocationX (), gameManager.playData.getHeroData ().getLocationY ());
 		if (checkmapstatus == "B" || checkmapstatus == "O" || (checkmapstatus == "F" && gameManager.playData.getHeroData ().isFloat () == false)) {
-			GameObject ui = Instantiate (Resources.Load<GameObject> ("Prefab/System/UIDialog")) as GameObject;
+			GameObject ui = Instantiate (Resources.Load<GameObject> ("Prefab/System/UIDialog"));
 			ui.GetComponent<UIDialog> ().init (
 				"OKONLY", string.Empty,
 				dataManager.findLocalText ("errorreturnhome"), this.gameObject, "returnhome",string.Empty, null, true
@@ -541,9 +541,9 @@ public class dungeonManager : MonoBehaviour {
 		gameManager.playData.dungeonID = gameManager.start_dungeon;
 		gameManager.playData.mapID = string.Empty;
 		gameManager.playData.getHeroData ().setDirect (gameManager.start_direct);
-		DungeonData dungeondata = dataManager.findDungeonDB (gameManager.start_dungeon);
-		gameManager.playData.getHeroData ().setLocationX (dungeondata.posx);
-		gameManager.playData.getHeroData ().setLocationY (dungeondata.posy);
+		DungeonData startdungeondata = dataManager.findDungeonDB (gameManager.start_dungeon);
+		gameManager.playData.getHeroData ().setLocationX (startdungeondata.posx);
+		gameManager.playData.getHeroData ().setLocationY (startdungeondata.posy);
 		CharData herochar = gameManager.playData.activechardata [0];
 		gameManager.playData.activechardata = new List<CharData> ();
 		gameManager.playData.activechardata.Add (herochar);
@@ -553,8 +553,8 @@ public class dungeonManager : MonoBehaviour {
 		}
 
 		//----移動演出
-		GameObject ui2 = Instantiate (Resources.Load<GameObject> ("Prefab/System/Curtain")) as GameObject;
-		ui2.GetComponent<curtainManager> ().init (this.gameObject, "actionhome", "Loading ...", Color.black,1f);
+		GameObject curtain = Instantiate (Resources.Load<GameObject> ("Prefab/System/Curtain"));
+		curtain.GetComponent<curtainManager> ().init (this.gameObject, "actionhome", "Loading ...", Color.black,1f);
 	}
 	private void actionhome(){
 		moveDungeon(true);
@@ -683,7 +683,7 @@ public class dungeonManager : MonoBehaviour {
 				yield break;
 			}
 		} else if (gameManager.playData.getHeroData ().getExp () >= gameManager.playData.getHeroData ().getNextExp () && gameManager.playData.getHeroData ().getNextExp () != -1) {
-			GameObject ui2 = Instantiate (UILevelup) as GameObject;
+			Instantiate (UILevelup);
 			GameObject.Find ("UIPlayer(Clone)").GetComponent<UIPlayer> ().releaseButton ();
 		}
 
@@ -837,7 +837,7 @@ public class dungeonManager : MonoBehaviour {
 					}
 					if (isdropped) {
 						Debug.Log (dropitem.getName () + "を" + locationx + "の" + locationy + "にドロップ");
-						GameObject eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + dropitem.dropobj)) as GameObject;
+						GameObject eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + dropitem.dropobj));
 						eventobj.name = "DROPITEM(" + locationx + locationy + ")";
 						Vector3 pos = eventobj.transform.position;
 						pos.x = locationx * gameManager.block_size;
@@ -848,9 +848,9 @@ public class dungeonManager : MonoBehaviour {
 
 				//ロボット・ペットロスト
 				StartCoroutine (chardata.getLink3DObj ().GetComponent<ObjControler> ().delCharObj ());
-				for (int b = 0; b < chardata.block; b++) {
-					for (int bb = 0; bb < chardata.block; bb++) {
-						matrixCharObj [chardata.getLocationX () + b, chardata.getLocationY () - bb] = null;
+				for (int blockx = 0; blockx < chardata.block; blockx++) {
+					for (int blocky = 0; blocky < chardata.block; blocky++) {
+						matrixCharObj [chardata.getLocationX () + blockx, chardata.getLocationY () - blocky] = null;
 					}
 				}
 				delchardata.Add (chardata);
@@ -877,15 +877,15 @@ public class dungeonManager : MonoBehaviour {
 			gameManager.playData.activechardata.Add (herochar);
 		}
 
-		GameObject[] objs1 = GameObject.FindGameObjectsWithTag("Wall");
-		foreach(GameObject value in objs1){
+		GameObject[] wallobjs = GameObject.FindGameObjectsWithTag("Wall");
+		foreach(GameObject value in wallobjs){
 			if(value != null) {
 				Destroy(value);
 			}
 		}
 
-		GameObject[] objs2 = GameObject.FindGameObjectsWithTag("Char");
-		foreach(GameObject value in objs2){
+		GameObject[] charobjs = GameObject.FindGameObjectsWithTag("Char");
+		foreach(GameObject value in charobjs){
 			if(value != null) {
 				Destroy(value);
 			}
@@ -901,8 +901,8 @@ public class dungeonManager : MonoBehaviour {
 			gameManager.playData.matrixItemObj [i] = new ItemData[gameManager.map_size];
 		}
 
-		GameObject[] objs3 = GameObject.FindGameObjectsWithTag("UI");
-		foreach(GameObject value in objs3){
+		GameObject[] uiobjs = GameObject.FindGameObjectsWithTag("UI");
+		foreach(GameObject value in uiobjs){
 			if(value != null) {
 				Destroy(value);
 			}
@@ -971,7 +971,7 @@ public class dungeonManager : MonoBehaviour {
 
 			gameManager.playData.mapID = "Town1";
 			alldata = allmapdata ["Town1"];
-			GameObject dialogobj = Instantiate (Resources.Load<GameObject> ("Prefab/System/UIDialog")) as GameObject;
+			GameObject dialogobj = Instantiate (Resources.Load<GameObject> ("Prefab/System/UIDialog"));
 			dialogobj.GetComponent<UIDialog> ().init (
 				"OKONLY", string.Empty,
 				dataManager.findLocalText ("dungeondebug"),
@@ -1084,12 +1084,12 @@ public class dungeonManager : MonoBehaviour {
 
 				//動く宝箱の有無
 				bool ismovechest = false;
-				EventData tmp2 = null;
+				EventData chestevent = null;
 				if ((z == 0 && UnityEngine.Random.Range (0, 3) == 0) || gameManager.moviechest) {
 					ismovechest = true;
-					tmp2 = dataManager.findEventDB ("CHEST-MOVIE");
+					chestevent = dataManager.findEventDB ("CHEST-MOVIE");
 				} else {
-					tmp2 = dataManager.findEventDB ("CHEST-RANDOM");
+					chestevent = dataManager.findEventDB ("CHEST-RANDOM");
 				}
 
 				//配置場所
@@ -1128,12 +1128,12 @@ public class dungeonManager : MonoBehaviour {
 					//配置データ
 					tmpchest.x = matrixx;
 					tmpchest.y = matrixy;
-					tmp2.x = matrixx;
-					tmp2.y = matrixy;
+					chestevent.x = matrixx;
+					chestevent.y = matrixy;
 
 					//宝箱データ
 					tmpchest.no = chestno;
-					tmp2.chestno = chestno;
+					chestevent.chestno = chestno;
 					chestno++;
 
 					//罠付き宝箱
@@ -1148,38 +1148,38 @@ public class dungeonManager : MonoBehaviour {
 						if (gameManager.trap != string.Empty) {
 							tmpchest.trap = gameManager.trap;
 						} else {
-							int num = -1;
+							int trapno = -1;
 							int trapnum = dungeondata.traplv + 1;
 							if(trapnum>11){
 								trapnum = 11;
 							}
-							num = UnityEngine.Random.Range (0, trapnum);
-							if (num == 0) {
+							trapno = UnityEngine.Random.Range (0, trapnum);
+							if (trapno == 0) {
 								tmpchest.trap = "NOTRAP";
-							} else if (num == 1) {
+							} else if (trapno == 1) {
 								tmpchest.trap = "POISON1";
-							} else if (num == 2) {
+							} else if (trapno == 2) {
 								tmpchest.trap = "BOM1";
-							} else if (num == 3) {
+							} else if (trapno == 3) {
 								tmpchest.trap = "STATUSATTACK";
-							} else if (num == 4) {
+							} else if (trapno == 4) {
 								tmpchest.trap = "SPATTACK1";
-							} else if (num == 5) {
+							} else if (trapno == 5) {
 								tmpchest.trap = "TELEPORTER";
-							} else if (num == 6) {
+							} else if (trapno == 6) {
 								tmpchest.trap = "POISON2";
-							} else if (num == 7) {
+							} else if (trapno == 7) {
 								tmpchest.trap = "MIMIC";
-							} else if (num == 8) {
+							} else if (trapno == 8) {
 								tmpchest.trap = "SPATTACK2";
-							} else if (num == 9) {
+							} else if (trapno == 9) {
 								tmpchest.trap = "BOM2";
-							} else if (num == 10) {
+							} else if (trapno == 10) {
 								tmpchest.trap = "POISON3";
 							}
 						}
 						tmpchest.itemdata = dataManager.getChestItem (dungeondata.chestlv, dungeondata.qualitylv, dungeondata.getModifyLevel (), tmpchest.locklevel, true,false);
-						tmp2.obj = "Event/Chest0";
+						chestevent.obj = "Event/Chest0";
 
 					//動く宝箱
 					}  else if (ismovechest) {
@@ -1191,7 +1191,7 @@ public class dungeonManager : MonoBehaviour {
 					}
 
 					gameManager.playData.chestdata.Add (tmpchest);
-					gameManager.playData.chestevent.Add (tmp2);
+					gameManager.playData.chestevent.Add (chestevent);
 				}
 			}
 
@@ -1200,10 +1200,10 @@ public class dungeonManager : MonoBehaviour {
 		//ボス宝箱
 		if (dungeondata.boss != string.Empty && gameManager.playData.checkEvent(dataManager.findEventDB(dungeondata.boss))) {
 			gameManager.playData.bosschest = new ChestData ();
-			EventData tmp2 = null;
-			tmp2 = dataManager.findEventDB ("CHEST-RANDOM");
+			EventData chestevent = null;
+			chestevent = dataManager.findEventDB ("CHEST-RANDOM");
 			gameManager.playData.bosschest.itemdata = dataManager.getChestItem (dungeondata.chestlv, dungeondata.qualitylv, dungeondata.getModifyLevel (), 0, false,true);
-			tmp2.obj = "Event/Chest2";
+			chestevent.obj = "Event/Chest2";
 		}
 
 	}
@@ -1265,8 +1265,7 @@ public class dungeonManager : MonoBehaviour {
 			posx = chardata.getLocationX ();
 			posy = chardata.getLocationY ();
 		}
-		Vector2 tmp = new Vector2 (posx, posy);
-		return tmp;
+		return new Vector2 (posx, posy);
 	}
 	/// <summary>
 	/// ゴールイベントの位置設定
@@ -1290,8 +1289,7 @@ public class dungeonManager : MonoBehaviour {
 				posy = y1;
 			}
 		} while( posx == -1 || posy ==-1);
-		Vector2 tmp = new Vector2 (posx, posy);
-		return tmp;
+		return new Vector2 (posx, posy);
 	}
 
 	public void loadEventData(){
@@ -1404,7 +1402,7 @@ public class dungeonManager : MonoBehaviour {
 					
 					string objdata = getMapObject (j, i);
 					if (Resources.Load <GameObject>("Prefab/MapObject/" + objdata) != null) {
-						GameObject newwall = Instantiate (Resources.Load <GameObject>("Prefab/MapObject/" + objdata)) as GameObject;
+						GameObject newwall = Instantiate (Resources.Load <GameObject>("Prefab/MapObject/" + objdata));
 						newwall.name = "Wall" + wallnum;
 						newwall.transform.parent = DungeonObjBox.transform;
 						Vector3 pos = newwall.transform.position;
@@ -1424,16 +1422,16 @@ public class dungeonManager : MonoBehaviour {
 					if (data.obj != string.Empty){
 						if (Resources.Load<GameObject> ("Prefab/" + data.obj) != null) {
 							if (data.category == "CHESTRANDOM" || data.category == "CHESTMOVIE") {
-								eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + data.obj)) as GameObject;
+								eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + data.obj));
 								eventobj.name = data.obj + "(" + data.eventid + data.chestno + ")";
 							} else if (data.category == "ITEM") {
 								ItemData item = gameManager.playData.matrixItemObj [j] [i];
 								if (item.dropobj != string.Empty) {
-									eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + item.dropobj)) as GameObject;
+									eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + item.dropobj));
 									eventobj.name = "DROPITEM(" + j + i + ")";
 								}
 							} else {
-								eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + data.obj)) as GameObject;
+								eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + data.obj));
 								if (data.searchname != string.Empty) {
 									eventobj.name = data.searchname;
 								} else {
@@ -1602,24 +1600,24 @@ public class dungeonManager : MonoBehaviour {
 	public EventData getMapEvent(int x,int y,int direct,int step,int driven){
 		int stepX = 0;
 		int stepY = 0;
-		if (direct == 0) {
+		if (direct == DIRECT.NORTH) {
 			stepX = step;
-		} else if (direct == 1) {
+		} else if (direct == DIRECT.NORTHEAST) {
 			stepY = step;
 			stepX = step;
-		} else if (direct == 2) {
+		} else if (direct == DIRECT.EAST) {
 			stepY = step;
-		} else if (direct == 3) {
+		} else if (direct == DIRECT.SOUTHEAST) {
 			stepY = step;
 			stepX = -1 * step;
-		} else if (direct == 4) {
+		} else if (direct == DIRECT.SOUTH) {
 			stepX = -1 * step;
-		} else if (direct == 5) {
+		} else if (direct == DIRECT.SOUTHWEST) {
 			stepY = -1 * step;
 			stepX = -1 * step;
-		} else if (direct == 6) {
+		} else if (direct == DIRECT.WEST) {
 			stepY = -1 * step;
-		} else if (direct == 7) {
+		} else if (direct == DIRECT.NORTHWEST) {
 			stepY = -1 * step;
 			stepX = step;
 		}
@@ -1739,28 +1737,28 @@ public class dungeonManager : MonoBehaviour {
 				for (int m = 0; m < chardata.block; m++) {
 					int checkx = locatex;
 					int checky = locatey;
-					if (direct == 0) {
+					if (direct == DIRECT.NORTH) {
 						checkx += n;
 						checky = checky + step - m;
-					} else if (direct == 1) {
+					} else if (direct == DIRECT.NORTHEAST) {
 						checkx = checkx + step + n;
 						checky = checky + step - m;
-					} else if (direct == 2) {
+					} else if (direct == DIRECT.EAST) {
 						checkx = checkx + step + n;
 						checky -= m;
-					} else if (direct == 3) {
+					} else if (direct == DIRECT.SOUTHEAST) {
 						checkx = checkx + step + n;
 						checky = checky - step - m;
-					} else if (direct == 4) {
+					} else if (direct == DIRECT.SOUTH) {
 						checkx += n;
 						checky = checky - step - m;
-					} else if (direct == 5) {
+					} else if (direct == DIRECT.SOUTHWEST) {
 						checkx = checkx - step + n;
 						checky = checky - step - m;
-					} else if (direct == 6) {
+					} else if (direct == DIRECT.WEST) {
 						checkx -= step;
 						checky -= m;
-					} else if (direct == 7) {
+					} else if (direct == DIRECT.NORTHWEST) {
 						checkx = checkx - step + n;
 						checky = checky + step - m;
 					}
@@ -1792,22 +1790,22 @@ public class dungeonManager : MonoBehaviour {
 						int deady1 = locatey - m;
 						int deadx2 = locatex + n;
 						int deady2 = locatey - m;
-						if (direct == 1) {
+						if (direct == DIRECT.NORTHEAST) {
 							deadx1 += step - 1;
 							deady1 += step;
 							deadx2 += step;
 							deady2 += step - 1;
-						} else if (direct == 3) {
+						} else if (direct == DIRECT.SOUTHEAST) {
 							deadx1 += step;
 							deady1 -= step - 1;
 							deadx2 += step - 1;
 							deady2 -= step;
-						} else if (direct == 5) {
+						} else if (direct == DIRECT.SOUTHWEST) {
 							deadx1 -= step;
 							deady1 -= step - 1;
 							deadx2 -= step - 1;
 							deady2 -= step;
-						} else if (direct == 7) {
+						} else if (direct == DIRECT.NORTHWEST) {
 							deadx1 -= step - 1;
 							deady1 += step;
 							deadx2 -= step;
@@ -1835,28 +1833,28 @@ public class dungeonManager : MonoBehaviour {
 				int checkx = chardata.getLocationX ();
 				int checky = chardata.getLocationY ();
 
-				if(direct==0) {
+				if(direct==DIRECT.NORTH) {
 					checkx += n;
 					checky = checky + step - m;
-				} else if (direct == 1) {
+				} else if (direct == DIRECT.NORTHEAST) {
 					checkx = checkx + step + n;
 					checky = checky + step - m;
-				} else if (direct == 2) {
+				} else if (direct == DIRECT.EAST) {
 					checkx = checkx + step + n;
 					checky -= m;
-				} else if (direct == 3) {
+				} else if (direct == DIRECT.SOUTHEAST) {
 					checkx = checkx + step + n;
 					checky = checky - step - m;
-				} else if (direct == 4) {
+				} else if (direct == DIRECT.SOUTH) {
 					checkx += n;
 					checky = checky - step - m;
-				} else if (direct == 5) {
+				} else if (direct == DIRECT.SOUTHWEST) {
 					checkx = checkx - step + n;
 					checky = checky - step - m;
-				} else if (direct == 6) {
+				} else if (direct == DIRECT.WEST) {
 					checkx -= step;
 					checky -= m;
-				} else if (direct == 7) {
+				} else if (direct == DIRECT.NORTHWEST) {
 					checkx = checkx - step + n;
 					checky = checky + step - m;
 				}
@@ -1876,9 +1874,9 @@ public class dungeonManager : MonoBehaviour {
 		gameManager.playData.dungeonID = gameManager.start_dungeon;
 		gameManager.playData.mapID = string.Empty;
 		gameManager.playData.getHeroData ().setDirect (gameManager.start_direct);
-		DungeonData dungeondatax = dataManager.findDungeonDB (gameManager.start_dungeon);
-		gameManager.playData.getHeroData ().setLocationX (dungeondatax.posx);
-		gameManager.playData.getHeroData ().setLocationY (dungeondatax.posy);
+		DungeonData startdungeondata = dataManager.findDungeonDB (gameManager.start_dungeon);
+		gameManager.playData.getHeroData ().setLocationX (startdungeondata.posx);
+		gameManager.playData.getHeroData ().setLocationY (startdungeondata.posy);
 		if (gameManager.playData.gold > 0) {
 			gameManager.playData.gold = gameManager.playData.gold / 2;
 		}
@@ -1908,37 +1906,37 @@ public class dungeonManager : MonoBehaviour {
 	/// </summary>
 	public void setCamera(){
 		//カメラ位置オブジェクトの取得
-		GameObject camera1 = GameObject.Find ("Camera1I");
-		GameObject camera12 = GameObject.Find ("Camera1O");
-		GameObject camera2 = GameObject.Find ("Camera2I");
-		GameObject camera22 = GameObject.Find ("Camera2O");
+		GameObject camera1in = GameObject.Find ("Camera1I");
+		GameObject camera1out = GameObject.Find ("Camera1O");
+		GameObject camera2in = GameObject.Find ("Camera2I");
+		GameObject camera2out = GameObject.Find ("Camera2O");
 		GameObject camera3 = GameObject.Find ("Camera3");
-		GameObject camerao = GameObject.Find ("MainCamera");
-		Camera maincamera = camerao.GetComponent<Camera> ();
+		GameObject cameraobj = GameObject.Find ("MainCamera");
+		Camera maincamera = cameraobj.GetComponent<Camera> ();
 		//カメラの設定
 		if (gameManager.systemData.cameramode == 0) {
 			if (gameManager.playData.camerazoom) {
-				maincamera.transform.position = camera1.transform.position;
-				maincamera.transform.localEulerAngles = camera1.transform.localEulerAngles;
+				maincamera.transform.position = camera1in.transform.position;
+				maincamera.transform.localEulerAngles = camera1in.transform.localEulerAngles;
 				maincamera.orthographicSize = 200f;
 			} else {
-				maincamera.transform.position = camera12.transform.position;
-				maincamera.transform.localEulerAngles = camera1.transform.localEulerAngles;
+				maincamera.transform.position = camera1out.transform.position;
+				maincamera.transform.localEulerAngles = camera1in.transform.localEulerAngles;
 				maincamera.orthographicSize = 300;
 			}
 		} else if (gameManager.systemData.cameramode == 1) {
 			if (gameManager.playData.camerazoom) {
-				maincamera.transform.position = camera2.transform.position;
-				maincamera.transform.localEulerAngles = camera2.transform.localEulerAngles;
+				maincamera.transform.position = camera2in.transform.position;
+				maincamera.transform.localEulerAngles = camera2in.transform.localEulerAngles;
 				maincamera.orthographicSize = 200f;
 			} else {
-				maincamera.transform.position = camera22.transform.position;
-				maincamera.transform.localEulerAngles = camera2.transform.localEulerAngles;
+				maincamera.transform.position = camera2out.transform.position;
+				maincamera.transform.localEulerAngles = camera2in.transform.localEulerAngles;
 				maincamera.orthographicSize = 300;
 			}
 		} else if (gameManager.systemData.cameramode == 2) {
-			camerao.transform.position = camera3.transform.position;
-			camerao.transform.localEulerAngles = camera3.transform.localEulerAngles;
+			cameraobj.transform.position = camera3.transform.position;
+			cameraobj.transform.localEulerAngles = camera3.transform.localEulerAngles;
 			maincamera.orthographicSize = 70f;
 		}
 	}
@@ -1974,12 +1972,12 @@ public class dungeonManager : MonoBehaviour {
 	/// <param name="chardata">キャラクターデータ</param>
 	public GameObject instanceCharObj(CharData chardata){
 		//スケールの取得
-		float num = (float)chardata.size * 0.01f;
+		float scale = chardata.size * 0.01f;
 		//キャラクターオブジェクトの生成
 		GameObject mob = (GameObject)Instantiate(Resources.Load("Prefab/MobObj"));//生成
 		mob.name = chardata.getName();//名前設定
 		mob.transform.SetParent (GetComponent<dungeonManager> ().CharObjBox.transform);//親指定
-		mob.transform.localScale = new Vector3 (num, num, num);//大きさ指定
+		mob.transform.localScale = new Vector3 (scale, scale, scale);//大きさ指定
 		mob.GetComponent<ObjControler> ().init (chardata,matrixCharObj);//キャラ配置
 		mob.GetComponent<ObjControler> ().setFloatmode (chardata.isFloat());//飛行判定
 		//キャラの見た目生成
@@ -2005,7 +2003,7 @@ public class dungeonManager : MonoBehaviour {
 	}
 	private IEnumerator actionBossDefeat(bool isbosschest){
 		yield return new WaitForSeconds (gameManager.getWaitTime (1.5f));
-		GameObject ui = Instantiate (Resources.Load<GameObject> ("Prefab/System/Curtain2")) as GameObject;
+		Instantiate (Resources.Load<GameObject> ("Prefab/System/Curtain2"));
 		yield return new WaitForSeconds (gameManager.getWaitTime (2f));
 
 		//ダンジョンクリア表示
@@ -2022,7 +2020,7 @@ public class dungeonManager : MonoBehaviour {
 
 			GameObject eventobj = null;
 			if (tmp.obj != string.Empty) {
-				eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + tmp.obj)) as GameObject;
+				eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + tmp.obj));
 				eventobj.name = tmp.obj + "(" + tmp.eventid + ")";
 			}
 			if (eventobj != null) {
@@ -2041,16 +2039,16 @@ public class dungeonManager : MonoBehaviour {
 		}
 
 		//ボス固有のドロップ
-		EventData eventdata = dataManager.findEventDB (dungeondata.boss);
+		EventData bossevent = dataManager.findEventDB (dungeondata.boss);
 		ItemData eventitemdata = null;
-		if(eventdata != null && eventdata.drop != string.Empty) {
-			eventitemdata = dataManager.findItemDB (eventdata.drop);
+		if(bossevent != null && bossevent.drop != string.Empty) {
+			eventitemdata = dataManager.findItemDB (bossevent.drop);
 			if (eventitemdata != null) {
 				eventitemdata.init (1, 1);
 				gameManager.playData.addBagItemData (eventitemdata, true);
 			}
-		}else if(eventdata != null && eventdata.specialdrop != string.Empty) {
-			eventitemdata = dataManager.getSpecialDrop (eventdata.specialdrop,dungeondata);
+		}else if(bossevent != null && bossevent.specialdrop != string.Empty) {
+			eventitemdata = dataManager.getSpecialDrop (bossevent.specialdrop,dungeondata);
 			if (eventitemdata != null) {
 				eventitemdata.init (1, 1);
 				eventitemdata.setRandomModify (dungeondata.getModifyLevel()/2,dungeondata.getModifyLevel(),-1);
@@ -2060,31 +2058,31 @@ public class dungeonManager : MonoBehaviour {
 
 		//ボス用宝箱の設置
 		if (isbosschest) {
-			EventData tmp2 = dataManager.findEventDB ("CHEST-BOSS");
+			EventData chestevent = dataManager.findEventDB ("CHEST-BOSS");
 			gameManager.playData.bosschest.x = bossx + 1;
 			gameManager.playData.bosschest.y = bossy;
-			tmp2.x = bossx + 1;
-			tmp2.y = bossy;
+			chestevent.x = bossx + 1;
+			chestevent.y = bossy;
 			gameManager.playData.bosschestno = gameManager.playData.chestevent.Count;
-			gameManager.playData.chestevent.Add (tmp2);
+			gameManager.playData.chestevent.Add (chestevent);
 
 			GameObject eventobj = null;
-			if (tmp2.obj != string.Empty) {
-				eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + tmp2.obj)) as GameObject;
-				eventobj.name = tmp2.obj + "(" + tmp2.eventid + ")";
+			if (chestevent.obj != string.Empty) {
+				eventobj = Instantiate (Resources.Load<GameObject> ("Prefab/" + chestevent.obj));
+				eventobj.name = chestevent.obj + "(" + chestevent.eventid + ")";
 			}
 			if (eventobj != null) {
 				if (eventobj.tag == "Wall") {
 					eventobj.transform.parent = DungeonObjBox.transform;
 				}
-				tmp2.setInstObj (eventobj);
+				chestevent.setInstObj (eventobj);
 				Vector3 pos = eventobj.transform.position;
-				pos.x = tmp2.x * gameManager.block_size;
-				pos.z = tmp2.y * gameManager.block_size;
+				pos.x = chestevent.x * gameManager.block_size;
+				pos.z = chestevent.y * gameManager.block_size;
 				eventobj.transform.position = pos;
 
 				Vector3 angle = eventobj.transform.localEulerAngles;
-				angle.y = tmp2.angle;
+				angle.y = chestevent.angle;
 				eventobj.transform.localEulerAngles = angle;
 			}
 		}
@@ -2092,19 +2090,19 @@ public class dungeonManager : MonoBehaviour {
 		//ゲーム終了
 		if (dungeondata.boss == "BOSS-DUNGEON12") {	
 			soundManager.playBGM ("Ending");
-			GameObject uie = Instantiate (UIEnding) as GameObject;
+			Instantiate (UIEnding);
 		} else {
 			soundManager.playBGM ("Clear");
-			GameObject uic = Instantiate (UIClear) as GameObject;
-			uic.GetComponent<UIClear> ().init (dungeondata,eventitemdata);
+			GameObject uiclear = Instantiate (UIClear);
+			uiclear.GetComponent<UIClear> ().init (dungeondata,eventitemdata);
 		}
 		//クリア表示
 		gameManager.playData.progressEvent (dungeondata.boss);
 
 		//カーテン閉じる
-		GameObject[] obstacles = GameObject.FindGameObjectsWithTag ("Curtain");
-		foreach (GameObject obstacle in obstacles) {
-			Destroy (obstacle);
+		GameObject[] curtains = GameObject.FindGameObjectsWithTag ("Curtain");
+		foreach (GameObject curtain in curtains) {
+			Destroy (curtain);
 		}
 	}
 
@@ -2141,16 +2139,16 @@ public class dungeonManager : MonoBehaviour {
 	public void setDamageFloor(){
 		if (dungeondata.damage > 0) {
 			CharData herodata = gameManager.playData.getHeroData ();
-			bool nd = false;
+			bool hasnodamageitem = false;
 			if (dungeondata.nodamegeitem != string.Empty) {
 				for (int i = 0; i < gameManager.playData.bagitemdata.Count; i++) {
 					if (gameManager.playData.bagitemdata [i].getItemID () == dungeondata.nodamegeitem) {
-						nd = true;
+						hasnodamageitem = true;
 						break;
 					}
 				}
 			}
-			if (herodata.isFloat () == false && nd == false) {
+			if (herodata.isFloat () == false && hasnodamageitem == false) {
 				isfloordamage = true;
 			} else {
 				isfloordamage = false;
