@@ -268,7 +268,7 @@ public class PlayData {
 		this.food = Mathf.Clamp( this.food + food, 0, gameManager.maxfood );
 	}
 	//1ターン分お腹が減る 空腹ならtrue（ダメージを受ける）
-	public bool setAngry() {
+	public bool setHungry() {
 		if( food > 0 ) {
 			food--;
 		}

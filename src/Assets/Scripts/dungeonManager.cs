@@ -288,7 +288,7 @@ public class dungeonManager : MonoBehaviour {
 				}
 
 				//空腹度の処理
-				bool damage = gameManager.playData.setAngry ();
+				bool damage = gameManager.playData.setHungry ();
 				if (damage) {
 					int hungerdamage = herodata.getMaxHp () / 10;
 					hungerdamage = (int)UnityEngine.Random.Range (hungerdamage * 0.9f, hungerdamage * 1.1f);
